@@ -275,7 +275,7 @@ namespace DorriLia
         {
             List<ScannerPlugInVersion> newPlugInList = new List<ScannerPlugInVersion>();
             List<ScannerPlugInVersion> obsoletePlugInList = new List<ScannerPlugInVersion>();
-            List<ScannerFamily> localPlugInsList = PluginManager.GetPluginManager().GetLocalPluginList();
+            List<ScannerFamily> localPlugInsList = NGPluginManager.PluginManager.GetPluginManager().GetLocalPluginList();
 
             int scannerFamilyIndex, plugInIndex;
             bool plugInVersionFilteredOut;

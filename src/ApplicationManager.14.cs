@@ -36,7 +36,7 @@ namespace DorriLia
         public event EventHandler ForceExitEvent;
 
         ApplicationResource _AppResource = ApplicationResource.GetManager();
-        NGPluginManager.PluginManager pluginManager = PluginManager.GetPluginManager(Paths.ApplicationData + "\\Plug-ins",
+        NGPluginManager.PluginManager pluginManager = NGPluginManager.PluginManager.GetPluginManager(Paths.ApplicationData + "\\Plug-ins",
                                                             Paths.App + "\\Temp\\Plug-in", Paths.ApplicationData + "\\Logs");
 
         private ObservableCollection<ScannerEx> statsViewScanner = new ObservableCollection<ScannerEx>();
@@ -129,18 +129,6 @@ namespace DorriLia
 
           string appUpdateManifestDownloadURL ="";
           NGAppUpdateManifest appUpdateManifest =new NGAppUpdateManifest();
-
-        /// <summary>
-        /// These flags are written by the manifest download handler under the appUpdateManifest
-        /// lock and read by the thread that waits on it. Reset them before starting another wait,
-        /// or an old result carries over.
-        /// </summary>
-        class AppUpdateStateMachine
-        {
-            public bool WebDownloadCompleted;
-            public bool WebDownloadCancelled;
-            public bool WebDownloadError;
-        }
 
         AppUpdateStateMachine state = new AppUpdateStateMachine();
 

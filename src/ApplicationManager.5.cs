@@ -29,7 +29,6 @@ namespace DorriLia
         /// resource objects used to convert data for display
         /// and manage the transfer of data from and to the scanner
         /// </summary>
-        public ApplicationResource Resources { get; }
         #endregion Global Data Providers
         #region Scanner Data
         #region Refresh Scanner hex buffers

@@ -30,7 +30,7 @@ namespace DorriLia
             {
                 bool LoggingReporter = false; 
                 ApplicationResource mgrRes;
-                mgrRes = this.GetManager()._AppResource;
+                mgrRes = GetManager()._AppResource;
                 if (Boolean.TryParse(mgrRes.GetSettingNode("/appconfig/settings/reporter/logging"), out LoggingReporter))
                     ReporterUtil.LoggingEnabled = LoggingReporter;
 
@@ -54,7 +54,7 @@ namespace DorriLia
                 // from the scanner's current settings.
                 GetManager().RefreshScannerHexBuffers(ScannerObj);    // Fake ConfigFile -> NGWeb -> Hex Parse
                 ApplicationResource mgrRes;
-                mgrRes = this.GetManager()._AppResource;
+                mgrRes = GetManager()._AppResource;
 
                 // InitBarcodeReport runs before any report property is set, so the values assigned
                 // below are the ones the report ends up with.

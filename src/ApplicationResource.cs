@@ -189,7 +189,7 @@ namespace DorriLia
         /// Builds preferences from the internal master list, then overlays saved values from the
         /// user file by id. Saved ids with no matching parameter are ignored.
         /// </summary>
-        public void InitializePreferences(PluginManager pluginManager)
+        public void InitializePreferences(NGPluginManager.PluginManager pluginManager)
         {
             XmlNodeList preferenceMaster = _AppConfigInternal.SelectNodes("child::appconfig/child::settings/child::app-preferences-master/child::*");
 

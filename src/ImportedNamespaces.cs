@@ -1,0 +1,1 @@
+namespace NGReportGen { } namespace NGReportGenAPI { } namespace NGVendorAPI { } namespace NGDataManager { } namespace NGAppConfig { } namespace DeviceManager { } namespace CommunicationManager { } namespace PluginManager.Classes.Enumerations { } namespace NGSynapseCodec.CodecDeviceSettings.ParmOperationSet { } namespace NGSolutionGlobals.SFD { }
