@@ -62,9 +62,4 @@ namespace NGSolutionGlobals
         public string Filter { get; set; }
     }
 
-    public static class Images
-    {
-        public static BitmapSource GetImage(GlobalEnumerations.NGImageType type, string key) { throw new NotImplementedException(); }
-        public static void RefreshImageDictionary() { throw new NotImplementedException(); }
-    }
 }

@@ -1,0 +1,11 @@
+#!/bin/bash
+# Builds the library and its tests, then runs them under Mono with the console runner that the
+# build places beside them (so that Application.StartupPath is the test output folder).
+set -e
+cd "$(dirname "$0")/.."
+export MONO_IOMAP=all
+export PUBLIC="${PUBLIC:-/tmp/dorrilia-public}" ALLUSERSPROFILE="${ALLUSERSPROFILE:-/tmp/dorrilia-public}"
+mkdir -p "$PUBLIC"
+dotnet build tests/DorriLia.Tests -nologo -v q
+OUT=tests/DorriLia.Tests/bin/Debug/net48
+mono "$OUT/xunit.console.exe" "$OUT/DorriLia.Tests.dll" -noshadow "$@"
