@@ -98,8 +98,10 @@ namespace NGReporter
         public string WindowsFileName { get; set; }
         public string PlugInName { get; set; }
         public string Notes { get; set; }
-        public BitmapSource ScannerBitmap { get; set; }
-        public BitmapSource FooterBitmap { get; set; }
+        public BitmapSource ScannerBitmap { get { return (BitmapSource)_ScannerBitmap; } set { _ScannerBitmap = value; } }
+        object _ScannerBitmap;
+        public BitmapSource FooterBitmap { get { return (BitmapSource)_FooterBitmap; } set { _FooterBitmap = value; } }
+        object _FooterBitmap;
     }
 
     public class DLParsingReport : NGReporter.Report
@@ -123,8 +125,10 @@ namespace NGReporter
         public string WindowsFileName { get; set; }
         public string PlugInName { get; set; }
         public string Notes { get; set; }
-        public BitmapSource ScannerBitmap { get; set; }
-        public BitmapSource FooterBitmap { get; set; }
+        public BitmapSource ScannerBitmap { get { return (BitmapSource)_ScannerBitmap; } set { _ScannerBitmap = value; } }
+        object _ScannerBitmap;
+        public BitmapSource FooterBitmap { get { return (BitmapSource)_FooterBitmap; } set { _FooterBitmap = value; } }
+        object _FooterBitmap;
         public bool DLParsingDateFormatSupported { get; set; }
         public bool DLParsingGenderFormatSupported { get; set; }
         public string DLParsingRuleName { get; set; }
@@ -219,7 +223,8 @@ namespace NGReporter
         public string Hyperlink { get; set; }
         public string FooterTextLine1 { get; set; }
         public string FooterTextLine2 { get; set; }
-        public BitmapSource LogoBitmap { get; set; }
+        public BitmapSource LogoBitmap { get { return (BitmapSource)_LogoBitmap; } set { _LogoBitmap = value; } }
+        object _LogoBitmap;
         public string[] title { get; set; }
     }
 
@@ -244,8 +249,10 @@ namespace NGReporter
         public string WindowsFileName { get; set; }
         public string PlugInName { get; set; }
         public string Notes { get; set; }
-        public BitmapSource ScannerBitmap { get; set; }
-        public BitmapSource FooterBitmap { get; set; }
+        public BitmapSource ScannerBitmap { get { return (BitmapSource)_ScannerBitmap; } set { _ScannerBitmap = value; } }
+        object _ScannerBitmap;
+        public BitmapSource FooterBitmap { get { return (BitmapSource)_FooterBitmap; } set { _FooterBitmap = value; } }
+        object _FooterBitmap;
     }
 
     public class ScannerStagingInfo
@@ -277,7 +284,8 @@ namespace NGReporter
         public string Caption { get; set; }
         public string BluetoothProfileCaption { get; set; }
         public BarcodeTypes BarcodeTypeSelection { get; set; }
-        public BitmapSource BarcodeImage { get; set; }
+        public BitmapSource BarcodeImage { get { return (BitmapSource)_BarcodeImage; } set { _BarcodeImage = value; } }
+        object _BarcodeImage;
         public void SetMilSize(int milSizeIndex) { throw new NotImplementedException(); }
         public void SetMilSize(uint milSizeIndex) { throw new NotImplementedException(); }
         public void SetSummaryInfo(SummaryReportInfo info) { throw new NotImplementedException(); }
@@ -359,8 +367,10 @@ namespace NGReporter
         public string TimeStamp { get; set; }
         public object StatData { get; set; }
         public object ExpList { get; set; }
-        public BitmapSource ScannerBitmap { get; set; }
-        public BitmapSource FooterBitmap { get; set; }
+        public BitmapSource ScannerBitmap { get { return (BitmapSource)_ScannerBitmap; } set { _ScannerBitmap = value; } }
+        object _ScannerBitmap;
+        public BitmapSource FooterBitmap { get { return (BitmapSource)_FooterBitmap; } set { _FooterBitmap = value; } }
+        object _FooterBitmap;
     }
 
     public class SummaryReport : NGReporter.Report
@@ -385,8 +395,10 @@ namespace NGReporter
         public string WindowsFileName { get; set; }
         public string PlugInName { get; set; }
         public string Notes { get; set; }
-        public BitmapSource ScannerBitmap { get; set; }
-        public BitmapSource FooterBitmap { get; set; }
+        public BitmapSource ScannerBitmap { get { return (BitmapSource)_ScannerBitmap; } set { _ScannerBitmap = value; } }
+        object _ScannerBitmap;
+        public BitmapSource FooterBitmap { get { return (BitmapSource)_FooterBitmap; } set { _FooterBitmap = value; } }
+        object _FooterBitmap;
     }
 
     public class milSizeInfo

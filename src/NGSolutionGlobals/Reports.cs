@@ -16,8 +16,10 @@ namespace NGSolutionGlobals
 {
     public class NGPrint
     {
-        public FixedDocument Document { get; set; }
-        public FixedDocumentSequence DocumentSequence { get; set; }
+        public FixedDocument Document { get { return (FixedDocument)_Document; } set { _Document = value; } }
+        object _Document;
+        public FixedDocumentSequence DocumentSequence { get { return (FixedDocumentSequence)_DocumentSequence; } set { _DocumentSequence = value; } }
+        object _DocumentSequence;
         public double LeftMargin { get; set; }
         public double RightMargin { get; set; }
         public double TopMargin { get; set; }
