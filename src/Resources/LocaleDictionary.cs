@@ -1,22 +1,27 @@
-using System.Xml;
-using System.Net;
-using System.Windows.Media.Imaging;
-using System.Windows.Documents;
-using NGSolutionGlobals;
-using NGScannerCommunication;
-using NGSMSPackage;
-using NGReporter;
-using NGWebServiceManager;
-using NGPluginManager;
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace DorriLia.Resources
 {
+    /// <summary>
+    /// The texts of the chosen language, by text id.
+    /// </summary>
     public static class LocaleDictionary
     {
-        public static void SetLocaleDictionary(Dictionary<int, string> dictionary, string languageName, string languageCode, float version) { throw new NotImplementedException(); }
-    }
+        private static Dictionary<int, string> _Dictionary = new Dictionary<int, string>();
+        private static string _LanguageName = "";
+        private static string _LanguageCode = "";
+        private static float _Version;
 
+        /// <summary>
+        /// Installs the texts of a language pack in place of the ones before.
+        /// </summary>
+        public static void SetLocaleDictionary(Dictionary<int, string> dictionary, string languageName, string languageCode, float version)
+        {
+            _Dictionary = dictionary;
+            _LanguageName = languageName;
+            _LanguageCode = languageCode;
+            _Version = version;
+        }
+    }
 }
