@@ -176,7 +176,10 @@ namespace NGSolutionGlobals
         }
         public enum ImageTypes
         {
-
+            BMP,
+            JPG,
+            PNG,
+            GIF
         }
         public enum InstallStates
         {

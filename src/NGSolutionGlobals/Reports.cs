@@ -14,23 +14,62 @@ using System.Collections.Generic;
 
 namespace NGSolutionGlobals
 {
+    /// <summary>
+    /// The model of a print dialog: the choices offered (paper, barcode sizes and types, barcodes
+    /// per page), the user's selections and margins (in inches), and the document previewed.
+    /// The documents are kept as object so that the class loads where WPF does not run.
+    /// </summary>
     public class NGPrint
     {
-        public FixedDocument Document { get { return (FixedDocument)_Document; } set { _Document = value; } }
-        object _Document;
-        public FixedDocumentSequence DocumentSequence { get { return (FixedDocumentSequence)_DocumentSequence; } set { _DocumentSequence = value; } }
-        object _DocumentSequence;
+        private object _Document;
+        private object _DocumentSequence;
+        private List<string> _PageSizeList = new List<string>();
+        private List<string> _MilSizeList = new List<string>();
+        private List<string> _BarcodeTypeList = new List<string>();
+
+        public NGPrint()
+        {
+            BarcodesPerPageList = new List<string>();
+        }
+
+        public FixedDocument Document
+        {
+            get { return (FixedDocument)_Document; }
+            set { _Document = value; }
+        }
+
+        public FixedDocumentSequence DocumentSequence
+        {
+            get { return (FixedDocumentSequence)_DocumentSequence; }
+            set { _DocumentSequence = value; }
+        }
+
         public double LeftMargin { get; set; }
         public double RightMargin { get; set; }
         public double TopMargin { get; set; }
         public double BottomMargin { get; set; }
         public bool Landscape { get; set; }
-        public List<string> PageSizeList { get; set; }
+
+        public List<string> PageSizeList
+        {
+            get { return _PageSizeList; }
+        }
+
         public byte PageSizeListIndex { get; set; }
-        public List<string> MilSizeList { get; set; }
+
+        public List<string> MilSizeList
+        {
+            get { return _MilSizeList; }
+        }
+
         public int MilSizeListIndex { get; set; }
         public string MilSizeDesc { get; set; }
-        public List<string> BarcodeTypeList { get; set; }
+
+        public List<string> BarcodeTypeList
+        {
+            get { return _BarcodeTypeList; }
+        }
+
         public byte BarcodeTypeListIndex { get; set; }
         public List<string> BarcodesPerPageList { get; set; }
         public int BarcodesPerPageListIndex { get; set; }
@@ -46,6 +85,7 @@ namespace NGSolutionGlobals
         public string PairingBarcode { get; set; }
     }
 
+    /// <summary>The data of a staging or data-view report as the dialog collects it.</summary>
     public class ReportConfigData
     {
         public IList ReportScanItem { get; set; }
