@@ -317,13 +317,19 @@ namespace NGReporter
             };
             newPage();
 
+            // The scanner's picture sits at the right of the information lines on the first page.
+            double textWidth = (_ScannerBitmap != null) ? right - left - 104 : right - left;
+            if (_ScannerBitmap != null)
+            {
+                DrawImage(page, ToImageSource(_ScannerBitmap), right - 96, y, 96, 96);
+            }
             foreach (string[] line in _InfoLines)
             {
-                y = DrawText(page, (line[0] == "") ? line[1] : line[0] + ":  " + line[1], left, y, right - left, 12, false);
-            }
-            if (_ScannerBitmap != null && _InfoLines.Count > 0)
-            {
-                DrawImage(page, ToImageSource(_ScannerBitmap), right - 96, DrawHeader(null, left, right, top), 96, 96);
+                if (y + 16 > bottom)
+                {
+                    newPage();
+                }
+                y = DrawText(page, (line[0] == "") ? line[1] : line[0] + ":  " + line[1], left, y, textWidth, 12, false);
             }
             y += 8;
 
@@ -349,7 +355,7 @@ namespace NGReporter
                 y += 8;
             }
 
-            double slot = (bottom - top - 60) / Math.Max(1, _SlotsPerPage);
+            double slot = (bottom - DrawHeader(null, left, right, top)) / Math.Max(1, _SlotsPerPage);
             for (int b = 0; b < _Barcodes.Count; b++)
             {
                 if (y + slot > bottom + 1)
@@ -364,7 +370,7 @@ namespace NGReporter
             {
                 DrawFooter(pages[p], left, right, bottom, "Page " + (p + 1) + " of " + pages.Count);
                 PageContent content = new PageContent();
-                ((System.Windows.Markup.IAddChild)content).AddChild(pages[p]);
+                content.Child = pages[p];
                 document.Pages.Add(content);
             }
             return document;
@@ -518,6 +524,7 @@ namespace NGReporter
         public void PrintReport()
         {
             PrintDialog dialog = new PrintDialog();
+            dialog.PrintTicket.PageOrientation = (PageOrientation == 1) ? System.Printing.PageOrientation.Landscape : System.Printing.PageOrientation.Portrait;
             if (dialog.ShowDialog() == true)
             {
                 dialog.PrintDocument(GenerateFixedDocumentReport().DocumentPaginator, _DocumentName);
