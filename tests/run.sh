@@ -8,4 +8,6 @@ export PUBLIC="${PUBLIC:-/tmp/dorrilia-public}" ALLUSERSPROFILE="${ALLUSERSPROFI
 mkdir -p "$PUBLIC"
 dotnet build tests/DorriLia.Tests -nologo -v q
 OUT=tests/DorriLia.Tests/bin/Debug/net48
-mono "$OUT/xunit.console.exe" "$OUT/DorriLia.Tests.dll" -noshadow "$@"
+# The driver check finds the stand-in driver files in the current folder, as the shipped settings say.
+cd "$OUT"
+mono xunit.console.exe DorriLia.Tests.dll -noshadow "$@"

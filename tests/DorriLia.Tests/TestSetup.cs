@@ -35,6 +35,19 @@ namespace DorriLia.Tests
             }
         }
 
+        /// <summary>
+        /// The settings as ApplicationManager's constructor joins them (preferences initialised),
+        /// without starting the manager.
+        /// </summary>
+        public static ApplicationResource Resources
+        {
+            get
+            {
+                CopyApplicationData();
+                return ApplicationManager.GetManager().Resources;
+            }
+        }
+
         public static ApplicationManager Manager
         {
             get
