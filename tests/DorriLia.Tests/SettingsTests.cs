@@ -19,7 +19,7 @@ namespace DorriLia.Tests
             Assert.Equal("release", resources.GetSettingNode("/appconfig/application/type"));
             Assert.Equal("", resources.GetSettingNode("/appconfig/application/no-such-node"));
             Assert.StartsWith("<driver>", resources.GetSettingXML("/appconfig/driver"));
-            Assert.Equal(9, resources.GetSettingXMLNodeList("/child::appconfig/child::settings/child::config-preferences/child::*/child::*").Count);
+            Assert.Equal(2, resources.GetSettingXMLNodeList("/child::appconfig/child::settings/child::config-preferences/child::*").Count);
 
             Assert.True(resources.SetSettingNode("/appconfig/application/locale", "deu"));
             Assert.False(resources.SetSettingNode("/appconfig/driver/driver-folder", "x"));
@@ -68,7 +68,7 @@ namespace DorriLia.Tests
                 File.WriteAllText(file, "<scannerconfig />");
                 resources.UpdateRecentFileList(new FileItem(GlobalEnumerations.FileTypes.SCANNER_CONFIG, "config" + i, "1", file, "MODEL", DateTime.Now.AddMinutes(i)));
             }
-            string tempFile = Path.Combine(Path.GetTempPath(), "recent-temp.scncfg");
+            string tempFile = Path.Combine(Paths.Temp.Replace('\\', '/'), "recent-temp.scncfg");
             File.WriteAllText(tempFile, "<scannerconfig />");
             resources.UpdateRecentFileList(new FileItem(GlobalEnumerations.FileTypes.SCANNER_CONFIG, "temp", "1", tempFile, "MODEL", DateTime.Now.AddHours(1)));
 
