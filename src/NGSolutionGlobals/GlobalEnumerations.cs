@@ -108,8 +108,8 @@ namespace NGSolutionGlobals
             SOFTWARE,
             STAGING_CONFIGFILE,
             ScannerPluginFile,
-            StatisticsScanner,
-            UNKNOWN
+            UNKNOWN,
+            StatisticsScanner = FileType_123Scan2EXP
         }
         public enum FirmwareCompareReturnCodes
         {
