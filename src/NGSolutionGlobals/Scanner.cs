@@ -90,7 +90,11 @@ namespace NGSolutionGlobals
         public int RSMVersion { get; set; }
         public string DownloadURL { get; set; }
         public long Size { get; set; }
-        public BitmapSource Picture { get; set; }
+        private object _Picture;
+        /// <summary>
+        /// Kept in an object field, so that the class loads where WPF does not.
+        /// </summary>
+        public BitmapSource Picture { get { return (BitmapSource)_Picture; } set { _Picture = value; } }
         public Dictionary<GlobalEnumerations.ScannerPluginFileTypes, string> FilePaths { get; set; }
         public GlobalEnumerations.FirmwareDownloadCapabilities FirmwareDownloadCapability { get; set; }
         public Version FirmwareDownloadDriverVersion { get; set; }
