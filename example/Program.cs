@@ -13,6 +13,20 @@ namespace DorriLia.Example
     {
         public static int Main(string[] args)
         {
+            ApplicationManager manager = Start();
+            foreach (string file in args)
+            {
+                manager.CommandLineParameterRecieved(Path.GetFullPath(file));
+            }
+            manager.CleanUp();
+            return 0;
+        }
+
+        /// <summary>
+        /// Gets the manager, attaches the handlers that print what they get, and starts it.
+        /// </summary>
+        public static ApplicationManager Start()
+        {
             CopyApplicationData();
 
             ApplicationManager manager = ApplicationManager.GetManager();
@@ -21,12 +35,7 @@ namespace DorriLia.Example
                 Console.WriteLine("FileClickedEvent: " + e.Filename + " type " + e.Type + " " + e.IOCode);
 
             manager.Init();
-            foreach (string file in args)
-            {
-                manager.CommandLineParameterRecieved(Path.GetFullPath(file));
-            }
-            manager.CleanUp();
-            return 0;
+            return manager;
         }
 
         /// <summary>

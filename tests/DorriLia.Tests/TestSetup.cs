@@ -8,8 +8,7 @@ using Xunit;
 namespace DorriLia.Tests
 {
     /// <summary>
-    /// Brings the manager up the way the example start does: the shipped application data is copied
-    /// into Paths.ApplicationData where a file is missing, then GetManager() and Init() run once.
+    /// Brings the manager up once, through the example start.
     /// </summary>
     public static class TestSetup
     {
@@ -20,21 +19,6 @@ namespace DorriLia.Tests
             get { return Path.GetDirectoryName(typeof(TestSetup).Assembly.Location); }
         }
 
-        public static void CopyApplicationData()
-        {
-            string source = Path.Combine(OutputFolder, "ApplicationData");
-            string target = Paths.ApplicationData.Replace('\\', Path.DirectorySeparatorChar);
-            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-            {
-                string destination = Path.Combine(target, file.Substring(source.Length + 1));
-                if (!File.Exists(destination))
-                {
-                    Directory.CreateDirectory(Path.GetDirectoryName(destination));
-                    File.Copy(file, destination);
-                }
-            }
-        }
-
         /// <summary>
         /// The settings as ApplicationManager's constructor joins them (preferences initialised),
         /// without starting the manager.
@@ -43,10 +27,13 @@ namespace DorriLia.Tests
         {
             get
             {
-                CopyApplicationData();
+                DorriLia.Example.Program.CopyApplicationData();
                 return ApplicationManager.GetManager().Resources;
             }
         }
+
+        /// <summary>True when the manager raised ForceExitEvent.</summary>
+        public static bool ForcedExit { get; private set; }
 
         public static ApplicationManager Manager
         {
@@ -54,9 +41,9 @@ namespace DorriLia.Tests
             {
                 if (_Manager == null)
                 {
-                    CopyApplicationData();
-                    _Manager = ApplicationManager.GetManager();
-                    _Manager.Init();
+                    DorriLia.Example.Program.CopyApplicationData();
+                    ApplicationManager.GetManager().ForceExitEvent += (sender, e) => ForcedExit = true;
+                    _Manager = DorriLia.Example.Program.Start();
                 }
                 return _Manager;
             }
