@@ -183,5 +183,11 @@ namespace NGSolutionGlobals
     /// </summary>
     public interface IScannerDataProvider
     {
+        /// <summary>The plug-in version for a scanner's model and firmware.</summary>
+        ScannerPlugInVersion GetScannerPluginVersion(string Model, string Firmware, string CombinedFirmware);
+        /// <summary>The plug-in version for a scanner paired with a secondary device.</summary>
+        ScannerPlugInVersion GetCombinedScannerPluginVersion(string Model, string Firmware, string CombinedFirmware, string SecondaryModel, string SecondaryFirmware, int BluetoothState);
+        /// <summary>The local plug-in for a model, holding all its versions.</summary>
+        ScannerPlugIn GetPlugin(string ScannerModel);
     }
 }
