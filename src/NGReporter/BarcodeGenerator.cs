@@ -15,10 +15,6 @@ namespace NGReporter
     /// </summary>
     public class BarcodeGenerator
     {
-        public BarcodeGenerator()
-        {
-        }
-
         /// <summary>The modules of the data, without quiet zone (a linear barcode is one row high).</summary>
         public BitMatrix Encode(string data, BarcodeFormat format)
         {

@@ -100,6 +100,7 @@ namespace NGReporter
             return list;
         }
 
+        /// <summary>The barcode sizes offered, keyed "0", "1", ...; values are milSizeInfo.</summary>
         public Dictionary<string, object> GetBarcodeFormats()
         {
             return MilSizeFormats();
@@ -122,6 +123,7 @@ namespace NGReporter
             maxBarcodes = Math.Max(0, Math.Min(maxBarcodes, fits));
         }
 
+        /// <summary>Selects the barcode size by its index in GetBarcodeFormats().</summary>
         public void SetMilSize(int milSizeIndex)
         {
             _MilSizeIndex = milSizeIndex;
@@ -171,6 +173,7 @@ namespace NGReporter
             }
         }
 
+        /// <summary>The summary block printed at the top of the report.</summary>
         public void SetSummaryInfo(SummaryReportInfo info)
         {
             _Summary = info;

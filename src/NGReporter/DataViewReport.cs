@@ -22,21 +22,25 @@ namespace NGReporter
         public bool DisplaySpecialChars { get; set; }
         public bool CSVTitleRowVisable { get; set; }
 
+        /// <summary>Loads the report's titles.</summary>
         public void InitDataViewReport()
         {
             InitReport("data-view-report");
         }
 
+        /// <summary>The report's data, to be filled by the caller.</summary>
         public DataViewReportInfo GetDataReportViewInfo()
         {
             return _Info;
         }
 
+        /// <summary>The data the report prints.</summary>
         public void SetDataViewReportInfo(DataViewReportInfo info)
         {
             _Info = info;
         }
 
+        /// <summary>The summary block printed at the top of the report.</summary>
         public void SetSummaryInfo(SummaryReportInfo info)
         {
             _Summary = info;
@@ -122,10 +126,6 @@ namespace NGReporter
     /// <summary>One scanned item of the data view; ImageData is an image (BitmapSource or stream) or null.</summary>
     public class DataViewInfo
     {
-        public DataViewInfo()
-        {
-        }
-
         public string ItemTime { get; set; }
         public string ItemType { get; set; }
         public string ItemTypeDesc { get; set; }

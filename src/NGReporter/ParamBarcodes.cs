@@ -54,6 +54,7 @@ namespace NGReporter
             }
         }
 
+        /// <summary>Removes the settings added.</summary>
         public static void Clear()
         {
             _Settings.Clear();

@@ -96,6 +96,7 @@ namespace NGReporter
             return _Resource;
         }
 
+        /// <summary>Replaces the header and footer resources (null gives empty ones).</summary>
         public void SetResourceInfo(ResourceInfo info)
         {
             _Resource = (info == null) ? new ResourceInfo() : info;

@@ -72,37 +72,44 @@ namespace NGReporter
             return (node == null) ? "" : node.InnerText;
         }
 
+        /// <summary>The barcode sizes offered, keyed "0", "1", ...; values are milSizeInfo.</summary>
         public Dictionary<string, object> GetBarcodeFormats()
         {
             return MilSizeFormats();
         }
 
+        /// <summary>Selects the barcode size by its index in GetBarcodeFormats().</summary>
         public void SetMilSize(int milSizeIndex)
         {
             _MilSizeIndex = milSizeIndex;
         }
 
+        /// <summary>Selects the barcode size by its index in GetBarcodeFormats().</summary>
         public void SetMilSize(uint milSizeIndex)
         {
             _MilSizeIndex = milSizeIndex;
         }
 
+        /// <summary>The summary block printed at the top of the report.</summary>
         public void SetSummaryInfo(SummaryReportInfo info)
         {
             _Summary = info;
         }
 
         #region Fixed reports
+        /// <summary>The fixed report with the set-defaults barcodes.</summary>
         public FixedDocumentSequence LoadSetDefaultsBarcodesReport()
         {
             return LoadFixedReportReport(GlobalEnumerations.ReportTypes.RESTORE_DEFAULTS_BARCODE);
         }
 
+        /// <summary>The fixed report with the SMS package loading instructions.</summary>
         public FixedDocumentSequence LoadSMSLoadingInstructionsReport()
         {
             return LoadFixedReportReport(GlobalEnumerations.ReportTypes.SMS_LOADING_INSTRUCTIONS);
         }
 
+        /// <summary>The fixed report with sample barcodes of several symbologies.</summary>
         public FixedDocumentSequence LoadSampleBarcodesReport()
         {
             return LoadFixedReportReport(GlobalEnumerations.ReportTypes.ENTER_SERVICE_MODE_CODE);

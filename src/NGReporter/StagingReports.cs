@@ -16,26 +16,31 @@ namespace NGReporter
 
         public bool CSVTitleRowVisable { get; set; }
 
+        /// <summary>Loads the report's titles.</summary>
         public void InitStagingReport()
         {
             InitReport("staging-report");
         }
 
+        /// <summary>The report's data, to be filled by the caller.</summary>
         public StagingReportInfo GetStagingReportInfo()
         {
             return _Info;
         }
 
+        /// <summary>The data the report prints.</summary>
         public void SetStagingReportInfo(StagingReportInfo info)
         {
             _Info = info;
         }
 
+        /// <summary>The summary block printed at the top of the report.</summary>
         public void SetSummaryInfo(SummaryReportInfo info)
         {
             _Summary = info;
         }
 
+        /// <summary>Replaces the header and footer resources.</summary>
         public void setResourceInfo(ResourceInfo info)
         {
             SetResourceInfo(info);
@@ -67,26 +72,31 @@ namespace NGReporter
 
         public bool CSVTitleRowVisable { get; set; }
 
+        /// <summary>Loads the report's titles.</summary>
         public void InitScannerListReport()
         {
             InitReport("staging-scanner-list-report");
         }
 
+        /// <summary>The report's data, to be filled by the caller.</summary>
         public StagingReportInfo GetStagingReportInfo()
         {
             return _Info;
         }
 
+        /// <summary>The data the report prints.</summary>
         public void SetStagingReportInfo(StagingReportInfo info)
         {
             _Info = info;
         }
 
+        /// <summary>The summary block printed at the top of the report.</summary>
         public void SetSummaryInfo(SummaryReportInfo info)
         {
             _Summary = info;
         }
 
+        /// <summary>Writes the rows as CSV, with the title row when CSVTitleRowVisable.</summary>
         public void SaveCSVReport(string fileName)
         {
             WriteCsv(fileName, CSVTitleRowVisable);
@@ -123,21 +133,25 @@ namespace NGReporter
         public bool IsOnlineList { get; set; }
         public bool CSVTitleRowVisable { get; set; }
 
+        /// <summary>Loads the report's titles.</summary>
         public void InitScannerListReport()
         {
             InitReport(IsOnlineList ? "online-scanner-list-report" : "offline-scanner-list-report");
         }
 
+        /// <summary>The report's data, to be filled by the caller.</summary>
         public StagingReportInfo GetStagingReportInfo()
         {
             return _Info;
         }
 
+        /// <summary>The data the report prints.</summary>
         public void SetStagingReportInfo(StagingReportInfo info)
         {
             _Info = info;
         }
 
+        /// <summary>The summary block printed at the top of the report.</summary>
         public void SetSummaryInfo(SummaryReportInfo info)
         {
             _Summary = info;
@@ -191,10 +205,6 @@ namespace NGReporter
     /// <summary>One scanner of a staging report.</summary>
     public class ScannerStagingInfo
     {
-        public ScannerStagingInfo()
-        {
-        }
-
         public string scannerFamily { get; set; }
         public string HostName { get; set; }
         public string serialNumber { get; set; }

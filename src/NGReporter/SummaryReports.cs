@@ -13,23 +13,22 @@ namespace NGReporter
         private SummaryReportInfo _Info;
         private Scanner _Scanner;
 
-        public SummaryReport()
-        {
-        }
-
         /// <summary>True to list only the parameters whose value is not the default.</summary>
         public bool OnlyChangedParams { get; set; }
 
+        /// <summary>Loads the report's titles.</summary>
         public void InitSummaryReport()
         {
             InitReport("summary-report");
         }
 
+        /// <summary>The scanner whose parameters the report lists.</summary>
         public void SetParamInfo(Scanner scanner)
         {
             _Scanner = scanner;
         }
 
+        /// <summary>The summary block printed at the top of the report.</summary>
         public void SetSummaryInfo(SummaryReportInfo info)
         {
             _Info = info;
@@ -48,20 +47,19 @@ namespace NGReporter
         private SMSReportInfo _Info;
         private Scanner _Scanner;
 
-        public SMSReport()
-        {
-        }
-
+        /// <summary>Loads the report's titles.</summary>
         public void InitSMSReport()
         {
             InitReport("sms-report");
         }
 
+        /// <summary>The scanner whose parameters the report lists.</summary>
         public void SetParamInfo(Scanner scanner)
         {
             _Scanner = scanner;
         }
 
+        /// <summary>The summary block printed at the top of the report.</summary>
         public void SetSummaryInfo(SMSReportInfo info)
         {
             _Info = info;
@@ -80,15 +78,13 @@ namespace NGReporter
         private DLParsingReportInfo _Info;
         private List<string[]> _Rules = new List<string[]>();
 
-        public DLParsingReport()
-        {
-        }
-
+        /// <summary>Loads the report's titles.</summary>
         public void InitDLParsingReport()
         {
             InitReport("dl-parsing-report");
         }
 
+        /// <summary>The summary block and parsing choices the report prints.</summary>
         public void SetDLParsingInfo(DLParsingReportInfo info)
         {
             _Info = info;
@@ -134,20 +130,19 @@ namespace NGReporter
         private BiOpticReportInfo _Info;
         private Scanner _Scanner;
 
-        public BiOpticReport()
-        {
-        }
-
+        /// <summary>Loads the report's titles.</summary>
         public void InitBiOpticReport()
         {
             InitReport("bioptic-report");
         }
 
+        /// <summary>The summary block the report prints.</summary>
         public void SetBiOpticReportInfo(BiOpticReportInfo info)
         {
             _Info = info;
         }
 
+        /// <summary>The scanner whose parameters the report lists.</summary>
         public void SetParamInfo(Scanner scanner)
         {
             _Scanner = scanner;
@@ -166,20 +161,19 @@ namespace NGReporter
         private StatisticsReportInfo _Info;
         private StatScanner _Scanner;
 
-        public StatisticsReport()
-        {
-        }
-
+        /// <summary>Loads the report's titles.</summary>
         public void InitStatisticsReport()
         {
             InitReport("statistics-report");
         }
 
+        /// <summary>The scanner details the report prints.</summary>
         public void SetStatisticsInfo(StatisticsReportInfo info)
         {
             _Info = info;
         }
 
+        /// <summary>The scanner whose statistics the report lists.</summary>
         public void SetParamInfo(StatScanner scanner)
         {
             _Scanner = scanner;
@@ -233,10 +227,6 @@ namespace NGReporter
     {
         private object _ScannerBitmap;
         private object _FooterBitmap;
-
-        public SummaryReportInfo()
-        {
-        }
 
         public string ScannerName { get; set; }
         public string SerialNumber { get; set; }
@@ -297,10 +287,6 @@ namespace NGReporter
     {
         private object _ScannerBitmap;
         private object _FooterBitmap;
-
-        public StatisticsReportInfo()
-        {
-        }
 
         public string ScannerName { get; set; }
         public string SerialNumber { get; set; }
