@@ -12,16 +12,6 @@ namespace DorriLia.Tests
 {
     public class ADFTests
     {
-        // TEMP until Init runs on main
-        static ApplicationManager Start()
-        {
-            TestSetup.CopyApplicationData();
-            ADFRuleMachine.Instance.ADFLibraryPath = Paths.ApplicationData + "\\ADF Library\\ADF_RULE_LIBRARY.ADFLIB";
-            ADFRuleMachine.Instance.ADFCodecDefPath = Paths.ApplicationData + "\\Specifications\\ADF\\ADF_CODEC_DEF_1_0.xml";
-            NGDLParsingCodec.DLParsingCodec.Init(Paths.ApplicationData + "\\Specifications\\DLP\\DLP_CODEC_DEF_1_0.xml");
-            return ApplicationManager.GetManager();
-        }
-
         static ADFRule NewRule(ApplicationManager manager, string name, params int[] actionValues)
         {
             ADFRule rule = manager.GetNewRule();
@@ -42,7 +32,7 @@ namespace DorriLia.Tests
         [Fact]
         public void RuleLibrarySavesExportsAndImportsRules()
         {
-            ApplicationManager manager = Start();
+            ApplicationManager manager = TestSetup.Manager;
             string name = "Rule " + Guid.NewGuid().ToString("N");
             ADFRule rule = NewRule(manager, name, 0x25, 0x21);
             ADFGlobalData globalData = ADFRuleMachine.Instance.InitialiseADF("1.1");
