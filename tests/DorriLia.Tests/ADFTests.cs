@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using DorriLia;
 using NGADFMachine;
+using NGDLParsingCodec;
 using NGSolutionGlobals;
 using Xunit;
 
@@ -83,6 +84,87 @@ namespace DorriLia.Tests
             {
                 ADFRuleMachine.Instance.ADFLibraryPath = libraryPath;
             }
+        }
+
+        [Fact]
+        public void RuleBuffersFollowTheDefinitionAndTheScannerSizes()
+        {
+            TestSetup.Manager.GetNewRule();
+            ADFRuleMachine machine = ADFRuleMachine.Instance;
+            ADFGlobalData globalData = machine.InitialiseADF("1.0", new List<string>(), 4, 2, 11);
+            Dictionary<int, ADFRuleSet> ruleSets = machine.GetADFRuleSets(globalData.AppendAnEnterADFBuffer, ref globalData);
+            Assert.Equal(5, ruleSets.Count);
+            ADFRule enter = ruleSets[0].Rules.Single();
+            Assert.Equal("33,71", Actions(enter));
+            Assert.Equal(7013, enter.ADFActions[1].KeyCodeList[13].KeyCodeASCII);
+            Assert.Equal(globalData.AppendAnEnterADFBuffer, machine.GetADFBuffer(ruleSets, GlobalEnumerations.ADFBufferType.NGenADFBondBuffer));
+
+            Assert.Throws<FormatException>(() => machine.GetADFRuleSets("0x01 0x00 0x00 0x02 0x47 0x0A 0x00 ", ref globalData));
+            Assert.Throws<FormatException>(() => machine.GetADFRuleSets("0x01 0x00 0x00 0x01 0x26 0x05 0x00 ", ref globalData));
+            Assert.Throws<FormatException>(() => machine.GetADFRuleSets("0x01 0x09 0x00 0x01 0x21 0x00 ", ref globalData));
+            Assert.Throws<FormatException>(() => machine.GetADFRuleSets("0x01 0x00 0x00 0x03 0x21 ", ref globalData));
+
+            ruleSets = machine.GetADFRuleSets("0x01 0x02 0x01 0x10 0x01 0x25 0x01 0x03 0x00 0x00 0x01 0x04 0x00 0x01 0x21 0x00 ", ref globalData);
+            ADFRule empty = ruleSets[3].Rules.Single();
+            Assert.False(empty.IsValid);
+            Assert.Throws<InvalidOperationException>(() => machine.GetADFBuffer(ruleSets, GlobalEnumerations.ADFBufferType.NGenADFBondBuffer));
+            ADFParaCat category = new ADFParaCat(globalData) { RuleSets = ruleSets };
+            category.MemoryRefresh();
+            Assert.True(ruleSets[2].Rules[0].IsValid);
+            Assert.False(ruleSets[4].Rules[0].IsValid);
+            Assert.Equal("0x01 0x02 0x01 0x10 0x01 0x25 0x00 ", machine.GetADFBuffer(ruleSets, GlobalEnumerations.ADFBufferType.NGenADFBondBuffer));
+            Assert.Equal(3, machine.GetADFRuleSets(machine.GetADFBuffer(ruleSets, GlobalEnumerations.ADFBufferType.ExpandedRulesWithAttributes), ref globalData).Values.Sum(set => set.Rules.Count));
+
+            ruleSets[2].Rules[0].ADFActions.Add(globalData.ActionLibrary.GetActionByADFValue(0x22));
+            ruleSets[2].Rules[0].ADFActions.Add(globalData.ActionLibrary.GetActionByADFValue(0x21));
+            Assert.True(ruleSets[2].Rules[0].IsValid);
+            ruleSets[2].Rules[0].ADFActions.Add(globalData.ActionLibrary.GetActionByADFValue(0x21));
+            Assert.False(ruleSets[2].Rules[0].IsValid);
+        }
+
+        [Fact]
+        public void ResetToDefaultsPutsTheDLParsingCategoryBackToItsDefaults()
+        {
+            ApplicationManager manager = TestSetup.Manager;
+            DLParsingParaCat category = new DLParsingParaCat(new Parameter(), DLParsingCodec.GetDLParsingGlobalData("1.8"), 100);
+            DLParsingCodec.SetDefault(category, "0xD0 0x02 0x01 0x02 0x02 0x03 0x00");
+            Assert.True(category.IsSupported);
+            Assert.True(category.IsDefault);
+            Assert.Equal("YYYY/MM/DD", category.DataFormatDisplay);
+            Assert.Equal("M/F", category.GenderOption.Name);
+
+            DLParsingCodec.DLPBufferToDLPDom(ref category, "0xD1 0x01 0x01 0x01 0x05 0x01 0x00 0x00 ");
+            Assert.False(category.IsDefault);
+            Assert.Equal(2, category.Rules.Count);
+            Assert.Equal("MM/DD/YYYY", category.DataFormatDisplay);
+            Assert.Equal("1/2", category.GenderOption.Name);
+
+            manager.ResetToDefaults(category);
+            Assert.True(category.IsDefault);
+            Assert.Single(category.Rules);
+            Assert.Equal("YYYY/MM/DD", category.DataFormatDisplay);
+            Assert.Equal("M/F", category.GenderOption.Name);
+            string buffer;
+            DLParsingCodec.DLPDomToDLPBuffer(category, out buffer);
+            Assert.Equal("0xD0 0x02 0xD1 0x00 0x01 0x02 0x02 0x03 0x00 ", buffer);
+        }
+
+        [Fact]
+        public void DLParsingBuffersThatBreakTheDefinitionOrTheSizeAreRefused()
+        {
+            DLParsingParaCat category = new DLParsingParaCat(new Parameter(), DLParsingCodec.GetDLParsingGlobalData("1.0"), 6);
+            DLParsingCodec.SetDefault(category, "0x01 0x02 0x02 0x03 0x00");
+            Assert.Throws<FormatException>(() => DLParsingCodec.DLPBufferToDLPDom(ref category, "0xD0 0x01 0x00"));
+            Assert.Throws<FormatException>(() => DLParsingCodec.DLPBufferToDLPDom(ref category, "0x01 0x01 0x33 0x00"));
+            Assert.Throws<FormatException>(() => DLParsingCodec.DLPBufferToDLPDom(ref category, "0x01 0x03 0x02 0x03"));
+            Assert.True(category.IsDefault);
+            Assert.Throws<ArgumentException>(() => DLParsingCodec.GetDLParsingGlobalData("9.9"));
+
+            DLParsingCodec.DLPBufferToDLPDom(ref category, "0x01 0x02 0x02 0x03 0x01 0x01 0x05 0x00");
+            string buffer;
+            DLParsingCodec.DLPDomToDLPBuffer(category, out buffer);
+            Assert.Equal("", buffer);
+            Assert.False(new DLParsingParaCat(null, null, 100).IsSupported);
         }
     }
 }
