@@ -38,10 +38,10 @@ namespace NGSolutionGlobals
             NoneButPrefixSuffix,
             Off,
             PrefixSuffix,
-            RULES,
-            Rule,
-            SuffixEnter,
-            SuffixTab
+            RULES = Advanced,
+            Rule = Advanced,
+            SuffixEnter = AppendAnEnter,
+            SuffixTab = AppendTab
         }
         public enum CheckForUpdatesReturnCodes
         {
