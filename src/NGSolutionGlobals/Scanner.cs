@@ -1,23 +1,51 @@
-using System.Xml;
-using System.Net;
-using System.Windows.Media.Imaging;
-using System.Windows.Documents;
-using NGSolutionGlobals;
-using NGScannerCommunication;
-using NGSMSPackage;
-using NGReporter;
-using NGWebServiceManager;
-using NGPluginManager;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Media.Imaging;
+using System.Xml;
 
 namespace NGSolutionGlobals
 {
+    /// <summary>
+    /// A scanner configuration: the parameter tree of its plug-in with the current values, the
+    /// same parameters flat (by id) and by top-level group, the configuration options and the
+    /// file data of the configuration.
+    /// </summary>
     public class Scanner
     {
-        public Scanner() { }
-        public Scanner(string a, string b, string c) { }
+        private Dictionary<int, string> _ConfiguredCables = new Dictionary<int, string>() { { 1, "" }, { 2, "" } };
+        private Dictionary<string, Parameter> _RawParameterDictionary = new Dictionary<string, Parameter>();
+        private Dictionary<string, RawParameterGroup> _RawParameterGroups = new Dictionary<string, RawParameterGroup>();
+        private List<ParameterItem> _ScannerParameters = new List<ParameterItem>();
+        private Dictionary<string, Parameter> _ConfigOptionsDictionary = new Dictionary<string, Parameter>();
+        private Dictionary<GlobalEnumerations.NGScannerCapabilities, Capability> _Capabilities = new Dictionary<GlobalEnumerations.NGScannerCapabilities, Capability>();
+        private List<ProgrammingBarcodeType> _SupportedProgrammingBarcodeTypes = new List<ProgrammingBarcodeType>();
+
+        public Scanner()
+            : this("", "", "")
+        {
+        }
+
+        /// <summary>
+        /// A scanner of the given family, with the given configuration name and file name.
+        /// </summary>
+        public Scanner(string family, string configName, string configFileName)
+        {
+            Family = family;
+            ConfigName = configName;
+            ConfigFileName = configFileName;
+            ConfigFileVersion = "";
+            Notes = "";
+            RSMBatchSize = "";
+            RebootDefaultCable = "";
+            State = GlobalEnumerations.ScannerObjectStates.Valid;
+            PluginState = GlobalEnumerations.PluginStates.Unknown;
+            Plugin = new ScannerPlugInVersion();
+            ConfigOptions = new List<ParameterItem>();
+        }
+
         public GlobalEnumerations.ScannerObjectStates State { get; set; }
         public GlobalEnumerations.PluginStates PluginState { get; set; }
         public ScannerPlugInVersion Plugin { get; set; }
@@ -30,57 +58,288 @@ namespace NGSolutionGlobals
         public string RSMBatchSize { get; set; }
         public string RebootDefaultCable { get; set; }
         public bool IsCableSettingChanged { get; set; }
-        public Dictionary<int, string> ConfiguredCables { get; set; }
-        public Dictionary<string, Parameter> RawParameterDictionary { get; set; }
-        public Dictionary<string, RawParameterGroup> RawParameterGroups { get; set; }
-        public List<ParameterItem> ScannerParameters { get; set; }
+
+        /// <summary>
+        /// The names of the configured cables in slots 1 and 2; "" is an empty slot.
+        /// </summary>
+        public Dictionary<int, string> ConfiguredCables
+        {
+            get { return _ConfiguredCables; }
+        }
+
+        /// <summary>
+        /// Every parameter of the plug-in, by id.
+        /// </summary>
+        public Dictionary<string, Parameter> RawParameterDictionary
+        {
+            get { return _RawParameterDictionary; }
+        }
+
+        /// <summary>
+        /// The parameters under each top-level group of the tree, by the group's name.
+        /// </summary>
+        public Dictionary<string, RawParameterGroup> RawParameterGroups
+        {
+            get { return _RawParameterGroups; }
+        }
+
+        /// <summary>
+        /// The parameter tree of the plug-in.
+        /// </summary>
+        public List<ParameterItem> ScannerParameters
+        {
+            get { return _ScannerParameters; }
+        }
+
         public List<ParameterItem> ConfigOptions { get; set; }
-        public Dictionary<string, Parameter> ConfigOptionsDictionary { get; set; }
-        public Dictionary<GlobalEnumerations.NGScannerCapabilities, Capability> Capabilities { get; set; }
-        public List<ProgrammingBarcodeType> SupportedProgrammingBarcodeTypes { get; set; }
-        public ADFParaCat ADFParameterCat { get; set; }
-        public DLParsingParaCat DLParsingParameterCat { get; set; }
-        public void AddADFRules(ADFParaCat adf) { throw new NotImplementedException(); }
-        public void AddDLParsingRules(DLParsingParaCat dlp) { throw new NotImplementedException(); }
-        public ParameterGroup SearchScannerParaGroup(List<ParameterItem> items, string groupName) { throw new NotImplementedException(); }
-        public ParameterGroup SearchScannerParaGroup(ParameterGroup group, string groupName) { throw new NotImplementedException(); }
+
+        public Dictionary<string, Parameter> ConfigOptionsDictionary
+        {
+            get { return _ConfigOptionsDictionary; }
+        }
+
+        public Dictionary<GlobalEnumerations.NGScannerCapabilities, Capability> Capabilities
+        {
+            get { return _Capabilities; }
+        }
+
+        public List<ProgrammingBarcodeType> SupportedProgrammingBarcodeTypes
+        {
+            get { return _SupportedProgrammingBarcodeTypes; }
+        }
+
+        public ADFParaCat ADFParameterCat { get; private set; }
+        public DLParsingParaCat DLParsingParameterCat { get; private set; }
+
+        /// <summary>
+        /// Sets the ADF rules of the configuration.
+        /// </summary>
+        public void AddADFRules(ADFParaCat adf)
+        {
+            ADFParameterCat = adf;
+        }
+
+        /// <summary>
+        /// Sets the driver's-licence parsing rules of the configuration.
+        /// </summary>
+        public void AddDLParsingRules(DLParsingParaCat dlp)
+        {
+            DLParsingParameterCat = dlp;
+        }
+
+        /// <summary>
+        /// The first group named groupName in the tree (depth first), or null.
+        /// </summary>
+        public ParameterGroup SearchScannerParaGroup(List<ParameterItem> items, string groupName)
+        {
+            foreach (ParameterItem item in items)
+            {
+                ParameterGroup group = item.Item as ParameterGroup;
+                if (group == null)
+                {
+                    continue;
+                }
+                if (group.Name == groupName)
+                {
+                    return group;
+                }
+                ParameterGroup found = SearchScannerParaGroup(group.Items, groupName);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The first group named groupName below group (depth first), or null.
+        /// </summary>
+        public ParameterGroup SearchScannerParaGroup(ParameterGroup group, string groupName)
+        {
+            return SearchScannerParaGroup(group.Items, groupName);
+        }
     }
 
-    public class ScannerFamily : System.IComparable
+    /// <summary>
+    /// The plug-ins of one scanner family. Families are equal by name and sort by name.
+    /// </summary>
+    public class ScannerFamily : IComparable
     {
-        public ScannerFamily(string name) { }
-        public string Name { get; set; }
-        public List<ScannerPlugIn> ScannerPlugInList { get; set; }
-        public int CompareTo(object obj) { throw new NotImplementedException(); }
+        private List<ScannerPlugIn> _ScannerPlugInList = new List<ScannerPlugIn>();
+
+        public ScannerFamily(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; private set; }
+
+        public List<ScannerPlugIn> ScannerPlugInList
+        {
+            get { return _ScannerPlugInList; }
+        }
+
+        public int CompareTo(object obj)
+        {
+            return string.CompareOrdinal(Name, ((ScannerFamily)obj).Name);
+        }
+
+        public override bool Equals(object obj)
+        {
+            ScannerFamily other = obj as ScannerFamily;
+            return other != null && other.Name == Name;
+        }
+
+        public override int GetHashCode()
+        {
+            return (Name ?? "").GetHashCode();
+        }
     }
 
+    /// <summary>
+    /// A scanner plug-in (family and name) with its versions, keyed and ordered by the versions'
+    /// full names, so the last one is the newest revision. Plug-ins are equal by family and name.
+    /// </summary>
     public class ScannerPlugIn
     {
-        public ScannerPlugIn(string family, string name) { }
-        public string FullName { get; set; }
+        private string _Family;
+        private string _Name;
+        private SortedDictionary<string, ScannerPlugInVersion> _ScannerPlugInVersionList = new SortedDictionary<string, ScannerPlugInVersion>(StringComparer.Ordinal);
+
+        public ScannerPlugIn(string family, string name)
+        {
+            _Family = family;
+            _Name = name;
+            FullName = family + "-" + name;
+            Models = new List<string>();
+        }
+
+        public string FullName { get; private set; }
+
+        /// <summary>
+        /// The models of all its versions.
+        /// </summary>
         public List<string> Models { get; set; }
-        public ScannerPlugInVersion LatestPlugIn { get; set; }
+
+        /// <summary>
+        /// The newest version; a version that is not available when there is none.
+        /// </summary>
+        public ScannerPlugInVersion LatestPlugIn
+        {
+            get
+            {
+                if (_ScannerPlugInVersionList.Count == 0)
+                {
+                    return new ScannerPlugInVersion() { Family = _Family, Name = _Name, IsAvailable = false };
+                }
+                return _ScannerPlugInVersionList.Values.Last();
+            }
+        }
+
         public ScannerPlugInVersion CompatiblePluginVersion { get; set; }
         public GlobalEnumerations.CompatiblePluginVersionStates CompatiblePluginVersionState { get; set; }
         public GlobalEnumerations.ScannerPluginStatuses Status { get; set; }
-        public Dictionary<string, ScannerPlugInVersion> ScannerPlugInVersionList { get; set; }
-        public void AddPluginVersion(ScannerPlugInVersion version) { throw new NotImplementedException(); }
+
+        public SortedDictionary<string, ScannerPlugInVersion> ScannerPlugInVersionList
+        {
+            get { return _ScannerPlugInVersionList; }
+        }
+
+        /// <summary>
+        /// Adds a version and its models. A version whose full name is already listed is left
+        /// out, so the list is not changed while callers go through it.
+        /// </summary>
+        public void AddPluginVersion(ScannerPlugInVersion version)
+        {
+            if (_ScannerPlugInVersionList.ContainsKey(version.FullNameEx))
+            {
+                return;
+            }
+            _ScannerPlugInVersionList.Add(version.FullNameEx, version);
+            foreach (string model in version.Models)
+            {
+                if (!Models.Contains(model))
+                {
+                    Models.Add(model);
+                }
+            }
+        }
+
+        public override bool Equals(object obj)
+        {
+            ScannerPlugIn other = obj as ScannerPlugIn;
+            return other != null && other._Family == _Family && other._Name == _Name;
+        }
+
+        public override int GetHashCode()
+        {
+            return FullName.GetHashCode();
+        }
     }
 
+    /// <summary>
+    /// One version (revision and build) of a scanner plug-in: its names, firmware, models, the
+    /// files it holds, and its capabilities once FillCapabilities has read them.
+    /// </summary>
     public class ScannerPlugInVersion
     {
-        public ScannerPlugInVersion() { }
+        private Dictionary<GlobalEnumerations.ScannerPluginFileTypes, string> _FilePaths = new Dictionary<GlobalEnumerations.ScannerPluginFileTypes, string>();
+        private Dictionary<GlobalEnumerations.NGScannerCapabilities, Capability> _Capabilities = new Dictionary<GlobalEnumerations.NGScannerCapabilities, Capability>();
+
+        public ScannerPlugInVersion()
+        {
+            Name = "";
+            Family = "";
+            Revision = "";
+            Firmware = "";
+            CombinedFirmware = "";
+            FirmwareDisplayName = "";
+            FirmwareComponents = new Dictionary<string, string>();
+            Models = new List<string>();
+            FirmwareDownloadDriverVersion = new Version(0, 0);
+        }
+
         public bool IsAvailable { get; set; }
         public bool IsConnected { get; set; }
         public bool IsLatest { get; set; }
         public string Name { get; set; }
         public string Family { get; set; }
-        public string PluginName { get; set; }
-        public string PluginNameEx { get; set; }
-        public string FullName { get; set; }
-        public string FullNameEx { get; set; }
         public string Revision { get; set; }
         public int Build { get; set; }
+
+        /// <summary>
+        /// "family-name", the plug-in this version belongs to.
+        /// </summary>
+        public string PluginName
+        {
+            get { return Family + "-" + Name; }
+        }
+
+        /// <summary>
+        /// "family-name-revision"; the last character is the minor part of the revision.
+        /// </summary>
+        public string PluginNameEx
+        {
+            get { return FullNameEx; }
+        }
+
+        /// <summary>
+        /// "family-name revision", the name shown to the user.
+        /// </summary>
+        public string FullName
+        {
+            get { return PluginName + " " + Revision; }
+        }
+
+        /// <summary>
+        /// "family-name-revision", the name configurations store (revision of 5 characters).
+        /// </summary>
+        public string FullNameEx
+        {
+            get { return Family + "-" + Name + "-" + Revision; }
+        }
+
         public string Firmware { get; set; }
         public string CombinedFirmware { get; set; }
         public string FirmwareDisplayName { get; set; }
@@ -90,21 +349,90 @@ namespace NGSolutionGlobals
         public int RSMVersion { get; set; }
         public string DownloadURL { get; set; }
         public long Size { get; set; }
-        public BitmapSource Picture { get; set; }
-        public Dictionary<GlobalEnumerations.ScannerPluginFileTypes, string> FilePaths { get; set; }
+
+        /// <summary>
+        /// The scanner picture of the plug-in (its config XML's picture node, base64), or null.
+        /// </summary>
+        public BitmapSource Picture
+        {
+            get
+            {
+                string file;
+                if (!_FilePaths.TryGetValue(GlobalEnumerations.ScannerPluginFileTypes.CONFIGXML, out file))
+                {
+                    return null;
+                }
+                XmlDocument doc = new XmlDocument();
+                doc.Load(file);
+                XmlNode picture = doc.SelectSingleNode("/plug-in/picture");
+                if (picture == null)
+                {
+                    return null;
+                }
+                BitmapImage image = new BitmapImage();
+                image.BeginInit();
+                image.CacheOption = BitmapCacheOption.OnLoad;
+                image.StreamSource = new MemoryStream(Convert.FromBase64String(picture.InnerText));
+                image.EndInit();
+                image.Freeze();
+                return image;
+            }
+        }
+
+        /// <summary>
+        /// The files of the plug-in in the repository, by type.
+        /// </summary>
+        public Dictionary<GlobalEnumerations.ScannerPluginFileTypes, string> FilePaths
+        {
+            get { return _FilePaths; }
+        }
+
         public GlobalEnumerations.FirmwareDownloadCapabilities FirmwareDownloadCapability { get; set; }
         public Version FirmwareDownloadDriverVersion { get; set; }
         public GlobalEnumerations.CompatiblePluginVersionStates CompatiblePluginState { get; set; }
-        public Dictionary<GlobalEnumerations.NGScannerCapabilities, Capability> Capabilities { get; set; }
-        public static bool operator >=(ScannerPlugInVersion a, ScannerPlugInVersion b) { throw new NotImplementedException(); }
-        public static bool operator <=(ScannerPlugInVersion a, ScannerPlugInVersion b) { throw new NotImplementedException(); }
+
+        public Dictionary<GlobalEnumerations.NGScannerCapabilities, Capability> Capabilities
+        {
+            get { return _Capabilities; }
+        }
+
+        /// <summary>
+        /// True when a is the same or a later version than b: a later revision, or the same
+        /// revision with the same or a higher build.
+        /// </summary>
+        public static bool operator >=(ScannerPlugInVersion a, ScannerPlugInVersion b)
+        {
+            int revision = string.CompareOrdinal(a.Revision, b.Revision);
+            return revision > 0 || (revision == 0 && a.Build >= b.Build);
+        }
+
+        /// <summary>
+        /// True when a is the same or an earlier version than b.
+        /// </summary>
+        public static bool operator <=(ScannerPlugInVersion a, ScannerPlugInVersion b)
+        {
+            return b >= a;
+        }
     }
 
+    /// <summary>
+    /// A scanner model and its base model (the part that names the scanning engine).
+    /// </summary>
     public class ScannerModel
     {
-        public ScannerModel(string baseModel, string model) { }
+        public ScannerModel(string baseModel, string model)
+        {
+            BaseModel = baseModel;
+            Model = model;
+        }
+
+        public string BaseModel { get; private set; }
+        public string Model { get; private set; }
     }
 
+    /// <summary>
+    /// A capability node of a plug-in: its id, the capabilities below it and its attributes.
+    /// </summary>
     public class Capability
     {
         public string ID { get; set; }
@@ -112,12 +440,19 @@ namespace NGSolutionGlobals
         public IEnumerable Attributes { get; set; }
     }
 
+    /// <summary>
+    /// An id and value pair of a capability.
+    /// </summary>
     public class Attribute
     {
         public string ID { get; set; }
         public string Value { get; set; }
     }
 
+    /// <summary>
+    /// A barcode symbology the scanner can read programming barcodes in, with the limits of the
+    /// barcode reports printed in it.
+    /// </summary>
     public class ProgrammingBarcodeType
     {
         public string BarcodeID { get; set; }
