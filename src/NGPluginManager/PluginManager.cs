@@ -345,6 +345,7 @@ namespace NGPluginManager
             {
                 throw new InvalidDataException("The plug-in has no family, name or revision.");
             }
+            version.FullName = version.FullNameEx;
             version.Build = readInt(root, "build");
             version.Firmware = root.GetAttribute("firmware");
             version.CombinedFirmware = root.GetAttribute("combined-firmware");

@@ -292,6 +292,7 @@ namespace NGSolutionGlobals
             Name = "";
             Family = "";
             Revision = "";
+            FullName = "";
             Firmware = "";
             CombinedFirmware = "";
             FirmwareDisplayName = "";
@@ -325,12 +326,9 @@ namespace NGSolutionGlobals
         }
 
         /// <summary>
-        /// "family-name revision", the name shown to the user.
+        /// The name shown to the user; the repository gives it the full name.
         /// </summary>
-        public string FullName
-        {
-            get { return PluginName + " " + Revision; }
-        }
+        public string FullName { get; set; }
 
         /// <summary>
         /// "family-name-revision", the name configurations store (revision of 5 characters).
