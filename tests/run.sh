@@ -1,6 +1,7 @@
 #!/bin/bash
 # Builds the library and its tests, then runs them under Mono with the console runner that the
-# build places beside them (so that Application.StartupPath is the test output folder).
+# build places beside them (so that Application.StartupPath is the test output folder), in its own
+# application domain (so that the entry assembly is the runner, as ShowPluginList needs).
 set -e
 cd "$(dirname "$0")/.."
 export MONO_IOMAP=all
@@ -10,4 +11,4 @@ dotnet build tests/DorriLia.Tests -nologo -v q
 OUT=tests/DorriLia.Tests/bin/Debug/net48
 # The driver check finds the stand-in driver files in the current folder, as the shipped settings say.
 cd "$OUT"
-mono xunit.console.exe DorriLia.Tests.dll -noshadow "$@"
+mono xunit.console.exe DorriLia.Tests.dll -noshadow -appdomains denied "$@"
