@@ -69,5 +69,96 @@ namespace DorriLia.Tests
             Assert.Equal(version.FullNameEx, name);
             Assert.Equal("PCCCCS00", firmware);
         }
+
+        private const string Barcodes = "<programming-barcodes>" +
+            "<programming-barcode id='PBC-CODE128' max-barcodes-per-page='4' max-char-length='20' />" +
+            "<programming-barcode id='PBC-PDF417' max-barcodes-per-page='2' max-char-length='1000' /></programming-barcodes>";
+
+        [Fact]
+        public void SavedConfigurationReopensWithItsValues()
+        {
+            ScannerPlugInVersion version = TestPlugins.Import("PLGTC", "PLGTC-M1", "01.00", "PDDDDS00", TestPlugins.SampleParameters, Barcodes);
+            Scanner scanner = Manager.GetScanner(version);
+            Assert.Equal(GlobalEnumerations.ScannerObjectStates.Valid, scanner.State);
+            Assert.Equal("2", scanner.ConfigOptionsDictionary["100302"].CurrentValue.Value);
+            Assert.Equal("2", scanner.ConfigOptionsDictionary["100300"].CurrentValue.Value);
+            scanner.RawParameterDictionary["1"].SetCurrentValue("2");
+            scanner.RawParameterDictionary["2"].SetCurrentValue("0");
+            scanner.RawParameterDictionary["300"].SetCurrentValue("250");
+            scanner.ConfigName = "Counter";
+            scanner.ConfigFileVersion = "3";
+            scanner.Notes = "till 2";
+
+            string file = Path.Combine(TestSetup.NewFolder(), "counter.scncfg");
+            Assert.Equal(GlobalEnumerations.IOReturnCodes.Success, Manager.SaveScannerConfiguration(scanner, file));
+            Assert.True(Validator.CheckValidity(file));
+            Scanner reopened = Manager.GetScanner(file, true);
+            Assert.Equal(GlobalEnumerations.PluginStates.Exist, reopened.PluginState);
+            Assert.Equal(version.FullNameEx, reopened.Plugin.FullNameEx);
+            Assert.Equal(new[] { "Counter", "3", "till 2" }, new[] { reopened.ConfigName, reopened.ConfigFileVersion, reopened.Notes });
+            Assert.Equal(new[] { "2", "0", "250" }, new[] { "1", "2", "300" }.Select(id => reopened.RawParameterDictionary[id].CurrentValue.Value));
+            Assert.Equal("2", Manager.GetScanner(file).ConfigOptionsDictionary["100302"].CurrentValue.Value);
+
+            Assert.True(File.Exists(Manager.SaveScannerConfiguration(reopened)));
+            Scanner clone;
+            Assert.True(Manager.CloneScanner(reopened, out clone));
+            Assert.Equal("250", clone.RawParameterDictionary["300"].CurrentValue.Value);
+            Manager.GetImageSettingsOnly(clone);
+            Assert.Equal(new[] { "IMAGING" }, clone.RawParameterGroups.Keys);
+            Assert.True(File.Exists(Manager.SaveScannerConfigurationImageSettings(reopened)));
+            Assert.Equal(new[] { "IMAGING" }, reopened.RawParameterGroups.Keys);
+        }
+
+        [Fact]
+        public void ConfigurationOfAnotherRevisionOpensWithTheLocalPlugin()
+        {
+            ScannerPlugInVersion version = TestPlugins.Import("PLGTD", "PLGTD-M1", "01.00", "PEEEES00");
+            Assert.Equal(GlobalEnumerations.PluginStates.UpdatedImported, Reopen(version, "PLGTD-PLGTD-M1-00.90").PluginState);
+            Assert.Equal(GlobalEnumerations.PluginStates.SetPluginInConfig, Reopen(version, "PLGTD-PLGTD-M1-01.10").PluginState);
+            Assert.Equal(GlobalEnumerations.ScannerObjectStates.NGPluginNotAvailable, Reopen(version, "PLGTZ-PLGTZ-M1-01.00").State);
+            Assert.Equal(GlobalEnumerations.ScannerObjectStates.FileNotFoundInRSMFile, Manager.GetScanner(Path.Combine(TestSetup.NewFolder(), "none.scncfg")).State);
+        }
+
+        private Scanner Reopen(ScannerPlugInVersion version, string pluginName)
+        {
+            string file = Path.Combine(TestSetup.NewFolder(), "other.scncfg");
+            Assert.Equal(GlobalEnumerations.IOReturnCodes.Success, Manager.SaveScannerConfiguration(Manager.GetScanner(version), file));
+            File.WriteAllText(file, File.ReadAllText(file).Replace(version.FullNameEx, pluginName));
+            Assert.True(Validator.AddSelfHash(file));
+            return Manager.GetScanner(file);
+        }
+
+        [Fact]
+        public void PluginVersionsCompareByRevisionThenBuild()
+        {
+            ScannerPlugInVersion version = TestPlugins.Import("PLGTE", "PLGTE-M1", "01.00", "PFFFFS00");
+            Scanner scanner = Manager.GetScanner(version);
+            ScannerPlugInVersion newer = new ScannerPlugInVersion() { Family = "PLGTE", Name = "PLGTE-M1", Revision = "01.00", Build = 2, IsAvailable = true };
+            Assert.Equal(GlobalEnumerations.ConfigurationCompatibilities.CFEqCFIsQuiteSufficice, Manager.PluginScannerCompatibility(version, scanner));
+            Assert.Equal(GlobalEnumerations.ConfigurationCompatibilities.CFNotEqCFIsInsuffice, Manager.PluginScannerCompatibility(newer, scanner));
+            newer.Revision = "00.99";
+            Assert.Equal(GlobalEnumerations.ConfigurationCompatibilities.CFEqCFIsQuiteSufficice, Manager.PluginScannerCompatibility(newer, scanner));
+            Assert.Equal(GlobalEnumerations.FirmwareCompareReturnCodes.NewerImage, Manager.CompareFirmware("PFFFFS02", "PFFFFS01"));
+        }
+
+        [Fact]
+        public void CableBufferDecodesToTheEncodedValues()
+        {
+            ScannerPlugInVersion version = TestPlugins.Import("PLGTF", "PLGTF-M1", "01.00", "PGGGGS00");
+            Scanner scanner = Manager.GetScanner(version);
+            scanner.RawParameterDictionary["45001"].SetCurrentValue("1");
+            scanner.RawParameterDictionary["45005"].SetCurrentValue("300");
+            scanner.RawParameterDictionary["45007"].SetCurrentValue("0x0A");
+            scanner.ConfiguredCables[1] = "RS232";
+            scanner.ConfiguredCables[2] = "USB";
+            string buffer = Manager.EncodeSynapseBuffer(scanner);
+            Assert.NotEqual("", buffer);
+
+            Scanner decoded = Manager.GetScanner(version);
+            Assert.True(Manager.DecodeSynapseBuffer(decoded, buffer));
+            Assert.Equal(new[] { "1", "300", "6", "0x0A" }, new[] { "45001", "45005", "45002", "45007" }.Select(id => decoded.RawParameterDictionary[id].CurrentValue.Value));
+            Assert.Equal(new[] { "USB", "RS232" }, decoded.ConfiguredCables.Values);
+            Assert.False(Manager.DecodeSynapseBuffer(Manager.GetScanner(version), "0xAF 0xFF 0x01"));
+        }
     }
 }
