@@ -199,7 +199,7 @@ namespace NGWebServiceManager
         }
 
         /// <summary>
-        /// Temporary download folder.
+        /// Folder the downloads are written to until they are whole.
         /// </summary>
         public string TempDownloadFolder { get; set; }
 
@@ -409,53 +409,57 @@ namespace NGWebServiceManager
         }
 
         /// <summary>
-        /// Copies every item to its local path; returns the final stage. A cancelled or failed
-        /// download leaves no partial file behind.
+        /// Downloads every item into the temporary download folder and copies it to its local path
+        /// when whole; returns the final stage. A cancelled or failed item leaves its local path as
+        /// it was.
         /// </summary>
         private DownloadStage Download(List<KeyValuePair<string, string>> items, long totalSize)
         {
             byte[] buffer = new byte[BUFFER_SIZE];
             long done = 0;
             DateTime started = DateTime.Now;
-            for (int item = 0; item < items.Count; item++)
+            string partial = null;
+            try
             {
-                string localPath = items[item].Value;
-                try
+                partial = Path.Combine(TempDownloadFolder, Guid.NewGuid().ToString("N"));
+                for (int item = 0; item < items.Count; item++)
                 {
                     if (!IsLocal(new Uri(items[item].Key)))
                     {
                         return DownloadStage.STAGE_FAIL;
                     }
-                    Directory.CreateDirectory(Path.GetDirectoryName(localPath));
                     using (WebClient client = NewClient())
                     using (Stream source = client.OpenRead(items[item].Key))
-                    using (FileStream target = File.Create(localPath))
+                    using (FileStream target = File.Create(partial))
                     {
                         int read;
                         while ((read = source.Read(buffer, 0, buffer.Length)) > 0)
                         {
                             if (_DownloadCancelled)
                             {
-                                break;
+                                return DownloadStage.STAGE_CANCELLED;
                             }
                             target.Write(buffer, 0, read);
                             done += read;
                             RaiseProgress(item, done, Math.Max(totalSize, done), started);
                         }
                     }
+                    Directory.CreateDirectory(Path.GetDirectoryName(items[item].Value));
+                    File.Copy(partial, items[item].Value, true);
                 }
-                catch (Exception)
+                return _DownloadCancelled ? DownloadStage.STAGE_CANCELLED : DownloadStage.STAGE_COMPLETED;
+            }
+            catch (Exception)
+            {
+                return _DownloadCancelled ? DownloadStage.STAGE_CANCELLED : DownloadStage.STAGE_FAIL;
+            }
+            finally
+            {
+                if (partial != null)
                 {
-                    File.Delete(localPath);
-                    return _DownloadCancelled ? DownloadStage.STAGE_CANCELLED : DownloadStage.STAGE_FAIL;
-                }
-                if (_DownloadCancelled)
-                {
-                    File.Delete(localPath);
-                    return DownloadStage.STAGE_CANCELLED;
+                    File.Delete(partial);
                 }
             }
-            return DownloadStage.STAGE_COMPLETED;
         }
 
         private void RaiseProgress(int item, long done, long total, DateTime started)

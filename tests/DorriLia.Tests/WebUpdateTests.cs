@@ -1,0 +1,190 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Security.Cryptography;
+using DorriLia;
+using NGSolutionGlobals;
+using Xunit;
+
+namespace DorriLia.Tests
+{
+    /// <summary>
+    /// Web updates through the local update server: a folder the test makes, named by a file: URL.
+    /// </summary>
+    public class WebUpdateTests : IDisposable
+    {
+        const string UrlSetting = "preference/web-service/url";
+
+        readonly ApplicationManager _Manager = TestSetup.Manager;
+        readonly string _Server = TestSetup.NewFolder();
+        readonly string _ShippedUrl;
+        readonly BlockingCollection<EventArgs> _Events = new BlockingCollection<EventArgs>();
+
+        public WebUpdateTests()
+        {
+            _ShippedUrl = _Manager.Resources.GetSettingNode(UrlSetting);
+            NGEvents events = NGEvents.GetManager();
+            events.CheckForUpdateCompleteEvent += Collect;
+            events.WebDownloadEvent += Collect;
+            events.WebDownloadProgressEvent += Collect;
+            events.InstallUpdateEvent += Collect;
+            events.InstallUpdatesProgressEvent += Collect;
+        }
+
+        public void Dispose()
+        {
+            NGEvents events = NGEvents.GetManager();
+            events.CheckForUpdateCompleteEvent -= Collect;
+            events.WebDownloadEvent -= Collect;
+            events.WebDownloadProgressEvent -= Collect;
+            events.InstallUpdateEvent -= Collect;
+            events.InstallUpdatesProgressEvent -= Collect;
+            _Manager.Resources.SetSettingNode(UrlSetting, _ShippedUrl);
+        }
+
+        void Collect(object sender, EventArgs args)
+        {
+            _Events.Add(args);
+        }
+
+        T WaitFor<T>(Func<T, bool> match) where T : EventArgs
+        {
+            EventArgs args;
+            while (_Events.TryTake(out args, 20000))
+            {
+                if (args is T && match((T)args))
+                {
+                    return (T)args;
+                }
+            }
+            throw new TimeoutException("no " + typeof(T).Name);
+        }
+
+        static string Md5(string file)
+        {
+            return BitConverter.ToString(MD5.Create().ComputeHash(File.ReadAllBytes(file))).Replace("-", "").ToLower();
+        }
+
+        /// <summary>
+        /// Writes the index and an application manifest of version 9.0.0.1 with one file into the
+        /// server folder, and points the setting at it. Returns the file's install path.
+        /// </summary>
+        string Offer(string plugIns, bool goodChecksum)
+        {
+            string payload = Path.Combine(_Server, "Component.dll");
+            File.WriteAllBytes(payload, new byte[30000]);
+            string target = Path.Combine(TestSetup.NewFolder(), "Component.dll");
+            File.WriteAllText(Path.Combine(_Server, "app.NGManifest"),
+                "<manifest version=\"9.0.0.1\"><file name=\"Component\" version=\"9.0.0.1\" source=\"" + new Uri(payload).AbsoluteUri +
+                "\" target=\"" + target + "\" checksum=\"" + (goodChecksum ? Md5(payload) : "00") + "\" size=\"30000\" reboot=\"true\" /></manifest>");
+            File.WriteAllText(Path.Combine(_Server, "index.xml"), "<updates><manifest>app.NGManifest</manifest>" + plugIns + "</updates>");
+            _Manager.Resources.SetSettingNode(UrlSetting, new Uri(_Server).AbsoluteUri);
+            return target;
+        }
+
+        [Fact]
+        public void ApplicationUpdateIsFoundDownloadedAndInstalled()
+        {
+            string target = Offer("", true);
+            Assert.True(_Manager.InitAppUpdateService());
+
+            WebUpdates updates = _Manager.CheckForAllUpdates();
+            Assert.True(updates.IsValid);
+            ApplicationUpdate update = Assert.Single(updates.ApplicationUpdates);
+            Assert.Equal(target, update.AbsoluteTargetPath);
+            Assert.Equal(30000, update.SizeInBytes);
+
+            _Manager.DownloadAppUpdatesAsync(updates.ApplicationUpdates);
+            Assert.Equal(30000, WaitFor<WebDownloadProgressEventArgs>(e => e.PercentComplete == 100).DownloadedSize);
+            WaitFor<WebDownloadStatusEventArgs>(e => e.State == GlobalEnumerations.WebDownloadStates.DOWNLOAD_COMPLETE);
+            Assert.Equal(30000, new FileInfo(target + ".123Update").Length);
+
+            _Manager.InstallAppUpdatesAsync(updates.ApplicationUpdates);
+            Assert.True(WaitFor<InstallUpdateEventArgs>(e => e.State != GlobalEnumerations.InstallStates.InstallationInProgress).RestartRequired);
+            NGAppUpdateManifest saved = new NGAppUpdateManifest();
+            Assert.True(saved.LoadManifest(Path.Combine(TestSetup.OutputFolder, "AppUpdateManifest.NGManifest")));
+            Assert.Equal(target, saved.FileUpdates[0].AbsoluteTargetPath);
+
+            _Manager.RestartForAppComponentUpgrade();
+            Assert.True(_Manager.RestartOnApplicationExit);
+        }
+
+        [Fact]
+        public void BadChecksumRemovesTheDownloadedFile()
+        {
+            string target = Offer("", false);
+            Assert.True(_Manager.InitAppUpdateService());
+            WebUpdates updates = _Manager.CheckForAllUpdates();
+            _Manager.DownloadAppUpdatesAsync(updates.ApplicationUpdates);
+            WaitFor<WebDownloadStatusEventArgs>(e => e.State == GlobalEnumerations.WebDownloadStates.DOWNLOAD_COMPLETE);
+
+            _Manager.InstallAppUpdatesAsync(updates.ApplicationUpdates);
+            Assert.Equal(GlobalEnumerations.IOReturnCodes.CheckSumNotMatch, WaitFor<InstallUpdatesProgressEventArgs>(e => true).Status);
+            WaitFor<InstallUpdateEventArgs>(e => e.State == GlobalEnumerations.InstallStates.InstallationError);
+            Assert.False(File.Exists(target + ".123Update"));
+        }
+
+        [Fact]
+        public void CancelStopsTheDownloadAndLeavesNoPartialFile()
+        {
+            string target = Offer("", true);
+            Assert.True(_Manager.InitAppUpdateService());
+            WebUpdates updates = _Manager.CheckForAllUpdates();
+
+            NGEvents.GetManager().WebDownloadProgressEvent += CancelOnProgress;
+            try
+            {
+                _Manager.DownloadAppUpdatesAsync(updates.ApplicationUpdates);
+                WaitFor<WebDownloadStatusEventArgs>(e => e.State == GlobalEnumerations.WebDownloadStates.DOWNLOAD_CANCELLED);
+            }
+            finally
+            {
+                NGEvents.GetManager().WebDownloadProgressEvent -= CancelOnProgress;
+            }
+            Assert.False(File.Exists(target + ".123Update"));
+        }
+
+        void CancelOnProgress(object sender, WebDownloadProgressEventArgs args)
+        {
+            _Manager.CancelUpdateProcess();
+        }
+
+        [Fact]
+        public void MissingOrBadIndexIsAnError()
+        {
+            _Manager.Resources.SetSettingNode(UrlSetting, new Uri(_Server).AbsoluteUri);
+            Assert.False(_Manager.InitAppUpdateService());
+
+            File.WriteAllText(Path.Combine(_Server, "index.xml"), "<updates><manifest>missing.NGManifest</manifest></updates>");
+            Assert.True(_Manager.InitAppUpdateService());
+            Assert.False(_Manager.CheckForAllUpdates().IsValid);
+            WaitFor<CheckForUpdatesCompleteEventArgs>(e => e.Status == GlobalEnumerations.CheckForUpdatesReturnCodes.CONNECTION_ERROR);
+
+            File.WriteAllText(Path.Combine(_Server, "index.xml"), "<updates><plug-in family=\"F\" build=\"x\" /></updates>");
+            _Manager.CheckForNewAndUpdatedPlugInsAsync();
+            WaitFor<CheckForUpdatesCompleteEventArgs>(e => e.Status == GlobalEnumerations.CheckForUpdatesReturnCodes.CONNECTION_ERROR);
+        }
+
+        [Fact]
+        public void ActivityReportAndDiskSpace()
+        {
+            WebUpdates updates = new WebUpdates();
+            updates.ApplicationUpdates.Add(new ApplicationUpdate { Name = "Component", Version = "9.0.0.1", SizeInBytes = 1000 });
+            Assert.True(_Manager.IsDiskSpaceAvailableForUpdates(updates));
+            try
+            {
+                _Manager.ShowCheckForUpdatesActivityReport(ref updates);
+            }
+            catch (Win32Exception)
+            {
+                // no notepad here
+            }
+            Assert.StartsWith("Application Updates" + Environment.NewLine + " Component: 9.0.0.1", File.ReadAllText(Path.Combine(Paths.Temp, "CheckForUpdateActivityReport.txt")));
+
+            updates.ApplicationUpdates[0].SizeInBytes = long.MaxValue / 20;
+            Assert.False(_Manager.IsDiskSpaceAvailableForUpdates(updates));
+        }
+    }
+}
