@@ -143,8 +143,8 @@ namespace NGSMSPackage
         }
 
         /// <summary>
-        /// Writes the package XML into a folder, with the rules' configuration files beside it and their
-        /// plug-ins in its plug-in folder. A rule that does not load its own configuration gets the file that
+        /// Writes the package XML into a folder, with each rule's configuration file in a sub-folder named by
+        /// the rule's id and the rules' plug-ins in its plug-in folder. A rule that does not load its own configuration gets the file that
         /// configFiles holds for its id, if any.
         /// </summary>
         internal static void WritePackageFolder(SMSPackage package, string folder, Dictionary<int, string> configFiles)
@@ -184,7 +184,8 @@ namespace NGSMSPackage
                 string configFile = "";
                 if (!string.IsNullOrEmpty(configSource))
                 {
-                    configFile = rule.Id.ToString() + "_" + Path.GetFileName(configSource);
+                    configFile = Path.Combine(rule.Id.ToString(), Path.GetFileName(configSource));
+                    Directory.CreateDirectory(Path.Combine(folder, rule.Id.ToString()));
                     File.Copy(configSource, Path.Combine(folder, configFile), true);
                 }
 

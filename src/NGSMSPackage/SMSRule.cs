@@ -28,7 +28,7 @@ namespace NGSMSPackage
         /// <summary>Full name of the rule's plug-in: the plug-in's own when one is set, else the saved one.</summary>
         public string PluginFullname
         {
-            get { return Plugin != null ? Plugin.FullName : _PluginFullname; }
+            get { return Plugin != null && Plugin.IsAvailable ? Plugin.FullNameEx : _PluginFullname; }
             internal set { _PluginFullname = value; }
         }
 

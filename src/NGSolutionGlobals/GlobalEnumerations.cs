@@ -103,13 +103,13 @@ namespace NGSolutionGlobals
             Plugin,
             SCANNER_CONFIG,
             SCANNER_STATS,
-            SFC,
             SMS_PACKAGE,
             SOFTWARE,
             STAGING_CONFIGFILE,
             ScannerPluginFile,
             StatisticsScanner,
-            UNKNOWN
+            UNKNOWN,
+            SFC = FileType_123Scan2CONF
         }
         public enum FirmwareCompareReturnCodes
         {
