@@ -107,8 +107,8 @@ namespace NGSolutionGlobals
             SOFTWARE,
             STAGING_CONFIGFILE,
             ScannerPluginFile,
-            StatisticsScanner,
             UNKNOWN,
+            StatisticsScanner = FileType_123Scan2EXP,
             SFC = FileType_123Scan2CONF
         }
         public enum FirmwareCompareReturnCodes
