@@ -170,12 +170,7 @@ namespace NGSMSPackage
             XmlElement rules = AddText(root, "rules", null);
             foreach (SMSRule rule in package.Rules)
             {
-                string pluginFile = GetPluginFile(package, rule);
-                if (pluginFile != null)
-                {
-                    rule.PluginFilename = Path.GetFileName(pluginFile);
-                    File.Copy(pluginFile, Path.Combine(pluginFolder, rule.PluginFilename), true);
-                }
+                WritePluginFile(package, rule, pluginFolder);
                 string configSource = rule.EnableConfigureScanner ? rule.ConfigFileSource : null;
                 if (!rule.EnableConfigureScanner && configFiles.ContainsKey(rule.Id))
                 {
@@ -229,29 +224,33 @@ namespace NGSMSPackage
             throw new XmlException("Value '" + value + "' is not a choice of " + listName);
         }
 
-        // The plug-in file of a rule: the repository's file of its plug-in, else the file bundled in the
-        // package it was read from; null when there is none.
-        private static string GetPluginFile(SMSPackage package, SMSRule rule)
+        // Puts the plug-in file of a rule into the plug-in folder: a plug-in from the repository is packed
+        // as a plug-in file (a zip of its files, each named by its file type), else the file bundled in the
+        // package the rule was read from is copied.
+        private static void WritePluginFile(SMSPackage package, SMSRule rule, string pluginFolder)
         {
             if (rule.Plugin != null && rule.Plugin.IsAvailable)
             {
-                foreach (string repositoryFile in Directory.GetFiles(Paths.ApplicationData + "\\Plug-ins"))
+                rule.PluginFilename = rule.Plugin.FullNameEx + ".scnplg";
+                string target = Path.Combine(pluginFolder, rule.PluginFilename);
+                File.Delete(target);
+                using (ZipArchive archive = ZipFile.Open(target, ZipArchiveMode.Create))
                 {
-                    if (Path.GetFileNameWithoutExtension(repositoryFile) == rule.Plugin.FullName)
+                    foreach (KeyValuePair<GlobalEnumerations.ScannerPluginFileTypes, string> file in rule.Plugin.FilePaths)
                     {
-                        return repositoryFile;
+                        archive.CreateEntryFromFile(file.Value, file.Key.ToString() + ".xml");
                     }
                 }
+                return;
             }
-            if (!string.IsNullOrEmpty(package.ExtractedFilePath) && !string.IsNullOrEmpty(rule.PluginFilename))
+            if (!string.IsNullOrEmpty(rule.PluginFilename))
             {
                 string bundledFile = Path.Combine(Path.Combine(package.ExtractedFilePath, package.GlobalData.PluginFolder), rule.PluginFilename);
                 if (File.Exists(bundledFile))
                 {
-                    return bundledFile;
+                    File.Copy(bundledFile, Path.Combine(pluginFolder, rule.PluginFilename), true);
                 }
             }
-            return null;
         }
 
         private SMSPackage NewPackage()
