@@ -31,7 +31,6 @@ namespace DorriLia.Tests
         static Scanner NewScanner()
         {
             Scanner scanner = new Scanner();
-            scanner.RawParameterGroups = new Dictionary<string, RawParameterGroup>();
             RawParameterGroup general = new RawParameterGroup("GENERAL", "General");
             general.Parameters.Add(NewParameter("1", "Volume", "5", "0"));
             general.Parameters.Add(NewParameter("2", "Tone", "1", "1"));
