@@ -66,11 +66,11 @@ namespace DorriLia.Tests
             {
                 string file = Path.Combine(folder, "config" + i + ".scncfg");
                 File.WriteAllText(file, "<scannerconfig />");
-                resources.UpdateRecentFileList(new FileItem(GlobalEnumerations.FileTypes.SCANNER_CONFIG, "config" + i, "1", file, "MODEL", DateTime.Now.AddMinutes(i)));
+                resources.UpdateRecentFileList(new FileItem(GlobalEnumerations.FileTypes.SCANNER_CONFIG, "config" + i, "1", file, "MODEL", DateTime.Now.AddDays(-1).AddMinutes(i)));
             }
             string tempFile = Path.Combine(Paths.Temp.Replace('\\', '/'), "recent-temp.scncfg");
             File.WriteAllText(tempFile, "<scannerconfig />");
-            resources.UpdateRecentFileList(new FileItem(GlobalEnumerations.FileTypes.SCANNER_CONFIG, "temp", "1", tempFile, "MODEL", DateTime.Now.AddHours(1)));
+            resources.UpdateRecentFileList(new FileItem(GlobalEnumerations.FileTypes.SCANNER_CONFIG, "temp", "1", tempFile, "MODEL", DateTime.Now));
 
             var list = ApplicationManager.GetManager().GetRecentFileList();
             Assert.Equal(10, list.Count);

@@ -37,7 +37,7 @@ namespace DorriLia.Tests
                 string output = example.StandardOutput.ReadToEnd();
                 Assert.True(example.WaitForExit(60000));
                 Assert.Equal(0, example.ExitCode);
-                Assert.Contains("FileClickedEvent: " + file + " type SCANNER_CONFIG Success", output);
+                Assert.Contains("FileClickedEvent: " + file + " type SCANNER_CONFIG " + GlobalEnumerations.IOReturnCodes.Success, output);
                 Assert.DoesNotContain("ForceExitEvent", output);
             }
         }
