@@ -143,8 +143,8 @@ namespace NGSMSPackage
         }
 
         /// <summary>
-        /// Writes the package XML into a folder, with the rules' configuration files beside it and their
-        /// plug-ins in its plug-in folder. A rule that does not load its own configuration gets the file that
+        /// Writes the package XML into a folder, with each rule's configuration file in a sub-folder named by
+        /// the rule's id and the rules' plug-ins in its plug-in folder. A rule that does not load its own configuration gets the file that
         /// configFiles holds for its id, if any.
         /// </summary>
         internal static void WritePackageFolder(SMSPackage package, string folder, Dictionary<int, string> configFiles)
@@ -170,12 +170,7 @@ namespace NGSMSPackage
             XmlElement rules = AddText(root, "rules", null);
             foreach (SMSRule rule in package.Rules)
             {
-                string pluginFile = GetPluginFile(package, rule);
-                if (pluginFile != null)
-                {
-                    rule.PluginFilename = Path.GetFileName(pluginFile);
-                    File.Copy(pluginFile, Path.Combine(pluginFolder, rule.PluginFilename), true);
-                }
+                WritePluginFile(package, rule, pluginFolder);
                 string configSource = rule.EnableConfigureScanner ? rule.ConfigFileSource : null;
                 if (!rule.EnableConfigureScanner && configFiles.ContainsKey(rule.Id))
                 {
@@ -184,7 +179,8 @@ namespace NGSMSPackage
                 string configFile = "";
                 if (!string.IsNullOrEmpty(configSource))
                 {
-                    configFile = rule.Id.ToString() + "_" + Path.GetFileName(configSource);
+                    configFile = Path.Combine(rule.Id.ToString(), Path.GetFileName(configSource));
+                    Directory.CreateDirectory(Path.Combine(folder, rule.Id.ToString()));
                     File.Copy(configSource, Path.Combine(folder, configFile), true);
                 }
 
@@ -228,29 +224,33 @@ namespace NGSMSPackage
             throw new XmlException("Value '" + value + "' is not a choice of " + listName);
         }
 
-        // The plug-in file of a rule: the repository's file of its plug-in, else the file bundled in the
-        // package it was read from; null when there is none.
-        private static string GetPluginFile(SMSPackage package, SMSRule rule)
+        // Puts the plug-in file of a rule into the plug-in folder: a plug-in from the repository is packed
+        // as a plug-in file (a zip of its files, each named by its file type), else the file bundled in the
+        // package the rule was read from is copied.
+        private static void WritePluginFile(SMSPackage package, SMSRule rule, string pluginFolder)
         {
             if (rule.Plugin != null && rule.Plugin.IsAvailable)
             {
-                foreach (string repositoryFile in Directory.GetFiles(Paths.ApplicationData + "\\Plug-ins"))
+                rule.PluginFilename = rule.Plugin.FullNameEx + ".scnplg";
+                string target = Path.Combine(pluginFolder, rule.PluginFilename);
+                File.Delete(target);
+                using (ZipArchive archive = ZipFile.Open(target, ZipArchiveMode.Create))
                 {
-                    if (Path.GetFileNameWithoutExtension(repositoryFile) == rule.Plugin.FullName)
+                    foreach (KeyValuePair<GlobalEnumerations.ScannerPluginFileTypes, string> file in rule.Plugin.FilePaths)
                     {
-                        return repositoryFile;
+                        archive.CreateEntryFromFile(file.Value, file.Key.ToString() + ".xml");
                     }
                 }
+                return;
             }
-            if (!string.IsNullOrEmpty(package.ExtractedFilePath) && !string.IsNullOrEmpty(rule.PluginFilename))
+            if (!string.IsNullOrEmpty(rule.PluginFilename))
             {
                 string bundledFile = Path.Combine(Path.Combine(package.ExtractedFilePath, package.GlobalData.PluginFolder), rule.PluginFilename);
                 if (File.Exists(bundledFile))
                 {
-                    return bundledFile;
+                    File.Copy(bundledFile, Path.Combine(pluginFolder, rule.PluginFilename), true);
                 }
             }
-            return null;
         }
 
         private SMSPackage NewPackage()

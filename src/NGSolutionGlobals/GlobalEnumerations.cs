@@ -38,10 +38,10 @@ namespace NGSolutionGlobals
             NoneButPrefixSuffix,
             Off,
             PrefixSuffix,
-            RULES,
-            Rule,
-            SuffixEnter,
-            SuffixTab
+            RULES = Advanced,
+            Rule = Advanced,
+            SuffixEnter = AppendAnEnter,
+            SuffixTab = AppendTab
         }
         public enum CheckForUpdatesReturnCodes
         {
@@ -103,13 +103,13 @@ namespace NGSolutionGlobals
             Plugin,
             SCANNER_CONFIG,
             SCANNER_STATS,
-            SFC,
             SMS_PACKAGE,
             SOFTWARE,
             STAGING_CONFIGFILE,
             ScannerPluginFile,
             UNKNOWN,
-            StatisticsScanner = FileType_123Scan2EXP
+            StatisticsScanner = FileType_123Scan2EXP,
+            SFC = FileType_123Scan2CONF
         }
         public enum FirmwareCompareReturnCodes
         {
