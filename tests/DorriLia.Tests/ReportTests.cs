@@ -15,7 +15,8 @@ namespace DorriLia.Tests
     {
         public ReportTests()
         {
-            ParamBarcodes.DataFilePath = Path.Combine(TestSetup.OutputFolder, "ApplicationData", "Specifications", "Barcodes");
+            // Init points ParamBarcodes.DataFilePath at the reporter's resources.
+            Assert.NotNull(TestSetup.Manager);
         }
 
         static Parameter NewParameter(string id, string title, string value, string defaultValue)
@@ -64,7 +65,7 @@ namespace DorriLia.Tests
         [Fact]
         public void BarcodeReportSavesChangedSettingsAsBarcodesInOrder()
         {
-            BarcodeReport report = new BarcodeReport();
+            BarcodeReport report = TestSetup.Manager.BarcodeReportObj;
             report.InitBarcodeReport();
             report.OnlyChangedParams = true;
             report.StartsWithSetDefaults = true;
@@ -79,7 +80,7 @@ namespace DorriLia.Tests
             Assert.Equal(new List<string> { "1=5;3=0;5=0x01 0x02", "4=9" }, Data(ParamBarcodes.GetBarcodes(20, true)));
 
             string file = Path.Combine(TestSetup.NewFolder(), "barcodes.rtf");
-            report.SaveRTFReport(file);
+            TestSetup.Manager.SaveBarcodeReport(file);
             string rtf = File.ReadAllText(file);
             Assert.StartsWith("{\\rtf1", rtf);
             Assert.Equal(3, rtf.Split(new string[] { "\\pict\\dibitmap0" }, StringSplitOptions.None).Length - 1);
