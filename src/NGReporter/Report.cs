@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Packaging;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
@@ -471,6 +470,10 @@ namespace NGReporter
             if (barcode.Image != null)
             {
                 source = ToImageSource(barcode.Image);
+                if (source == null)
+                {
+                    return;
+                }
                 imageHeight = Math.Min(available, source.Height);
                 imageWidth = Math.Min(width, imageHeight * source.Width / Math.Max(1, source.Height));
             }
@@ -505,12 +508,16 @@ namespace NGReporter
             }
         }
 
-        /// <summary>An ImageSource from a BitmapSource, or decoded from an image stream.</summary>
+        /// <summary>An ImageSource from a BitmapSource, or decoded from an image stream or its bytes; null for anything else.</summary>
         protected static ImageSource ToImageSource(object image)
         {
             if (image is ImageSource)
             {
                 return (ImageSource)image;
+            }
+            if (image is byte[])
+            {
+                image = new MemoryStream((byte[])image);
             }
             if (image is Stream)
             {
@@ -551,11 +558,16 @@ namespace NGReporter
             }
         }
 
-        /// <summary>A PNG of a BitmapSource or of an image stream, for the RTF file.</summary>
+        /// <summary>A PNG of an image (see ToImageSource) for the RTF file; null when it is no bitmap.</summary>
         private static byte[] EncodePng(object image)
         {
+            BitmapSource source = ToImageSource(image) as BitmapSource;
+            if (source == null)
+            {
+                return null;
+            }
             PngBitmapEncoder encoder = new PngBitmapEncoder();
-            encoder.Frames.Add(BitmapFrame.Create((BitmapSource)ToImageSource(image)));
+            encoder.Frames.Add(BitmapFrame.Create(source));
             MemoryStream stream = new MemoryStream();
             encoder.Save(stream);
             return stream.ToArray();
@@ -588,6 +600,10 @@ namespace NGReporter
                     rtf.Append(i == 1 ? "{\\b\\fs32 " : "{\\fs24 ").Append(RtfText(_Resource.title[i])).Append("}\\par\n");
                 }
             }
+            if (_ScannerBitmap != null)
+            {
+                AppendPng(rtf, EncodePng(_ScannerBitmap));
+            }
             foreach (string[] line in _InfoLines)
             {
                 rtf.Append((line[0] == "") ? "" : "{\\b " + RtfText(line[0]) + ":} ").Append(RtfText(line[1])).Append("\\par\n");
@@ -611,21 +627,30 @@ namespace NGReporter
                 else
                 {
                     ZXing.Common.BitMatrix matrix = generator.Encode(barcode.Data, barcode.Format);
-                    int twips = (int)(_ModuleMils * 1.44);
+                    double twips = _ModuleMils * 1.44;
                     rtf.AppendFormat("{{\\pict\\dibitmap0\\picw{0}\\pich{1}\\picwgoal{2}\\pichgoal{3}\n", matrix.Width, matrix.Height,
-                        matrix.Width * twips, matrix.Height == 1 ? (int)(_BarHeightMils * 1.44) : matrix.Height * twips);
+                        (int)(matrix.Width * twips), (int)(matrix.Height == 1 ? _BarHeightMils * 1.44 : matrix.Height * twips));
                     AppendHex(rtf, generator.CreateDib(matrix));
                     rtf.Append("}");
                 }
                 rtf.Append("\\par ").Append(RtfText(barcode.Caption)).Append("\\par\\ql\n");
             }
             rtf.Append("\\par{\\fs16 ").Append(RtfText(_Resource.FooterTextLine1)).Append("\\par ")
-                .Append(RtfText(_Resource.FooterTextLine2)).Append("\\par ").Append(RtfText(_Resource.Hyperlink)).Append("}\\par}");
+                .Append(RtfText(_Resource.FooterTextLine2)).Append("\\par ").Append(RtfText(_Resource.Hyperlink)).Append("}\\par\n");
+            if (_FooterBitmap != null)
+            {
+                AppendPng(rtf, EncodePng(_FooterBitmap));
+            }
+            rtf.Append("}");
             File.WriteAllText(fileName, rtf.ToString(), Encoding.ASCII);
         }
 
         private static void AppendPng(StringBuilder rtf, byte[] png)
         {
+            if (png == null)
+            {
+                return;
+            }
             rtf.Append("{\\pict\\pngblip\n");
             AppendHex(rtf, png);
             rtf.Append("}\\par\n");
