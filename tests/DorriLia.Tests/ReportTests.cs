@@ -107,6 +107,28 @@ namespace DorriLia.Tests
         }
 
         [Fact]
+        public void SummaryRtfListsOnlyChangedParametersWhenAsked()
+        {
+            SummaryReport report = new SummaryReport();
+            report.InitSummaryReport();
+            SummaryReportInfo info = new SummaryReportInfo();
+            info.ScannerName = "Family {X}";
+            report.SetSummaryInfo(info);
+            report.SetParamInfo(NewScanner());
+            report.OnlyChangedParams = true;
+            string file = Path.Combine(TestSetup.NewFolder(), "summary.rtf");
+            report.SaveRTFReport(file);
+            string rtf = File.ReadAllText(file);
+            Assert.Contains("Family \\{X\\}", rtf);
+            Assert.Contains("General\\tab Volume\\tab 5\\tab 0", rtf);
+            Assert.DoesNotContain("Tone", rtf);
+
+            report.OnlyChangedParams = false;
+            report.SaveRTFReport(file);
+            Assert.Contains("Tone", File.ReadAllText(file));
+        }
+
+        [Fact]
         public void LongSettingIsSplitAndSingleSettingsAreNotPacked()
         {
             ParamBarcodes.Clear();
