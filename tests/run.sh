@@ -5,7 +5,9 @@
 set -e
 cd "$(dirname "$0")/.."
 export MONO_IOMAP=all
-export PUBLIC="${PUBLIC:-/tmp/dorrilia-public}" ALLUSERSPROFILE="${ALLUSERSPROFILE:-/tmp/dorrilia-public}"
+# The public documents folder lies outside the temp folder: files in temp folders are not kept in the
+# recent-file list.
+export PUBLIC="${PUBLIC:-$PWD/tests/DorriLia.Tests/bin/public}" ALLUSERSPROFILE="${ALLUSERSPROFILE:-$PWD/tests/DorriLia.Tests/bin/public}"
 mkdir -p "$PUBLIC"
 dotnet build tests/DorriLia.Tests -nologo -v q
 OUT=tests/DorriLia.Tests/bin/Debug/net48

@@ -59,7 +59,7 @@ namespace DorriLia.Tests
         public void RecentFilesKeepTenAndSkipTempFolders()
         {
             ApplicationResource resources = TestSetup.Resources;
-            string folder = Path.Combine(Environment.GetEnvironmentVariable("PUBLIC"), "recent-" + Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(TestSetup.OutputFolder, "recent-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
 
             for (int i = 0; i < 12; i++)
