@@ -49,10 +49,13 @@ namespace DorriLia.Tests
             }
         }
 
-        /// <summary>A new empty folder under the system temp folder.</summary>
+        /// <summary>
+        /// A new empty folder beside the tests, outside the temp folder (files in temp folders are not
+        /// kept in the recent-file list).
+        /// </summary>
         public static string NewFolder()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "dorrilia-tests", Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(OutputFolder, "work", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             return folder;
         }
