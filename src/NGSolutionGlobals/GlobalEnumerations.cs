@@ -16,7 +16,19 @@ namespace NGSolutionGlobals
 {
     public static class GlobalEnumerations
     {
-        public static Dictionary<int, string> HostTypeMapping() { throw new NotImplementedException(); }
+        /// <summary>
+        /// The host types that parameter 383 selects, by host id, as the names of the cable groups
+        /// in a plug-in's parameter tree.
+        /// </summary>
+        public static Dictionary<int, string> HostTypeMapping()
+        {
+            Dictionary<int, string> mapping = new Dictionary<int, string>();
+            mapping.Add(1, "USB");
+            mapping.Add(2, "RS232");
+            mapping.Add(3, "IBM");
+            mapping.Add(4, "KBW");
+            return mapping;
+        }
         public enum ADFBufferType
         {
             ExpandedRulesWithAttributes,
