@@ -440,7 +440,7 @@ namespace NGScannerCommunication
                 {
                     scanner.PlugIn = _DataProvider.GetCombinedScannerPluginVersion(scanner.Model, scanner.Firmware, "", scanner.SecondaryModel, scanner.SecondaryFirmware, scanner.BluetoothState);
                 }
-                scanner.LatestPlugIn = _DataProvider.GetPlugin(scanner.Model).LatestPlugIn ?? scanner.PlugIn;
+                scanner.LatestPlugIn = _DataProvider.GetPlugin(scanner.Model).LatestPlugIn;
             }
         }
     }

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Ports;
+using System.Linq;
+using System.Net;
 using System.Threading;
 using NGScannerCommunication;
 using NGSolutionGlobals;
@@ -131,6 +134,110 @@ namespace DorriLia.Tests
             Assert.Equal(new[] { "auto-switching off", "M" + _Id + " reboot", "reboot all", "cleanup" }, record.GetRange(record.Count - 4, 4));
             // The driver let the scanners go: they are read afresh from the file.
             Assert.True(_Manager.IsMultipoint(dock));
+        }
+        [Fact]
+        public void ConfigurationIsReadFromAnAttachedScanner()
+        {
+            ScannerPlugInVersion plugin = TestPlugins.Import("SCNTA", "SCNTA-M1", "01.00", "SCNTAS00", TestPlugins.SampleParameters, "", "SPCI");
+            RSMScanner rsm = Attach("<scanner model='SCNTA-M1' serial='A#' firmware='SCNTAS00'><attribute id='20011' datatype='S'>2.0</attribute>"
+                + "<attribute id='1' datatype='B'>2</attribute><attribute id='2' datatype='F'>False</attribute>"
+                + "<attribute id='300' datatype='W'>250</attribute><attribute id='45001' datatype='B'>1</attribute></scanner>"
+                + "<scanner model='SCNTZ-M9' serial='Z#' firmware='SCNTZS00' />")[0];
+            Assert.Equal(plugin.FullNameEx, rsm.PlugIn.FullNameEx);
+
+            Scanner config = _Manager.GetScanner(rsm);
+            Assert.Equal(GlobalEnumerations.ScannerObjectStates.Connected, config.State);
+            Assert.Equal("2", config.RawParameterDictionary["1"].CurrentValue.Value);
+            Assert.Equal("0", config.RawParameterDictionary["2"].CurrentValue.Value);
+            Assert.Equal("250", config.RawParameterDictionary["300"].CurrentValue.Value);
+            // Cable parameters (45000-49999) are never read from the scanner.
+            Assert.Equal("0", config.RawParameterDictionary["45001"].CurrentValue.Value);
+            // A plug-in without a name parameter gives the default name, which is written back to the scanner.
+            Assert.Equal("Untitled_USB", config.ConfigName);
+            Assert.Equal("Untitled_USB    '", _Manager.RSMControl.GetLocalScanners()[0].ConfigName);
+
+            Assert.Equal(plugin.PluginName, _Manager.GetSupportedPlugin(rsm).LatestPlugIn.PluginName);
+            Dictionary<string, ScannerPlugIn> online = _Manager.GetOnlineScannerList();
+            Assert.True(online[plugin.PluginName].LatestPlugIn.IsConnected);
+            // A scanner without a local plug-in is listed under its model.
+            Assert.False(online["SCNTZ-M9"].LatestPlugIn.IsAvailable);
+            Assert.Equal(new[] { plugin.PluginName }, _Manager.GetOnlineScannerList(plugin).Keys);
+
+            Assert.Equal(GlobalEnumerations.ConfigurationCompatibilities.Equal, _Manager.RSMScannerCompatibility(rsm, config));
+            Assert.Equal(GlobalEnumerations.ConfigurationCompatibilities.Equal, _Manager.RSMScannerCompatibility(rsm, rsm.PlugIn));
+            rsm.Model = "SCNTZ-M9";
+            Assert.Equal(GlobalEnumerations.ConfigurationCompatibilities.Incompatible, _Manager.RSMScannerCompatibility(rsm, config));
+        }
+
+        [Fact]
+        public void ImageSettingsLoadForNowOrForGood()
+        {
+            TestPlugins.Import("SCNTB", "SCNTB-M1", "01.00", "SCNTBS00");
+            RSMScanner rsm = Attach("<scanner model='SCNTB-M1' serial='B#' firmware='SCNTBS00'><attribute id='20011' datatype='S'>2.0</attribute>"
+                + "<attribute id='1' datatype='B'>2</attribute><attribute id='300' datatype='W'>250</attribute></scanner>")[0];
+            Scanner config = _Manager.GetScanner(rsm);
+            config.RawParameterDictionary["300"].SetCurrentValue("400");
+            config.RawParameterDictionary["1"].SetCurrentValue("0");
+
+            Assert.Equal(RSMStatus.Success, _Manager.LoadImageSettings(rsm, config, false));
+            Scanner read = _Manager.GetScanner(rsm);
+            Assert.Equal("400", read.RawParameterDictionary["300"].CurrentValue.Value);
+            // Only the image settings are loaded.
+            Assert.Equal("2", read.RawParameterDictionary["1"].CurrentValue.Value);
+            _Manager.RebootAllScanners();
+            Assert.Equal("250", _Manager.GetScanner(rsm).RawParameterDictionary["300"].CurrentValue.Value);
+
+            config.RawParameterDictionary["300"].SetCurrentValue("500");
+            Assert.Equal(RSMStatus.Success, _Manager.LoadImageSettings(rsm, config, true));
+            _Manager.RebootAllScanners();
+            Assert.Equal("500", _Manager.GetScanner(rsm).RawParameterDictionary["300"].CurrentValue.Value);
+
+            config.RawParameterGroups.Remove("IMAGING");
+            Assert.Equal(RSMStatus.RSM_UNSUPPORTED_FUNCTION, _Manager.LoadImageSettings(rsm, config, true));
+        }
+
+        [Fact]
+        public void SerialScannerConfigurationIsReadAndSaved()
+        {
+            TestPlugins.Import("SCNTC", "SCNTC-M1", "01.00", "SCNTCS00");
+            Attach("<serial-scanner firmware='SCNTCS00'><attribute id='1' datatype='B'>1</attribute>"
+                + "<attribute id='45007' datatype='B'>13</attribute></serial-scanner>");
+            SPCIScanner spci = new SPCIScanner { Firmware = "SCNTCS00" };
+            List<ScannerPlugIn> plugins = _Manager.GetSPCIPluginList(spci);
+            spci.PlugIn = plugins.Single(p => p.FullName == "SCNTC-SCNTC-M1").LatestPlugIn;
+
+            Scanner config = _Manager.GetScanner(spci);
+            Assert.Equal(GlobalEnumerations.ScannerObjectStates.Connected, config.State);
+            Assert.Equal("Untitled_RS232", config.ConfigName);
+            Assert.Equal("1", config.RawParameterDictionary["1"].CurrentValue.Value);
+            // A hex value shorter than four characters is a decimal byte.
+            Assert.Equal("0x0D", config.RawParameterDictionary["45007"].CurrentValue.Value);
+            Assert.Equal(GlobalEnumerations.ConfigurationCompatibilities.Equal, _Manager.SPCIScannerCompatibility(spci, config));
+            // The scanner was let go after the read, so it answers again.
+            Assert.Equal(GlobalEnumerations.ScannerObjectStates.Connected, _Manager.GetScanner(spci).State);
+
+            string saved = _Manager.SaveSPCIScannerConfiguration(config);
+            Assert.Contains("<id>45007</id>", File.ReadAllText(saved));
+            Assert.Equal(SerialPort.GetPortNames().OrderBy(port => port, StringComparer.Ordinal), _Manager.GetCOMPortList());
+
+            spci.Firmware = "SCNTCS01";
+            Assert.Equal(GlobalEnumerations.ScannerObjectStates.NotResponding, _Manager.GetScanner(spci).State);
+            spci.PlugIn = null;
+            Assert.Equal(GlobalEnumerations.ScannerObjectStates.Failed, _Manager.GetScanner(spci).State);
+        }
+
+        [Fact]
+        public void ScannersThatDoNotAnswerGiveTheirErrorCodes()
+        {
+            RSMScanner cordless = Attach(Cordless)[0];
+            RSMScanner gone = new RSMScanner("G" + _Id, cordless.Model, IPAddress.Loopback);
+            Assert.Equal(RSMStatus.ScannerAttrib, _Manager.RefreshConfigName(ref gone));
+            // A reply without the name attribute.
+            Assert.Equal(RSMStatus.DataUnknown, _Manager.RefreshConfigName(ref cordless));
+            Assert.False(_Manager.IsMultipoint(cordless));
+            Assert.False(_Manager.IsMultipoint(gone));
+            RSMScanner oldest;
+            Assert.False(_Manager.CompareRSMScanners(new List<RSMScanner>(), out oldest));
         }
     }
 }
