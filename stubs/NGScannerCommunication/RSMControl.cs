@@ -63,7 +63,7 @@ namespace NGScannerCommunication
         /// <summary>
         /// The beeper/LED, reboot, auto-switching and clean-up calls received, oldest first.
         /// </summary>
-        public List<string> CallRecord
+        internal List<string> CallRecord
         {
             get { lock (_Lock) { return new List<string>(_CallRecord); } }
         }
