@@ -4,11 +4,12 @@
 //   <updates>
 //     <manifest>AppUpdateManifest.NGManifest</manifest>
 //     <plug-in family=".." name=".." revision=".." build=".." firmware=".." file="x.scnplg">
-//       <model>..</model>
+//       <models><model>..</model></models>
 //     </plug-in>
 //   </updates>
-// File names are relative to the folder. Answers and downloads come on a worker thread, as the
-// callers wait for them with Monitor.Wait.
+// A plug-in entry repeats the attributes and models of the plug-in node of the plug-in's own
+// CONFIGXML.xml and adds its file; file names are relative to the folder. Answers and downloads
+// come on a worker thread, as the callers wait for them with Monitor.Wait.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -391,9 +392,8 @@ namespace NGWebServiceManager
             version.Revision = entry.GetAttribute("revision");
             version.Build = int.Parse(entry.GetAttribute("build"), CultureInfo.InvariantCulture);
             version.Firmware = entry.GetAttribute("firmware");
-            version.FullName = version.Family + "-" + version.Name + "-" + version.Revision;
-            version.Models = new List<string>();
-            foreach (XmlNode model in entry.SelectNodes("model"))
+            version.FullName = version.FullNameEx;
+            foreach (XmlNode model in entry.SelectNodes("models/model"))
             {
                 version.Models.Add(model.InnerText.Trim());
             }

@@ -3,7 +3,9 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
+using System.Threading;
 using DorriLia;
 using NGSolutionGlobals;
 using Xunit;
@@ -84,17 +86,87 @@ namespace DorriLia.Tests
             return target;
         }
 
-        [Fact]
-        public void ApplicationUpdateIsFoundDownloadedAndInstalled()
+        /// <summary>
+        /// Builds a plug-in file of its own family into the server folder and returns its index entry.
+        /// </summary>
+        string PlugIn(string family, string model, string revision, string firmware)
         {
-            string target = Offer("", true);
+            string file = TestPlugins.Build(_Server, family, model, revision, firmware, TestPlugins.SampleParameters);
+            return "<plug-in family='" + family + "' name='" + model + "' revision='" + revision + "' build='1' firmware='" + firmware +
+                "' file='" + Path.GetFileName(file) + "'><models><model>" + model + "</model></models></plug-in>";
+        }
+
+        static bool Exists(CheckForUpdatesCompleteEventArgs args)
+        {
+            return args.Status == GlobalEnumerations.CheckForUpdatesReturnCodes.UpdateExists;
+        }
+
+        static string NewFamily()
+        {
+            return "WEBT" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
+        }
+
+        [Fact]
+        public void CheckFindsTheApplicationUpdateAndThePlugInsOnOffer()
+        {
+            string a = NewFamily(), b = NewFamily();
+            Offer(PlugIn(a, a + "-M1", "01.00", "PAAAAS00") + PlugIn(b, b + "-M1", "01.00", "PBBBBS00"), true);
             Assert.True(_Manager.InitAppUpdateService());
 
             WebUpdates updates = _Manager.CheckForAllUpdates();
             Assert.True(updates.IsValid);
-            ApplicationUpdate update = Assert.Single(updates.ApplicationUpdates);
-            Assert.Equal(target, update.AbsoluteTargetPath);
-            Assert.Equal(30000, update.SizeInBytes);
+            Assert.Equal("9.0.0.1", Assert.Single(updates.ApplicationUpdates).Version);
+            Assert.Equal(new[] { a, b }, updates.NewPlugins.Select(p => p.Family).ToArray());
+            Assert.Empty(updates.PluginUpdates);
+            Assert.Equal(new FileInfo(Path.Combine(_Server, a + "-" + a + "-M1-01.00.scnplg")).Length, updates.NewPlugins[0].Size);
+
+            _Manager.CheckPlugInsUpdatesForScnFamilyAsync(a);
+            Assert.Equal(a, Assert.Single(WaitFor<CheckForUpdatesCompleteEventArgs>(Exists).NewPlugins).Family);
+            _Manager.CheckPlugInsUpdatesForScnModelAsync(b + "-M1");
+            Assert.Equal(b, Assert.Single(WaitFor<CheckForUpdatesCompleteEventArgs>(Exists).NewPlugins).Family);
+            _Manager.CheckPlugInsUpdatesForScnFirmwareAsync(a + "-M1", "PBBBBS00");
+            Assert.Empty(WaitFor<CheckForUpdatesCompleteEventArgs>(Exists).NewPlugins);
+        }
+
+        [Fact]
+        public void PlugInIsDownloadedAndInstalledAndItsNextRevisionIsAnUpdate()
+        {
+            string family = NewFamily(), model = family + "-M1";
+            Offer(PlugIn(family, model, "01.00", "PAAAAS00"), true);
+            Assert.True(_Manager.InitAppUpdateService());
+            _Manager.CheckForNewAndUpdatedPlugInsAsync();
+            List<ScannerPlugInVersion> offered = WaitFor<CheckForUpdatesCompleteEventArgs>(e => true).NewPlugins;
+
+            _Manager.DownloadPlugInsAsync(offered);
+            WaitFor<WebDownloadStatusEventArgs>(e => e.State == GlobalEnumerations.WebDownloadStates.DOWNLOAD_COMPLETE);
+            _Manager.InstallPlugInsAsync(offered);
+            Assert.Equal(GlobalEnumerations.IOReturnCodes.Success, WaitFor<InstallUpdatesProgressEventArgs>(e => true).Status);
+            WaitFor<InstallUpdateEventArgs>(e => e.State == GlobalEnumerations.InstallStates.InstallationComplete);
+            string installed = Path.Combine(Paths.ApplicationData.Replace('\\', Path.DirectorySeparatorChar), "Plug-ins", family + "-" + model + "-01.00");
+            try
+            {
+                Assert.True(_Manager.GetScannerPluginVersion(model, "PAAAAS00").IsAvailable);
+                Assert.False(File.Exists(Path.Combine(Paths.Temp, Path.GetFileName(offered[0].DownloadURL))));
+
+                Offer(PlugIn(family, model, "02.00", "PAAAAS00"), true);
+                _Manager.CheckForNewAndUpdatedPlugInsAsync();
+                CheckForUpdatesCompleteEventArgs check = WaitFor<CheckForUpdatesCompleteEventArgs>(e => true);
+                Assert.Empty(check.NewPlugins);
+                Assert.Equal("02.00", Assert.Single(check.PluginUpdates).Revision);
+            }
+            finally
+            {
+                Directory.Delete(installed, true);
+                _Manager.RefreshPluginList();
+            }
+        }
+
+        [Fact]
+        public void ApplicationUpdateIsDownloadedAndInstalled()
+        {
+            string target = Offer("", true);
+            Assert.True(_Manager.InitAppUpdateService());
+            WebUpdates updates = _Manager.CheckForAllUpdates();
 
             _Manager.DownloadAppUpdatesAsync(updates.ApplicationUpdates);
             Assert.Equal(30000, WaitFor<WebDownloadProgressEventArgs>(e => e.PercentComplete == 100).DownloadedSize);
@@ -105,7 +177,7 @@ namespace DorriLia.Tests
             Assert.True(WaitFor<InstallUpdateEventArgs>(e => e.State != GlobalEnumerations.InstallStates.InstallationInProgress).RestartRequired);
             NGAppUpdateManifest saved = new NGAppUpdateManifest();
             Assert.True(saved.LoadManifest(Path.Combine(TestSetup.OutputFolder, "AppUpdateManifest.NGManifest")));
-            Assert.Equal(target, saved.FileUpdates[0].AbsoluteTargetPath);
+            Assert.Equal(target, Assert.Single(saved.FileUpdates).AbsoluteTargetPath);
 
             _Manager.RestartForAppComponentUpgrade();
             Assert.True(_Manager.RestartOnApplicationExit);
@@ -123,6 +195,11 @@ namespace DorriLia.Tests
             _Manager.InstallAppUpdatesAsync(updates.ApplicationUpdates);
             Assert.Equal(GlobalEnumerations.IOReturnCodes.CheckSumNotMatch, WaitFor<InstallUpdatesProgressEventArgs>(e => true).Status);
             WaitFor<InstallUpdateEventArgs>(e => e.State == GlobalEnumerations.InstallStates.InstallationError);
+            // The restore runs after the error event.
+            for (int i = 0; i < 50 && File.Exists(target + ".123Update"); i++)
+            {
+                Thread.Sleep(100);
+            }
             Assert.False(File.Exists(target + ".123Update"));
         }
 
