@@ -126,6 +126,14 @@ namespace DorriLia.Tests
             Assert.Equal(b, Assert.Single(WaitFor<CheckForUpdatesCompleteEventArgs>(Exists).NewPlugins).Family);
             _Manager.CheckPlugInsUpdatesForScnFirmwareAsync(a + "-M1", "PBBBBS00");
             Assert.Empty(WaitFor<CheckForUpdatesCompleteEventArgs>(Exists).NewPlugins);
+
+            // A manifest of the running version offers nothing.
+            string manifest = Path.Combine(_Server, "app.NGManifest");
+            File.WriteAllText(manifest, File.ReadAllText(manifest).Replace("<manifest version=\"9.0.0.1\"", "<manifest version=\"3.0.10.23786\""));
+            _Manager.CheckForAllUpdatesAsync();
+            CheckForUpdatesCompleteEventArgs all = WaitFor<CheckForUpdatesCompleteEventArgs>(e => e.Status == GlobalEnumerations.CheckForUpdatesReturnCodes.SUCCESS);
+            Assert.Empty(all.ApplicationUpdates);
+            Assert.Equal(2, all.NewPlugins.Count);
         }
 
         [Fact]
