@@ -136,12 +136,19 @@ namespace NGWebServiceManager
         private volatile bool _DownloadCancelled;
 
         #region Delegates and events
+        /// <summary>Handles a download list stage.</summary>
         public delegate void DownLoadListEventHandler(object sender, DownLoadListEventArgs args);
+        /// <summary>Handles download list progress.</summary>
         public delegate void DownloadListProgressEventHandler(object sender, DownloadListProgressEventArgs args);
+        /// <summary>Handles a language list answer.</summary>
         public delegate void LanguageListAvailableEventHandler(object sender, LanguageListAvailableEventArgs args);
+        /// <summary>Handles a web service error.</summary>
         public delegate void OnErrorEventHandler(object sender, ErrorEventArgs args);
+        /// <summary>Handles a plug-in list answer.</summary>
         public delegate void PluginListAvailableEventHandler(object sender, PluginsListAvailableEventArgs args);
+        /// <summary>Handles a URL answer.</summary>
         public delegate void URLAvailableEventHandler(object sender, URLAvailableEventArgs args);
+        /// <summary>Handles the start of a query.</summary>
         public delegate void WebServiceQueryStartedEventHandler(object sender, WebServiceQueryStartedEventArgs args);
 
         /// <summary>
