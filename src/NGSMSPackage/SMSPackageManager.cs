@@ -6,6 +6,7 @@ using System.IO.Compression;
 using System.Xml;
 using DorriLia;
 using NGSolutionGlobals;
+using NGValidator;
 
 namespace NGSMSPackage
 {
@@ -225,7 +226,7 @@ namespace NGSMSPackage
         }
 
         // Puts the plug-in file of a rule into the plug-in folder: a plug-in from the repository is packed
-        // as a plug-in file (a zip of its files, each named by its file type), else the file bundled in the
+        // as a plug-in file (a zip of its files, each named by its file type, with the self-hash mark), else the file bundled in the
         // package the rule was read from is copied.
         private static void WritePluginFile(SMSPackage package, SMSRule rule, string pluginFolder)
         {
@@ -241,6 +242,7 @@ namespace NGSMSPackage
                         archive.CreateEntryFromFile(file.Value, file.Key.ToString() + ".xml");
                     }
                 }
+                Validator.AddSelfHash(target);
                 return;
             }
             if (!string.IsNullOrEmpty(rule.PluginFilename))

@@ -28,7 +28,9 @@ namespace DorriLia.Tests
             rule.EventOnDateTime = true;
             rule.OnDateTimeComplete = new DateTime(2030, 1, 2, 3, 4, 5);
             string unlisted = Path.Combine(TestSetup.NewFolder(), "unlisted.smspkg");
-            string file = Path.Combine(TestSetup.NewFolder(), "saved.smspkg");
+            string folder = Path.Combine(Environment.GetEnvironmentVariable("PUBLIC"), "sms-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string file = Path.Combine(folder, "saved.smspkg");
 
             Assert.Equal(GlobalEnumerations.IOReturnCodes.Success, manager.SaveSMSPackage(package, unlisted, false));
             Assert.Equal(GlobalEnumerations.IOReturnCodes.Success, manager.SaveSMSPackage(package, file, true));
@@ -103,6 +105,120 @@ namespace DorriLia.Tests
             SMSPackage package = manager.GetSFDPackage(TestSetup.NewFolder());
             Assert.Equal(GlobalEnumerations.SMSPackageStates.OK, package.Status);
             Assert.True(Assert.Single(package.Rules).EnableFirmwareDownload);
+        }
+    
+        [Fact]
+        public void BundledPluginMissingFromRepositoryIsImportedFromThePackage()
+        {
+            ApplicationManager manager = TestSetup.Manager;
+            ScannerPlugInVersion plugin = TestPlugins.Import("SMSPK", "SMSPK-M1", "01.00", "SMSFW100");
+            SMSPackage package = manager.GetSMSPackage();
+            SMSRule rule;
+            package.AddNewRule(out rule);
+            rule.Plugin = plugin;
+            string file = Path.Combine(TestSetup.NewFolder(), "bundle.smspkg");
+            Assert.Equal(GlobalEnumerations.IOReturnCodes.Success, manager.SaveSMSPackage(package, file, false));
+            string installed = Path.Combine(Paths.ApplicationData.Replace('\\', Path.DirectorySeparatorChar), "Plug-ins", plugin.FullNameEx);
+            Directory.Delete(installed, true);
+            manager.RefreshPluginList();
+
+            SMSRule read = Assert.Single(manager.GetSMSPackage(file, false).Rules);
+
+            Assert.True(Directory.Exists(installed));
+            Assert.Equal(GlobalEnumerations.PluginStates.LocallyAvailable, read.PluginState);
+            Assert.Equal(plugin.FullNameEx, read.Plugin.FullNameEx);
+        }
+
+        [Fact]
+        public void OfflineListsLeaveOutTheirExcludedFamilies()
+        {
+            ApplicationManager manager = TestSetup.Manager;
+            TestPlugins.Import("SMSPK", "SMSPK-M1", "01.00", "SMSFW100");
+            TestPlugins.Import("T20x0", "T20x0-SMS", "01.00", "SMSFW200");
+            TestPlugins.Import("MP6SMS", "MP6SMS-M1", "01.00", "SMSFW300");
+
+            Assert.Contains("SMSPK", manager.GetOfflineSMSScannerList().Keys);
+            Assert.DoesNotContain("T20x0", manager.GetOfflineSMSScannerList().Keys);
+            Assert.Contains("MP6SMS", manager.GetOfflineSFDSupportedScannerList().Keys);
+            Assert.DoesNotContain("SMSPK", manager.GetOfflineSFDSupportedScannerList().Keys);
+            Assert.Contains("SMSPK", manager.GetOfflineSFDUnsupportedScannerList().Keys);
+            Assert.DoesNotContain("MP6SMS", manager.GetOfflineSFDUnsupportedScannerList().Keys);
+        }
+
+        [Fact]
+        public void SFDPackageIsWrittenWithDefaultsForRulesWithoutConfiguration()
+        {
+            ApplicationManager manager = TestSetup.Manager;
+            SMSPackage package = manager.GetSFDPackage(TestSetup.NewFolder());
+            package.Rules[0].Plugin = TestPlugins.Import("SMSPK", "SMSPK-M1", "01.00", "SMSFW100");
+            string drive = TestSetup.NewFolder();
+            Assert.Equal(GlobalEnumerations.IOReturnCodes.Success, manager.IsSDFFolderExist(package, drive));
+
+            Assert.Equal(GlobalEnumerations.IOReturnCodes.Success, manager.SaveSFDPackage(package, drive));
+
+            Assert.Equal(GlobalEnumerations.IOReturnCodes.FILE_ALREADY_EXISTS, manager.IsSDFFolderExist(package, drive));
+            string config = Assert.Single(Directory.GetFiles(Path.Combine(drive, "Pritatro_Flash_Drive", package.Rules[0].Id.ToString())));
+            Assert.Equal("Defaults", manager.GetScanner(config, false).ConfigName);
+            Assert.Equal(GlobalEnumerations.IOReturnCodes.INVALID_PATH, manager.SaveSFDPackage(package, Path.Combine(drive, "missing")));
+        }
+
+        [Fact]
+        public void SFDScannerDOMShowsFactoryDefaultsForRulesWithoutConfiguration()
+        {
+            ApplicationManager manager = TestSetup.Manager;
+            SMSPackage package = manager.GetSFDPackage(TestSetup.NewFolder());
+            package.Rules[0].Plugin = TestPlugins.Import("SMSPK", "SMSPK-M1", "01.00", "SMSFW100");
+
+            Scanner dom = manager.GetSFDScannerDOM(package);
+
+            Assert.Contains(dom.RawParameterDictionary.Values, p => p.Title == "Plug-in" && p.CurrentValue.Value == "SMSPK-SMSPK-M1");
+            Assert.Contains(dom.RawParameterDictionary.Values, p => p.Title == "Configuration File" && p.CurrentValue.Value == "Factory Defaults");
+        }
+
+        // A staging configuration as a staged scanner writes it.
+        private static string WriteStagingConfig(string folder, string name, string serial, string model)
+        {
+            string file = Path.Combine(folder, name + ".STGCFG");
+            File.WriteAllText(file, "<staging-config><metadata><model>" + model + "</model><firmware>SMSFW100</firmware><serial-number>" + serial +
+                "</serial-number><config-name>" + name + "</config-name></metadata><attrib_list>" +
+                "<attribute><id>1</id><value>2</value></attribute><attribute><id>2</id><value>false</value></attribute>" +
+                "<attribute><id>616</id><value>" + name + " staged config name</value></attribute></attrib_list></staging-config>");
+            return file;
+        }
+
+        [Fact]
+        public void StagingConfigOpensOnItsPlugin()
+        {
+            ApplicationManager manager = TestSetup.Manager;
+            TestPlugins.Import("SMSPK", "SMSPK-M1", "01.00", "SMSFW100");
+            string folder = TestSetup.NewFolder();
+
+            Scanner scanner = manager.GetScanner(WriteStagingConfig(folder, "Main", "S1", "SMSPK-M1"), false);
+
+            Assert.Equal(GlobalEnumerations.PluginStates.LOCAL, scanner.PluginState);
+            Assert.Equal("2", scanner.RawParameterDictionary["1"].CurrentValue.Value);
+            Assert.Equal("0", scanner.RawParameterDictionary["2"].CurrentValue.Value);
+            Assert.Equal("Main staged conf", scanner.ConfigName);
+            Assert.Equal(GlobalEnumerations.ScannerObjectStates.INVALID_SFC, manager.GetScannerFromSFDConfig(WriteStagingConfig(folder, "Other", "S2", "NOSUCHMODEL"), false).State);
+        }
+
+        [Fact]
+        public void StagingFolderTreeHasTheMainConfigOverItsActivities()
+        {
+            ApplicationManager manager = TestSetup.Manager;
+            TestPlugins.Import("SMSPK", "SMSPK-M1", "01.00", "SMSFW100");
+            string drive = TestSetup.NewFolder();
+            string staging = Path.Combine(drive, "Pritatro_Flash_Drive", "Staging_Files-Main");
+            Directory.CreateDirectory(staging);
+            WriteStagingConfig(staging, "Main", "S1", "SMSPK-M1");
+            WriteStagingConfig(staging, "Activity", "S2", "SMSPK-M1");
+
+            var tree = manager.GetSFDScannerTreeFromPath(drive);
+
+            var main = Assert.Single(tree);
+            Assert.Equal("S1", main.Key.SerialNumber);
+            Assert.Equal("S1", main.Value[0].SerialNumber);
+            Assert.Single(main.Value, s => s.SerialNumber == "S2" && s.ParentScannerID == 1);
         }
     }
 }
