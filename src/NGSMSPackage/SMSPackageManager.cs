@@ -145,8 +145,8 @@ namespace NGSMSPackage
 
         /// <summary>
         /// Writes the package XML into a folder, with each rule's configuration file in a sub-folder named by
-        /// the rule's id and the rules' plug-ins in its plug-in folder. A rule that does not load its own configuration gets the file that
-        /// configFiles holds for its id, if any.
+        /// the rule's id and the rules' plug-ins in its plug-in folder. A rule that does not load its own
+        /// configuration gets the file that configFiles holds for its id, if any.
         /// </summary>
         internal static void WritePackageFolder(SMSPackage package, string folder, Dictionary<int, string> configFiles)
         {
@@ -226,8 +226,8 @@ namespace NGSMSPackage
         }
 
         // Puts the plug-in file of a rule into the plug-in folder: a plug-in from the repository is packed
-        // as a plug-in file (a zip of its files, each named by its file type, with the self-hash mark), else the file bundled in the
-        // package the rule was read from is copied.
+        // as a plug-in file (a zip of its files, each named by its file type, with the self-hash mark),
+        // else the file bundled in the package the rule was read from is copied.
         private static void WritePluginFile(SMSPackage package, SMSRule rule, string pluginFolder)
         {
             if (rule.Plugin != null && rule.Plugin.IsAvailable)
@@ -274,6 +274,10 @@ namespace NGSMSPackage
             if (e is DirectoryNotFoundException || e is ArgumentException || e is NotSupportedException || e is PathTooLongException)
             {
                 return GlobalEnumerations.IOReturnCodes.INVALID_PATH;
+            }
+            if (e is FileNotFoundException)
+            {
+                return GlobalEnumerations.IOReturnCodes.FILE_NOT_FOUND;
             }
             if (e is IOException)
             {

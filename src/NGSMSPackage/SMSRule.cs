@@ -25,7 +25,7 @@ namespace NGSMSPackage
         /// <summary>Name of the devices the rule targets.</summary>
         public string DeviceName { get; set; }
 
-        /// <summary>Full name of the rule's plug-in: the plug-in's own when one is set, else the saved one.</summary>
+        /// <summary>Full name (FullNameEx) of the rule's plug-in when it is available, else the saved one.</summary>
         public string PluginFullname
         {
             get { return Plugin != null && Plugin.IsAvailable ? Plugin.FullNameEx : _PluginFullname; }

@@ -28,9 +28,7 @@ namespace DorriLia.Tests
             rule.EventOnDateTime = true;
             rule.OnDateTimeComplete = new DateTime(2030, 1, 2, 3, 4, 5);
             string unlisted = Path.Combine(TestSetup.NewFolder(), "unlisted.smspkg");
-            string folder = Path.Combine(Environment.GetEnvironmentVariable("PUBLIC"), "sms-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            string file = Path.Combine(folder, "saved.smspkg");
+            string file = Path.Combine(TestSetup.NewFolder(), "saved.smspkg");
 
             Assert.Equal(GlobalEnumerations.IOReturnCodes.Success, manager.SaveSMSPackage(package, unlisted, false));
             Assert.Equal(GlobalEnumerations.IOReturnCodes.Success, manager.SaveSMSPackage(package, file, true));
