@@ -103,13 +103,13 @@ namespace NGSolutionGlobals
             Plugin,
             SCANNER_CONFIG,
             SCANNER_STATS,
-            SMS_PACKAGE,
             SOFTWARE,
-            STAGING_CONFIGFILE,
             ScannerPluginFile,
             UNKNOWN,
             StatisticsScanner = FileType_123Scan2EXP,
-            SFC = FileType_123Scan2CONF
+            SFC = FileType_123Scan2CONF,
+            STAGING_CONFIGFILE = FileType_123Scan2CONF,
+            SMS_PACKAGE = FileType_SMS
         }
         public enum FirmwareCompareReturnCodes
         {

@@ -218,5 +218,31 @@ namespace DorriLia.Tests
             Assert.Equal("S1", main.Value[0].SerialNumber);
             Assert.Single(main.Value, s => s.SerialNumber == "S2" && s.ParentScannerID == 1);
         }
+    
+        [Fact]
+        public void PackagesAndStagingConfigsOpenFromTheCommandLineAsValid()
+        {
+            ApplicationManager manager = TestSetup.Manager;
+            string folder = TestSetup.NewFolder();
+            string package = Path.Combine(folder, "opened.smspkg");
+            Assert.Equal(GlobalEnumerations.IOReturnCodes.Success, manager.SaveSMSPackage(manager.GetSMSPackage(), package, false));
+            string staging = WriteStagingConfig(folder, "Opened", "S3", "SMSPK-M1");
+            FileClickedEventArgs received = null;
+            EventHandler<FileClickedEventArgs> handler = (s, e) => received = e;
+            NGEvents.GetManager().FileClickedEvent += handler;
+            try
+            {
+                manager.CommandLineParameterRecieved(package);
+                Assert.Equal(GlobalEnumerations.FileTypes.SMS_PACKAGE, received.Type);
+                Assert.Equal(GlobalEnumerations.IOReturnCodes.Success, received.IOCode);
+                manager.CommandLineParameterRecieved(staging);
+                Assert.Equal(GlobalEnumerations.FileTypes.STAGING_CONFIGFILE, received.Type);
+                Assert.Equal(GlobalEnumerations.IOReturnCodes.Success, received.IOCode);
+            }
+            finally
+            {
+                NGEvents.GetManager().FileClickedEvent -= handler;
+            }
+        }
     }
 }
