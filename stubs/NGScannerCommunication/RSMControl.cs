@@ -63,7 +63,7 @@ namespace NGScannerCommunication
         /// <summary>
         /// The beeper/LED, reboot, auto-switching and clean-up calls received, oldest first.
         /// </summary>
-        public List<string> CallRecord
+        internal List<string> CallRecord
         {
             get { lock (_Lock) { return new List<string>(_CallRecord); } }
         }
@@ -440,7 +440,7 @@ namespace NGScannerCommunication
                 {
                     scanner.PlugIn = _DataProvider.GetCombinedScannerPluginVersion(scanner.Model, scanner.Firmware, "", scanner.SecondaryModel, scanner.SecondaryFirmware, scanner.BluetoothState);
                 }
-                scanner.LatestPlugIn = _DataProvider.GetPlugin(scanner.Model).LatestPlugIn ?? scanner.PlugIn;
+                scanner.LatestPlugIn = _DataProvider.GetPlugin(scanner.Model).LatestPlugIn;
             }
         }
     }
