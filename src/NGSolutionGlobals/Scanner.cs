@@ -81,6 +81,7 @@ namespace NGSolutionGlobals
         public Dictionary<string, RawParameterGroup> RawParameterGroups
         {
             get { return _RawParameterGroups; }
+            set { _RawParameterGroups = value; }
         }
 
         /// <summary>
