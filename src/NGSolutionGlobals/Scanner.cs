@@ -81,7 +81,6 @@ namespace NGSolutionGlobals
         public Dictionary<string, RawParameterGroup> RawParameterGroups
         {
             get { return _RawParameterGroups; }
-            set { _RawParameterGroups = value; }
         }
 
         /// <summary>
