@@ -115,7 +115,7 @@ namespace NGPluginManager
 
         /// <summary>
         /// Reads the plug-ins of the plug-in folder again: one sub-folder per version, named by
-        /// its full name. A folder that cannot be read is left out.
+        /// its full name, listed in full-name order. A folder that cannot be read is left out.
         /// </summary>
         public void RefreshLocalPluginList()
         {
@@ -131,6 +131,7 @@ namespace NGPluginManager
                 {
                 }
             }
+            versions.Sort((a, b) => string.CompareOrdinal(a.FullNameEx, b.FullNameEx));
             _Versions = versions;
         }
 

@@ -22,8 +22,9 @@ namespace DorriLia.Tests
         [Fact]
         public void ImportedPluginIsListedAndFound()
         {
-            ScannerPlugInVersion version = TestPlugins.Import("PLGTA", "PLGTA-M1", "01.00", "PAAAAS00",
-                TestPlugins.SampleParameters, "<firmware-components><component model='PLGTA-S1'>PBBBBS00</component></firmware-components>", "UPGRADEDOWNGRADE");
+            string secondary = "<models><model>PLGTA-S1</model></models><firmware-components><component model='PLGTA-S1'>PBBBBS00</component></firmware-components>";
+            ScannerPlugInVersion version = TestPlugins.Import("PLGTA", "PLGTA-M1", "01.00", "PAAAAS00", TestPlugins.SampleParameters, secondary, "UPGRADEDOWNGRADE");
+            ScannerPlugInVersion rsm = TestPlugins.Import("PLGTA", "PLGTA-M2", "01.00", "PAAABS00", TestPlugins.SampleParameters, secondary, "RSMUpgradeAllowed");
             Assert.Equal("PLGTA-PLGTA-M1-01.00", version.FullNameEx);
 
             Manager.RefreshPluginList();
@@ -33,9 +34,9 @@ namespace DorriLia.Tests
             Assert.Equal(version.FullNameEx, Manager.GetScannerPluginVersion("PLGTA-M1", "PAAAAS00").FullNameEx);
             Assert.Equal(version.FullNameEx, Manager.GetScannerPluginVersion("PLGTA-M1", "PAAAAS00", "").FullNameEx);
             Assert.False(Manager.GetScannerPluginVersion("PLGTA-M1", "PZZZZS00").IsAvailable);
-            Assert.Equal(version.FullNameEx, Manager.GetCombinedScannerPluginVersion("PLGTA-M1", "PAAAAS00", "", "PLGTA-M1", "PBBBBS00", 0).FullNameEx);
+            Assert.Equal(version.FullNameEx, Manager.GetCombinedScannerPluginVersion("PLGTA-M1", "PAAAAS00", "", "PLGTA-S1", "PBBBBS00", 0).FullNameEx);
             Assert.Equal(version.FullNameEx, Manager.GetLatestScannerPluginVersion("PLGTA-M1").FullNameEx);
-            Assert.False(Manager.GetLatestCombinedScannerPluginVersion("PLGTA-M1", "PLGTA-M1").IsAvailable);
+            Assert.Equal(rsm.FullNameEx, Manager.GetLatestCombinedScannerPluginVersion("PLGTA-M2", "PLGTA-S1").FullNameEx);
             Assert.Equal("PLGTA-PLGTA-M1", Manager.GetPlugin("PLGTA-M1").FullName);
             Assert.Equal("PLGTA-PLGTA-M1", Manager.GetPlugin("PLGTA-M1", "PAAAAS00").FullName);
             Assert.Single(Manager.GetPluginList("PLGTA-M1"));
