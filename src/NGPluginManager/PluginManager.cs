@@ -10,6 +10,10 @@ namespace NGPluginManager
     /// <summary>
     /// The local plug-in repository: the plug-ins in the plug-in folder, and the reader of the
     /// parameter definitions that plug-ins and the application settings share.
+    /// A plug-in file is a zip holding CONFIGXML.xml and, optionally, FirmwareDownload.xml (the
+    /// ScannerPluginFileTypes names). CONFIGXML.xml is a &lt;plug-in&gt; node with the version
+    /// (see readVersion), capabilities (FillCapabilities), programming-barcodes and parameters
+    /// (GetScanner), picture and images (ScannerPlugInVersion.Picture, Images).
     /// </summary>
     public class PluginManager
     {
