@@ -61,7 +61,7 @@ namespace NGValidator
         }
 
         /// <summary>
-        /// The file's bytes without its trailing mark and the line break before it.
+        /// The file's bytes without its trailing mark and the one line break written before it.
         /// </summary>
         private static byte[] GetContent(byte[] data)
         {
@@ -71,7 +71,11 @@ namespace NGValidator
             {
                 return data;
             }
-            while (start > 0 && (data[start - 1] == '\r' || data[start - 1] == '\n'))
+            if (start > 0 && data[start - 1] == '\n')
+            {
+                start--;
+            }
+            if (start > 0 && data[start - 1] == '\r')
             {
                 start--;
             }

@@ -98,7 +98,7 @@ namespace DorriLia.Tests
             try
             {
                 string statistics = Path.Combine(folder, "scanner.scnstc");
-                File.WriteAllText(statistics, "<scanner-statistics />");
+                File.WriteAllText(statistics, "<scanner-statistics />" + Environment.NewLine);
                 Assert.True(Validator.AddSelfHash(statistics));
                 manager.CommandLineParameterRecieved(statistics);
                 Assert.Equal(GlobalEnumerations.FileTypes.SCANNER_STATS, received.Type);
