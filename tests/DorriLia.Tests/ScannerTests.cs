@@ -121,7 +121,8 @@ namespace DorriLia.Tests
             // A reboot drops what was written for the time being; a scanner downloading firmware is rebooted on its own first.
             _Manager.DisableMultipoint(dock, false);
             _Manager.RebootAllScanners();
-            List<string> record = _Manager.RSMControl.CallRecord;
+            // Beeper/LED calls of background state changes may come in between.
+            List<string> record = _Manager.RSMControl.CallRecord.FindAll(l => !l.Contains("beeper-led"));
             Assert.Equal(new[] { "M" + _Id + " reboot", "reboot all" }, record.GetRange(record.Count - 2, 2));
             Assert.True(_Manager.IsMultipoint(dock));
 
@@ -130,7 +131,7 @@ namespace DorriLia.Tests
             Assert.False(_Manager.IsMultipoint(dock));
 
             _Manager.CleanUp();
-            record = _Manager.RSMControl.CallRecord;
+            record = _Manager.RSMControl.CallRecord.FindAll(l => !l.Contains("beeper-led"));
             Assert.Equal(new[] { "auto-switching off", "M" + _Id + " reboot", "reboot all", "cleanup" }, record.GetRange(record.Count - 4, 4));
             // The driver let the scanners go: they are read afresh from the file.
             Assert.True(_Manager.IsMultipoint(dock));
