@@ -86,6 +86,64 @@ namespace DorriLia.Tests
             }
         }
 
+        const string DataFormatParameters =
+            "<group name='FORMAT' title='Data formatting' ui-type='CATEGORY'>" +
+            "<parameter id='392' title='ADF rules' ui-type='text' permission='R W P' value-type='A' data-type='A' default='0x00 ' />" +
+            "<parameter id='235' title='Prefix/suffix' ui-type='text' permission='R W P' value-type='B' data-type='B' default='0' />" +
+            "<parameter id='98' title='Suffix 1 group' ui-type='text' permission='R W P' value-type='A' data-type='B' default='0x07' />" +
+            "<parameter id='104' title='Suffix 1 key' ui-type='text' permission='R W P' value-type='A' data-type='B' default='0x0D' />" +
+            "<parameter id='99' title='Prefix group' ui-type='text' permission='R W P' value-type='A' data-type='B' default='0x01' />" +
+            "<parameter id='105' title='Prefix key' ui-type='text' permission='R W P' value-type='A' data-type='B' default='0x24' />" +
+            "<parameter id='645' title='DL parsing' ui-type='text' permission='R W P' value-type='B' data-type='B' default='1' />" +
+            "<parameter id='646' title='DL parsing rules' ui-type='text' permission='R W P' value-type='A' data-type='A' " +
+            "default='0xD0 0x00 0xD1 0x00 0x01 0x02 0x03 0x02 0x00 ' /></group>";
+
+        const string DataFormatCapabilities =
+            "<capabilities><capability id='ADF'>" +
+            "<capability id='ADF'><attribute id='ADF-VERSION'>1.1</attribute><attribute id='BUFF-SIZE'>40</attribute>" +
+            "<attribute id='ACTION-BUFF-SIZE-PER-RULE'>10</attribute><attribute id='CRITERIA-BUFF-SIZE-PER-RULE'>10</attribute></capability>" +
+            "<capability id='DLP'><attribute id='DLP-VERSION'>1.8</attribute><attribute id='DLP-BUFF-SIZE'>30</attribute></capability>" +
+            "</capability></capabilities>";
+
+        [Fact]
+        public void ConfigurationWithRulesReopensWithTheSameRules()
+        {
+            ApplicationManager manager = TestSetup.Manager;
+            ScannerPlugInVersion version = TestPlugins.Import("ADFTA", "ADFTA-M1", "01.00", "PADFAS00", DataFormatParameters, DataFormatCapabilities);
+            Scanner scanner = manager.GetScanner(version);
+            Assert.Equal(GlobalEnumerations.ScannerObjectStates.Valid, scanner.State);
+            Assert.Equal(5, scanner.ADFParameterCat.RuleSets.Count);
+            Assert.Equal(7013, scanner.ADFParameterCat.Suffix1.KeyCodeASCII);
+            Assert.Equal(1036, scanner.ADFParameterCat.Prefix.KeyCodeASCII);
+            Assert.True(scanner.DLParsingParameterCat.IsSupported);
+            Assert.True(scanner.DLParsingParameterCat.IsDefault);
+            Assert.Equal("MM/DD/YYYY", scanner.DLParsingParameterCat.DataFormatDisplay);
+
+            ADFGlobalData globalData = scanner.ADFParameterCat.GlobalData;
+            ADFRule rule = new ADFRule(ref globalData, false) { Name = "Data then key" };
+            rule.ADFActions.Add(globalData.ActionLibrary.GetActionByADFValue(0x26));
+            rule.ADFActions.Add(globalData.ActionLibrary.GetActionByADFValue(0x21));
+            rule.ADFActions.Add(globalData.ActionLibrary.GetActionByADFValue(0x72));
+            scanner.ADFParameterCat.RuleSets[1].Rules.Add(rule);
+            scanner.ADFParameterCat.ADFSetting = GlobalEnumerations.ADFSettings.Advanced;
+            scanner.DLParsingParameterCat.Rules[0].RuleName = "Names";
+            scanner.DLParsingParameterCat.Rules.Add(new DLParsingRule());
+
+            string file = Path.Combine(TestSetup.NewFolder(), "rules.scncfg");
+            Assert.Equal(GlobalEnumerations.IOReturnCodes.Success, manager.SaveScannerConfiguration(scanner, file));
+            Assert.Equal("0x01 0x01 0x00 0x04 0x26 0x00 0x21 0x72 0x00 ", scanner.RawParameterDictionary["392"].CurrentValue.Value);
+
+            Scanner reopened = manager.GetScanner(file, false);
+            Assert.Equal(GlobalEnumerations.ScannerObjectStates.Valid, reopened.State);
+            Assert.Equal(GlobalEnumerations.ADFSettings.Advanced, reopened.ADFParameterCat.ADFSetting);
+            ADFRule again = reopened.ADFParameterCat.RuleSets[1].Rules.Single();
+            Assert.Equal("Data then key", again.Name);
+            // The prefix action is read back as the key the prefix parameters hold.
+            Assert.Equal("38,33,65", Actions(again));
+            Assert.Equal(new[] { "Names", "Untitled" }, reopened.DLParsingParameterCat.Rules.Select(r => r.RuleName).ToArray());
+            Assert.False(reopened.DLParsingParameterCat.IsDefault);
+        }
+
         [Fact]
         public void RuleBuffersFollowTheDefinitionAndTheScannerSizes()
         {
