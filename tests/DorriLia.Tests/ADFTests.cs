@@ -11,20 +11,12 @@ using Xunit;
 
 namespace DorriLia.Tests
 {
+    /// <summary>
+    /// ADF rules (the rule library, rule buffers) and driver's-licence parsing, through the started
+    /// manager. Library rules are named "Rule &lt;guid&gt;" and removed again; the plug-in family is ADFTA.
+    /// </summary>
     public class ADFTests
     {
-        static ADFRule NewRule(ApplicationManager manager, string name, params int[] actionValues)
-        {
-            ADFRule rule = manager.GetNewRule();
-            rule.Name = name;
-            ADFGlobalData globalData = ADFRuleMachine.Instance.InitialiseADF("1.1");
-            foreach (int value in actionValues)
-            {
-                rule.ADFActions.Add(globalData.ActionLibrary.GetActionByADFValue(value));
-            }
-            return rule;
-        }
-
         static string Actions(ADFRule rule)
         {
             return string.Join(",", rule.ADFActions.Select(a => a.ADFValue));
@@ -34,49 +26,58 @@ namespace DorriLia.Tests
         public void RuleLibrarySavesExportsAndImportsRules()
         {
             ApplicationManager manager = TestSetup.Manager;
-            string name = "Rule " + Guid.NewGuid().ToString("N");
-            ADFRule rule = NewRule(manager, name, 0x25, 0x21);
-            ADFGlobalData globalData = ADFRuleMachine.Instance.InitialiseADF("1.1");
-            ADFAction tab = globalData.ActionLibrary.GetActionByADFValue(0x47);
-            tab.SetCurrentValue(tab.KeyCodeList[9]);
-            rule.ADFActions.Add(tab);
-
-            Assert.Equal(GlobalEnumerations.ADFReturnCodes.ADFRC_OK, manager.SaveRuleToLibrary(rule));
-            Assert.Equal(GlobalEnumerations.ADFReturnCodes.ADFRC_FailedSaveRuleNameAlreadyExits, manager.SaveRuleToLibrary(rule));
-
             Dictionary<int, ADFRule> library;
             Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.GetADFLibrary(out library));
-            ADFRule saved = library.Values.Single(r => r.Name == name);
-            Assert.Equal("37,33,71", Actions(saved));
-            Assert.True(saved.IsValid);
 
-            string folder = TestSetup.NewFolder();
-            string file = Path.Combine(folder, "rule.adf");
-            Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.ExportADFRule(saved, file));
-            Dictionary<int, ADFRule> unused;
-            Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.ImportADFRule(file, false, out unused));
-            Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.ImportADFRule(file, true, out unused));
-            manager.GetADFLibrary(out library);
-            Assert.Equal(new[] { name, name + " (1)" }, library.Values.Select(r => r.Name).Where(n => n.StartsWith(name)).ToArray());
-            Assert.Equal(name + " (2)", manager.GetNewADFRuleName(name, new ObservableCollection<ADFRule>(library.Values)));
-
-            ObservableCollection<ADFRule> mine = new ObservableCollection<ADFRule>(library.Values.Where(r => r.Name.StartsWith(name)));
-            string libraryFile = Path.Combine(folder, "rules.adflib");
-            Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.ExportADFLibrary(mine, libraryFile));
-            Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK,
-                manager.SaveADFLibrary(new ObservableCollection<ADFRule>(library.Values.Where(r => !r.Name.StartsWith(name)))));
-            manager.GetADFLibrary(out library);
-            Assert.DoesNotContain(library.Values, r => r.Name.StartsWith(name));
-
+            // The rest works on a copy of the library under the application data, which others share.
             string libraryPath = ADFRuleMachine.Instance.ADFLibraryPath;
+            string folder = TestSetup.NewFolder();
+            string copy = Path.Combine(folder, "ADF_RULE_LIBRARY.ADFLIB");
+            File.Copy(libraryPath.Replace('\\', Path.DirectorySeparatorChar), copy);
             try
             {
-                ADFRuleMachine.Instance.ADFLibraryPath = libraryFile;
+                ADFRuleMachine.Instance.ADFLibraryPath = copy;
+                string name = "Rule " + Guid.NewGuid().ToString("N");
+                ADFRule rule = manager.GetNewRule();
+                rule.Name = name;
+                ADFGlobalData globalData = ADFRuleMachine.Instance.InitialiseADF("1.1");
+                rule.ADFActions.Add(globalData.ActionLibrary.GetActionByADFValue(0x25));
+                rule.ADFActions.Add(globalData.ActionLibrary.GetActionByADFValue(0x21));
+                ADFAction tab = globalData.ActionLibrary.GetActionByADFValue(0x47);
+                tab.SetCurrentValue(tab.KeyCodeList[9]);
+                rule.ADFActions.Add(tab);
+
+                Assert.Equal(GlobalEnumerations.ADFReturnCodes.ADFRC_OK, manager.SaveRuleToLibrary(rule));
+                Assert.Equal(GlobalEnumerations.ADFReturnCodes.ADFRC_FailedSaveRuleNameAlreadyExits, manager.SaveRuleToLibrary(rule));
+                Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.GetADFLibrary(out library));
+                ADFRule saved = library.Values.Single(r => r.Name == name);
+                Assert.Equal("37,33,71", Actions(saved));
+                Assert.True(saved.IsValid);
+
+                string file = Path.Combine(folder, "rule.adf");
+                Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.ExportADFRule(saved, file));
+                Dictionary<int, ADFRule> unused;
+                Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.ImportADFRule(file, false, out unused));
+                Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.ImportADFRule(file, true, out unused));
+                manager.GetADFLibrary(out library);
+                Assert.Equal(new[] { name, name + " (1)" }, library.Values.Select(r => r.Name).Where(n => n.StartsWith(name)).ToArray());
+                Assert.Equal(name + " (2)", manager.GetNewADFRuleName(name, new ObservableCollection<ADFRule>(library.Values)));
+
+                string exported = Path.Combine(folder, "rules.adflib");
+                Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK,
+                    manager.ExportADFLibrary(new ObservableCollection<ADFRule>(library.Values.Where(r => r.Name.StartsWith(name))), exported));
+                Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK,
+                    manager.SaveADFLibrary(new ObservableCollection<ADFRule>(library.Values.Where(r => r.Name != name))));
+                manager.GetADFLibrary(out library);
+                Assert.Equal(new[] { name + " (1)" }, library.Values.Select(r => r.Name).Where(n => n.StartsWith(name)).ToArray());
+
+                ADFRuleMachine.Instance.ADFLibraryPath = exported;
                 manager.GetADFLibrary(out library);
                 Assert.Equal(new[] { "37,33,71", "37,33,71" }, library.Values.Select(Actions).ToArray());
                 ADFRuleMachine.Instance.ADFLibraryPath = file + ".missing";
                 Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_File_InvalidPath, manager.GetADFLibrary(out library));
                 File.WriteAllText(file, "<scannerconfig />");
+                // The FilePath overload, like the other, reads the library the machine names.
                 ADFRuleMachine.Instance.ADFLibraryPath = file;
                 Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_File_LibraryLoadingFailed, manager.GetADFLibrary(out library, file));
             }
