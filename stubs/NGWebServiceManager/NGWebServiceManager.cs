@@ -4,11 +4,12 @@
 //   <updates>
 //     <manifest>AppUpdateManifest.NGManifest</manifest>
 //     <plug-in family=".." name=".." revision=".." build=".." firmware=".." file="x.scnplg">
-//       <model>..</model>
+//       <models><model>..</model></models>
 //     </plug-in>
 //   </updates>
-// File names are relative to the folder. Answers and downloads come on a worker thread, as the
-// callers wait for them with Monitor.Wait.
+// A plug-in entry repeats the attributes and models of the plug-in node of the plug-in's own
+// CONFIGXML.xml and adds its file; file names are relative to the folder. Answers and downloads
+// come on a worker thread, as the callers wait for them with Monitor.Wait.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -135,12 +136,19 @@ namespace NGWebServiceManager
         private volatile bool _DownloadCancelled;
 
         #region Delegates and events
+        /// <summary>Handles a download list stage.</summary>
         public delegate void DownLoadListEventHandler(object sender, DownLoadListEventArgs args);
+        /// <summary>Handles download list progress.</summary>
         public delegate void DownloadListProgressEventHandler(object sender, DownloadListProgressEventArgs args);
+        /// <summary>Handles a language list answer.</summary>
         public delegate void LanguageListAvailableEventHandler(object sender, LanguageListAvailableEventArgs args);
+        /// <summary>Handles a web service error.</summary>
         public delegate void OnErrorEventHandler(object sender, ErrorEventArgs args);
+        /// <summary>Handles a plug-in list answer.</summary>
         public delegate void PluginListAvailableEventHandler(object sender, PluginsListAvailableEventArgs args);
+        /// <summary>Handles a URL answer.</summary>
         public delegate void URLAvailableEventHandler(object sender, URLAvailableEventArgs args);
+        /// <summary>Handles the start of a query.</summary>
         public delegate void WebServiceQueryStartedEventHandler(object sender, WebServiceQueryStartedEventArgs args);
 
         /// <summary>
@@ -391,9 +399,8 @@ namespace NGWebServiceManager
             version.Revision = entry.GetAttribute("revision");
             version.Build = int.Parse(entry.GetAttribute("build"), CultureInfo.InvariantCulture);
             version.Firmware = entry.GetAttribute("firmware");
-            version.FullName = version.Family + "-" + version.Name + "-" + version.Revision;
-            version.Models = new List<string>();
-            foreach (XmlNode model in entry.SelectNodes("model"))
+            version.FullName = version.FullNameEx;
+            foreach (XmlNode model in entry.SelectNodes("models/model"))
             {
                 version.Models.Add(model.InnerText.Trim());
             }
