@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
 using NGSolutionGlobals;
+using NGValidator;
 
 namespace NGADFMachine
 {
@@ -272,7 +273,7 @@ namespace NGADFMachine
             return true;
         }
 
-        /// <summary>Writes the rules to a rule file (.adf or .adflib) in the library's format.</summary>
+        /// <summary>Writes the rules to a rule file (.adf or .adflib) in the library's format, with its self-hash.</summary>
         public void ExportToFile(List<ADFRule> rules, string filePath)
         {
             WriteRules(rules, filePath);
@@ -357,6 +358,11 @@ namespace NGADFMachine
                 root.AppendChild(ruleNode);
             }
             document.Save(filePath);
+            // The application takes a rule file it is handed only when the file carries its self-hash.
+            if (!Validator.AddSelfHash(filePath))
+            {
+                throw new System.IO.IOException("The self-hash of " + filePath + " could not be written.");
+            }
         }
 
         #endregion Library

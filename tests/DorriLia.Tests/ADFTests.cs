@@ -56,6 +56,7 @@ namespace DorriLia.Tests
 
                 string file = Path.Combine(folder, "rule.adf");
                 Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.ExportADFRule(saved, file));
+                Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.IsValidFile(file, GlobalEnumerations.FileTypes.ADF));
                 Dictionary<int, ADFRule> unused;
                 Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.ImportADFRule(file, false, out unused));
                 Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.ImportADFRule(file, true, out unused));
