@@ -11,20 +11,12 @@ using Xunit;
 
 namespace DorriLia.Tests
 {
+    /// <summary>
+    /// ADF rules (the rule library, rule buffers) and driver's-licence parsing, through the started
+    /// manager. Library rules are named "Rule &lt;guid&gt;" and removed again; the plug-in family is ADFTA.
+    /// </summary>
     public class ADFTests
     {
-        static ADFRule NewRule(ApplicationManager manager, string name, params int[] actionValues)
-        {
-            ADFRule rule = manager.GetNewRule();
-            rule.Name = name;
-            ADFGlobalData globalData = ADFRuleMachine.Instance.InitialiseADF("1.1");
-            foreach (int value in actionValues)
-            {
-                rule.ADFActions.Add(globalData.ActionLibrary.GetActionByADFValue(value));
-            }
-            return rule;
-        }
-
         static string Actions(ADFRule rule)
         {
             return string.Join(",", rule.ADFActions.Select(a => a.ADFValue));
@@ -34,49 +26,59 @@ namespace DorriLia.Tests
         public void RuleLibrarySavesExportsAndImportsRules()
         {
             ApplicationManager manager = TestSetup.Manager;
-            string name = "Rule " + Guid.NewGuid().ToString("N");
-            ADFRule rule = NewRule(manager, name, 0x25, 0x21);
-            ADFGlobalData globalData = ADFRuleMachine.Instance.InitialiseADF("1.1");
-            ADFAction tab = globalData.ActionLibrary.GetActionByADFValue(0x47);
-            tab.SetCurrentValue(tab.KeyCodeList[9]);
-            rule.ADFActions.Add(tab);
-
-            Assert.Equal(GlobalEnumerations.ADFReturnCodes.ADFRC_OK, manager.SaveRuleToLibrary(rule));
-            Assert.Equal(GlobalEnumerations.ADFReturnCodes.ADFRC_FailedSaveRuleNameAlreadyExits, manager.SaveRuleToLibrary(rule));
-
             Dictionary<int, ADFRule> library;
             Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.GetADFLibrary(out library));
-            ADFRule saved = library.Values.Single(r => r.Name == name);
-            Assert.Equal("37,33,71", Actions(saved));
-            Assert.True(saved.IsValid);
 
-            string folder = TestSetup.NewFolder();
-            string file = Path.Combine(folder, "rule.adf");
-            Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.ExportADFRule(saved, file));
-            Dictionary<int, ADFRule> unused;
-            Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.ImportADFRule(file, false, out unused));
-            Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.ImportADFRule(file, true, out unused));
-            manager.GetADFLibrary(out library);
-            Assert.Equal(new[] { name, name + " (1)" }, library.Values.Select(r => r.Name).Where(n => n.StartsWith(name)).ToArray());
-            Assert.Equal(name + " (2)", manager.GetNewADFRuleName(name, new ObservableCollection<ADFRule>(library.Values)));
-
-            ObservableCollection<ADFRule> mine = new ObservableCollection<ADFRule>(library.Values.Where(r => r.Name.StartsWith(name)));
-            string libraryFile = Path.Combine(folder, "rules.adflib");
-            Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.ExportADFLibrary(mine, libraryFile));
-            Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK,
-                manager.SaveADFLibrary(new ObservableCollection<ADFRule>(library.Values.Where(r => !r.Name.StartsWith(name)))));
-            manager.GetADFLibrary(out library);
-            Assert.DoesNotContain(library.Values, r => r.Name.StartsWith(name));
-
+            // The rest works on a copy of the library under the application data, which others share.
             string libraryPath = ADFRuleMachine.Instance.ADFLibraryPath;
+            string folder = TestSetup.NewFolder();
+            string copy = Path.Combine(folder, "ADF_RULE_LIBRARY.ADFLIB");
+            File.Copy(libraryPath.Replace('\\', Path.DirectorySeparatorChar), copy);
             try
             {
-                ADFRuleMachine.Instance.ADFLibraryPath = libraryFile;
+                ADFRuleMachine.Instance.ADFLibraryPath = copy;
+                string name = "Rule " + Guid.NewGuid().ToString("N");
+                ADFRule rule = manager.GetNewRule();
+                rule.Name = name;
+                ADFGlobalData globalData = ADFRuleMachine.Instance.InitialiseADF("1.1");
+                rule.ADFActions.Add(globalData.ActionLibrary.GetActionByADFValue(0x25));
+                rule.ADFActions.Add(globalData.ActionLibrary.GetActionByADFValue(0x21));
+                ADFAction tab = globalData.ActionLibrary.GetActionByADFValue(0x47);
+                tab.SetCurrentValue(tab.KeyCodeList[9]);
+                rule.ADFActions.Add(tab);
+
+                Assert.Equal(GlobalEnumerations.ADFReturnCodes.ADFRC_OK, manager.SaveRuleToLibrary(rule));
+                Assert.Equal(GlobalEnumerations.ADFReturnCodes.ADFRC_FailedSaveRuleNameAlreadyExits, manager.SaveRuleToLibrary(rule));
+                Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.GetADFLibrary(out library));
+                ADFRule saved = library.Values.Single(r => r.Name == name);
+                Assert.Equal("37,33,71", Actions(saved));
+                Assert.True(saved.IsValid);
+
+                string file = Path.Combine(folder, "rule.adf");
+                Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.ExportADFRule(saved, file));
+                Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.IsValidFile(file, GlobalEnumerations.FileTypes.ADF));
+                Dictionary<int, ADFRule> unused;
+                Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.ImportADFRule(file, false, out unused));
+                Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.ImportADFRule(file, true, out unused));
+                manager.GetADFLibrary(out library);
+                Assert.Equal(new[] { name, name + " (1)" }, library.Values.Select(r => r.Name).Where(n => n.StartsWith(name)).ToArray());
+                Assert.Equal(name + " (2)", manager.GetNewADFRuleName(name, new ObservableCollection<ADFRule>(library.Values)));
+
+                string exported = Path.Combine(folder, "rules.adflib");
+                Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK,
+                    manager.ExportADFLibrary(new ObservableCollection<ADFRule>(library.Values.Where(r => r.Name.StartsWith(name))), exported));
+                Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK,
+                    manager.SaveADFLibrary(new ObservableCollection<ADFRule>(library.Values.Where(r => r.Name != name))));
+                manager.GetADFLibrary(out library);
+                Assert.Equal(new[] { name + " (1)" }, library.Values.Select(r => r.Name).Where(n => n.StartsWith(name)).ToArray());
+
+                ADFRuleMachine.Instance.ADFLibraryPath = exported;
                 manager.GetADFLibrary(out library);
                 Assert.Equal(new[] { "37,33,71", "37,33,71" }, library.Values.Select(Actions).ToArray());
                 ADFRuleMachine.Instance.ADFLibraryPath = file + ".missing";
                 Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_File_InvalidPath, manager.GetADFLibrary(out library));
                 File.WriteAllText(file, "<scannerconfig />");
+                // The FilePath overload, like the other, reads the library the machine names.
                 ADFRuleMachine.Instance.ADFLibraryPath = file;
                 Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_File_LibraryLoadingFailed, manager.GetADFLibrary(out library, file));
             }
@@ -84,6 +86,64 @@ namespace DorriLia.Tests
             {
                 ADFRuleMachine.Instance.ADFLibraryPath = libraryPath;
             }
+        }
+
+        const string DataFormatParameters =
+            "<group name='FORMAT' title='Data formatting' ui-type='CATEGORY'>" +
+            "<parameter id='392' title='ADF rules' ui-type='text' permission='R W P' value-type='A' data-type='A' default='0x00 ' />" +
+            "<parameter id='235' title='Prefix/suffix' ui-type='text' permission='R W P' value-type='B' data-type='B' default='0' />" +
+            "<parameter id='98' title='Suffix 1 group' ui-type='text' permission='R W P' value-type='A' data-type='B' default='0x07' />" +
+            "<parameter id='104' title='Suffix 1 key' ui-type='text' permission='R W P' value-type='A' data-type='B' default='0x0D' />" +
+            "<parameter id='99' title='Prefix group' ui-type='text' permission='R W P' value-type='A' data-type='B' default='0x01' />" +
+            "<parameter id='105' title='Prefix key' ui-type='text' permission='R W P' value-type='A' data-type='B' default='0x24' />" +
+            "<parameter id='645' title='DL parsing' ui-type='text' permission='R W P' value-type='B' data-type='B' default='1' />" +
+            "<parameter id='646' title='DL parsing rules' ui-type='text' permission='R W P' value-type='A' data-type='A' " +
+            "default='0xD0 0x00 0xD1 0x00 0x01 0x02 0x03 0x02 0x00 ' /></group>";
+
+        const string DataFormatCapabilities =
+            "<capabilities><capability id='ADF'>" +
+            "<capability id='ADF'><attribute id='ADF-VERSION'>1.1</attribute><attribute id='BUFF-SIZE'>40</attribute>" +
+            "<attribute id='ACTION-BUFF-SIZE-PER-RULE'>10</attribute><attribute id='CRITERIA-BUFF-SIZE-PER-RULE'>10</attribute></capability>" +
+            "<capability id='DLP'><attribute id='DLP-VERSION'>1.8</attribute><attribute id='DLP-BUFF-SIZE'>30</attribute></capability>" +
+            "</capability></capabilities>";
+
+        [Fact]
+        public void ConfigurationWithRulesReopensWithTheSameRules()
+        {
+            ApplicationManager manager = TestSetup.Manager;
+            ScannerPlugInVersion version = TestPlugins.Import("ADFTA", "ADFTA-M1", "01.00", "PADFAS00", DataFormatParameters, DataFormatCapabilities);
+            Scanner scanner = manager.GetScanner(version);
+            Assert.Equal(GlobalEnumerations.ScannerObjectStates.Valid, scanner.State);
+            Assert.Equal(5, scanner.ADFParameterCat.RuleSets.Count);
+            Assert.Equal(7013, scanner.ADFParameterCat.Suffix1.KeyCodeASCII);
+            Assert.Equal(1036, scanner.ADFParameterCat.Prefix.KeyCodeASCII);
+            Assert.True(scanner.DLParsingParameterCat.IsSupported);
+            Assert.True(scanner.DLParsingParameterCat.IsDefault);
+            Assert.Equal("MM/DD/YYYY", scanner.DLParsingParameterCat.DataFormatDisplay);
+
+            ADFGlobalData globalData = scanner.ADFParameterCat.GlobalData;
+            ADFRule rule = new ADFRule(ref globalData, false) { Name = "Data then key" };
+            rule.ADFActions.Add(globalData.ActionLibrary.GetActionByADFValue(0x26));
+            rule.ADFActions.Add(globalData.ActionLibrary.GetActionByADFValue(0x21));
+            rule.ADFActions.Add(globalData.ActionLibrary.GetActionByADFValue(0x72));
+            scanner.ADFParameterCat.RuleSets[1].Rules.Add(rule);
+            scanner.ADFParameterCat.ADFSetting = GlobalEnumerations.ADFSettings.Advanced;
+            scanner.DLParsingParameterCat.Rules[0].RuleName = "Names";
+            scanner.DLParsingParameterCat.Rules.Add(new DLParsingRule());
+
+            string file = Path.Combine(TestSetup.NewFolder(), "rules.scncfg");
+            Assert.Equal(GlobalEnumerations.IOReturnCodes.Success, manager.SaveScannerConfiguration(scanner, file));
+            Assert.Equal("0x01 0x01 0x00 0x04 0x26 0x00 0x21 0x72 0x00 ", scanner.RawParameterDictionary["392"].CurrentValue.Value);
+
+            Scanner reopened = manager.GetScanner(file, false);
+            Assert.Equal(GlobalEnumerations.ScannerObjectStates.Valid, reopened.State);
+            Assert.Equal(GlobalEnumerations.ADFSettings.Advanced, reopened.ADFParameterCat.ADFSetting);
+            ADFRule again = reopened.ADFParameterCat.RuleSets[1].Rules.Single();
+            Assert.Equal("Data then key", again.Name);
+            // The prefix action is read back as the key the prefix parameters hold.
+            Assert.Equal("38,33,65", Actions(again));
+            Assert.Equal(new[] { "Names", "Untitled" }, reopened.DLParsingParameterCat.Rules.Select(r => r.RuleName).ToArray());
+            Assert.False(reopened.DLParsingParameterCat.IsDefault);
         }
 
         [Fact]
