@@ -8,7 +8,10 @@ export MONO_IOMAP=all
 # The public documents folder lies outside the temp folder: files in temp folders are not kept in the
 # recent-file list.
 export PUBLIC="${PUBLIC:-$PWD/tests/DorriLia.Tests/bin/public}" ALLUSERSPROFILE="${ALLUSERSPROFILE:-$PWD/tests/DorriLia.Tests/bin/public}"
-mkdir -p "$PUBLIC"
+# The temp folder is the run's own, so that the test folders beside the tests lie outside it wherever the
+# checkout is.
+export TMPDIR="$PWD/tests/DorriLia.Tests/bin/tmp"
+mkdir -p "$PUBLIC" "$TMPDIR"
 dotnet build tests/DorriLia.Tests -nologo -v q
 OUT=tests/DorriLia.Tests/bin/Debug/net48
 # The driver check finds the stand-in driver files in the current folder, as the shipped settings say.
