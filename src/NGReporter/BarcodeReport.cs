@@ -15,7 +15,6 @@ namespace NGReporter
         private static readonly string[] _BarcodesPerPage = { "1", "2", "4", "6", "8", "10", "12", "14", "16" };
 
         private List<string> _AppendLastParamBarcodes = new List<string>();
-        private SummaryReportInfo _Summary;
         private int _MilSizeIndex;
 
         public BarcodeReport()
@@ -171,12 +170,6 @@ namespace NGReporter
             {
                 ParamBarcodes.Add(parameter);
             }
-        }
-
-        /// <summary>The summary block printed at the top of the report.</summary>
-        public void SetSummaryInfo(SummaryReportInfo info)
-        {
-            _Summary = info;
         }
 
         /// <summary>

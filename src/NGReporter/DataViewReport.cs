@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Text;
 
@@ -11,16 +10,9 @@ namespace NGReporter
     public class DataViewReport : Report
     {
         private DataViewReportInfo _Info = new DataViewReportInfo();
-        private SummaryReportInfo _Summary;
-
-        public DataViewReport()
-        {
-            CSVTitleRowVisable = true;
-        }
 
         /// <summary>True to show control characters of the data as &lt;CR&gt;, &lt;0x1D&gt;...; otherwise they are left out.</summary>
         public bool DisplaySpecialChars { get; set; }
-        public bool CSVTitleRowVisable { get; set; }
 
         /// <summary>Loads the report's titles.</summary>
         public void InitDataViewReport()
@@ -38,18 +30,6 @@ namespace NGReporter
         public void SetDataViewReportInfo(DataViewReportInfo info)
         {
             _Info = info;
-        }
-
-        /// <summary>The summary block printed at the top of the report.</summary>
-        public void SetSummaryInfo(SummaryReportInfo info)
-        {
-            _Summary = info;
-        }
-
-        /// <summary>Writes the scanned items as CSV, with the title row when CSVTitleRowVisable.</summary>
-        public void SaveCSVReport(string fileName)
-        {
-            WriteCsv(fileName, CSVTitleRowVisable);
         }
 
         protected override void BuildContent()

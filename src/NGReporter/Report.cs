@@ -40,6 +40,7 @@ namespace NGReporter
         private static XmlDocument _Resources;
 
         protected ResourceInfo _Resource = new ResourceInfo();
+        protected SummaryReportInfo _Summary;
         protected object _ScannerBitmap;
         protected object _FooterBitmap;
         protected List<string[]> _InfoLines = new List<string[]>();
@@ -65,9 +66,13 @@ namespace NGReporter
         public int PageOrientation { get; set; }
         public int PaperSizeIndex { get; set; }
 
+        /// <summary>True to write the column titles as the first line of a CSV file.</summary>
+        public bool CSVTitleRowVisable { get; set; }
+
         protected Report()
         {
             LeftMargin = RightMargin = TopMargin = BottomMargin = 100;
+            CSVTitleRowVisable = true;
         }
 
         #region Resources and page set-up
@@ -156,6 +161,12 @@ namespace NGReporter
         #endregion
 
         #region Content helpers
+        /// <summary>The summary block printed at the top of the report.</summary>
+        public void SetSummaryInfo(SummaryReportInfo info)
+        {
+            _Summary = info;
+        }
+
         /// <summary>Fills the information lines from the summary block of a report.</summary>
         protected void SetSummaryLines(SummaryReportInfo info)
         {
@@ -233,52 +244,6 @@ namespace NGReporter
             string key = milSizeIndex.ToString();
             double mils = formats.ContainsKey(key) ? ((milSizeInfo)formats[key]).Mils : 0;
             return (mils > 0) ? mils : defaultMils;
-        }
-
-        /// <summary>
-        /// The session lines and one row per staged scanner with the columns named (Family, Host,
-        /// Serial number, Model, Date/time, Manufactured, E-programmed, Firmware, Configuration,
-        /// Config version, Activity, Status).
-        /// </summary>
-        protected void SetStagingRows(StagingReportInfo info, SummaryReportInfo summary, params string[] columns)
-        {
-            _InfoLines.Clear();
-            _TableHeader = columns;
-            _TableRows.Clear();
-            AddInfo("Printed", (summary == null) ? null : summary.FilePrintDate);
-            _FooterBitmap = (summary == null) ? null : summary.FooterBitmapObject;
-            if (info == null)
-            {
-                return;
-            }
-            AddInfo("Session start", (info.SessionStartDate + " " + info.SessionStart).Trim());
-            AddInfo("Session end", (info.SessionEndDate + " " + info.SessionEnd).Trim());
-            AddInfo("Scanners", info.scannerCnt.ToString());
-            AddInfo("Errors", info.errors);
-            AddInfo("Filter", info.Filter);
-            foreach (ScannerStagingInfo scanner in info.StagingScannerList)
-            {
-                string[] row = new string[columns.Length];
-                for (int i = 0; i < columns.Length; i++)
-                {
-                    switch (columns[i])
-                    {
-                        case "Family": row[i] = scanner.scannerFamily; break;
-                        case "Host": row[i] = scanner.HostName; break;
-                        case "Serial number": row[i] = scanner.serialNumber; break;
-                        case "Model": row[i] = scanner.modelNumber; break;
-                        case "Date/time": row[i] = scanner.DateTimeStamp; break;
-                        case "Manufactured": row[i] = scanner.DateofManufacture; break;
-                        case "E-programmed": row[i] = scanner.DateofEProg; break;
-                        case "Firmware": row[i] = scanner.FirmwareVersion; break;
-                        case "Configuration": row[i] = scanner.ConfigFileName; break;
-                        case "Config version": row[i] = scanner.ConfigFileVersion; break;
-                        case "Activity": row[i] = scanner.Activity; break;
-                        default: row[i] = scanner.Status; break;
-                    }
-                }
-                _TableRows.Add(row);
-            }
         }
 
         /// <summary>Builds the report's content from its data before it is laid out or saved.</summary>
@@ -701,12 +666,12 @@ namespace NGReporter
             return result.ToString();
         }
 
-        /// <summary>Writes the table as CSV: the title row when asked for, then one line per row.</summary>
-        protected void WriteCsv(string fileName, bool titleRow)
+        /// <summary>Writes the table as CSV: the title row when CSVTitleRowVisable, then one line per row.</summary>
+        public void SaveCSVReport(string fileName)
         {
             BuildContent();
             StringBuilder csv = new StringBuilder();
-            if (titleRow)
+            if (CSVTitleRowVisable)
             {
                 csv.AppendLine(CsvLine(_TableHeader));
             }

@@ -16,7 +16,6 @@ namespace NGReporter
     {
         private object _BarcodeImage;
         private long _MilSizeIndex;
-        private SummaryReportInfo _Summary;
         private XmlNode _FixedNode;
 
         public SingleBarcodeReport()
@@ -88,12 +87,6 @@ namespace NGReporter
         public void SetMilSize(uint milSizeIndex)
         {
             _MilSizeIndex = milSizeIndex;
-        }
-
-        /// <summary>The summary block printed at the top of the report.</summary>
-        public void SetSummaryInfo(SummaryReportInfo info)
-        {
-            _Summary = info;
         }
 
         #region Fixed reports

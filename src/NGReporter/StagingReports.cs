@@ -1,20 +1,18 @@
-using System;
 using System.Collections.Generic;
 
 namespace NGReporter
 {
-    /// <summary>The report of a staging session: session lines and every staged scanner.</summary>
+    /// <summary>
+    /// The report of a staging session: session lines and one row per staged scanner in the
+    /// report's columns (Family, Host, Serial number, Model, Date/time, Manufactured, E-programmed,
+    /// Firmware, Configuration, Config version, Activity, Status).
+    /// </summary>
     public class StagingReport : Report
     {
         private StagingReportInfo _Info = new StagingReportInfo();
-        private SummaryReportInfo _Summary;
-
-        public StagingReport()
-        {
-            CSVTitleRowVisable = true;
-        }
-
-        public bool CSVTitleRowVisable { get; set; }
+        /// <summary>The columns of the table, in order.</summary>
+        protected string[] _Columns = { "Family", "Host", "Serial number", "Model", "Date/time", "Manufactured",
+            "E-programmed", "Firmware", "Configuration", "Config version", "Activity", "Status" };
 
         /// <summary>Loads the report's titles.</summary>
         public void InitStagingReport()
@@ -34,78 +32,67 @@ namespace NGReporter
             _Info = info;
         }
 
-        /// <summary>The summary block printed at the top of the report.</summary>
-        public void SetSummaryInfo(SummaryReportInfo info)
-        {
-            _Summary = info;
-        }
-
         /// <summary>Replaces the header and footer resources.</summary>
         public void setResourceInfo(ResourceInfo info)
         {
             SetResourceInfo(info);
         }
 
-        /// <summary>Writes the scanners as CSV, with the title row when CSVTitleRowVisable.</summary>
-        public void SaveCSVReport(string fileName)
-        {
-            WriteCsv(fileName, CSVTitleRowVisable);
-        }
-
         protected override void BuildContent()
         {
-            SetStagingRows(_Info, _Summary, "Family", "Host", "Serial number", "Model", "Date/time", "Manufactured",
-                "E-programmed", "Firmware", "Configuration", "Config version", "Activity", "Status");
+            _InfoLines.Clear();
+            _TableHeader = _Columns;
+            _TableRows.Clear();
+            AddInfo("Printed", (_Summary == null) ? null : _Summary.FilePrintDate);
+            _FooterBitmap = (_Summary == null) ? null : _Summary.FooterBitmapObject;
+            if (_Info == null)
+            {
+                return;
+            }
+            AddInfo("Session start", (_Info.SessionStartDate + " " + _Info.SessionStart).Trim());
+            AddInfo("Session end", (_Info.SessionEndDate + " " + _Info.SessionEnd).Trim());
+            AddInfo("Scanners", _Info.scannerCnt.ToString());
+            AddInfo("Errors", _Info.errors);
+            AddInfo("Filter", _Info.Filter);
+            foreach (ScannerStagingInfo scanner in _Info.StagingScannerList)
+            {
+                string[] row = new string[_Columns.Length];
+                for (int i = 0; i < _Columns.Length; i++)
+                {
+                    switch (_Columns[i])
+                    {
+                        case "Family": row[i] = scanner.scannerFamily; break;
+                        case "Host": row[i] = scanner.HostName; break;
+                        case "Serial number": row[i] = scanner.serialNumber; break;
+                        case "Model": row[i] = scanner.modelNumber; break;
+                        case "Date/time": row[i] = scanner.DateTimeStamp; break;
+                        case "Manufactured": row[i] = scanner.DateofManufacture; break;
+                        case "E-programmed": row[i] = scanner.DateofEProg; break;
+                        case "Firmware": row[i] = scanner.FirmwareVersion; break;
+                        case "Configuration": row[i] = scanner.ConfigFileName; break;
+                        case "Config version": row[i] = scanner.ConfigFileVersion; break;
+                        case "Activity": row[i] = scanner.Activity; break;
+                        default: row[i] = scanner.Status; break;
+                    }
+                }
+                _TableRows.Add(row);
+            }
         }
     }
 
     /// <summary>The list of the scanners of a staging flash drive.</summary>
-    public class StagingScannerListReport : Report
+    public class StagingScannerListReport : StagingReport
     {
-        private StagingReportInfo _Info = new StagingReportInfo();
-        private SummaryReportInfo _Summary;
-
         public StagingScannerListReport()
         {
-            CSVTitleRowVisable = true;
+            _Columns = new string[] { "Family", "Serial number", "Model", "Date/time", "Firmware", "Configuration",
+                "Config version", "Activity", "Status" };
         }
-
-        public bool CSVTitleRowVisable { get; set; }
 
         /// <summary>Loads the report's titles.</summary>
         public void InitScannerListReport()
         {
             InitReport("staging-scanner-list-report");
-        }
-
-        /// <summary>The report's data, to be filled by the caller.</summary>
-        public StagingReportInfo GetStagingReportInfo()
-        {
-            return _Info;
-        }
-
-        /// <summary>The data the report prints.</summary>
-        public void SetStagingReportInfo(StagingReportInfo info)
-        {
-            _Info = info;
-        }
-
-        /// <summary>The summary block printed at the top of the report.</summary>
-        public void SetSummaryInfo(SummaryReportInfo info)
-        {
-            _Summary = info;
-        }
-
-        /// <summary>Writes the rows as CSV, with the title row when CSVTitleRowVisable.</summary>
-        public void SaveCSVReport(string fileName)
-        {
-            WriteCsv(fileName, CSVTitleRowVisable);
-        }
-
-        protected override void BuildContent()
-        {
-            SetStagingRows(_Info, _Summary, "Family", "Serial number", "Model", "Date/time", "Firmware", "Configuration",
-                "Config version", "Activity", "Status");
         }
     }
 
@@ -113,25 +100,19 @@ namespace NGReporter
     /// The list of the attached (online) or of the known but detached (offline) scanners; the
     /// offline list has no activity or status columns.
     /// </summary>
-    public class StagingOnlineScannerListReport : Report
+    public class StagingOnlineScannerListReport : StagingReport
     {
         private static readonly string[] _OnlineColumns = { "Family", "Serial number", "Model", "Manufactured", "E-programmed",
             "Firmware", "Configuration", "Config version", "Activity", "Status" };
         private static readonly string[] _OfflineColumns = { "Family", "Serial number", "Model", "Manufactured", "E-programmed",
             "Firmware", "Configuration", "Config version" };
 
-        private StagingReportInfo _Info = new StagingReportInfo();
-        private SummaryReportInfo _Summary;
-        private bool _OfflineCsv;
-
         public StagingOnlineScannerListReport(bool isOnlineList)
         {
             IsOnlineList = isOnlineList;
-            CSVTitleRowVisable = true;
         }
 
         public bool IsOnlineList { get; set; }
-        public bool CSVTitleRowVisable { get; set; }
 
         /// <summary>Loads the report's titles.</summary>
         public void InitScannerListReport()
@@ -139,47 +120,25 @@ namespace NGReporter
             InitReport(IsOnlineList ? "online-scanner-list-report" : "offline-scanner-list-report");
         }
 
-        /// <summary>The report's data, to be filled by the caller.</summary>
-        public StagingReportInfo GetStagingReportInfo()
-        {
-            return _Info;
-        }
-
-        /// <summary>The data the report prints.</summary>
-        public void SetStagingReportInfo(StagingReportInfo info)
-        {
-            _Info = info;
-        }
-
-        /// <summary>The summary block printed at the top of the report.</summary>
-        public void SetSummaryInfo(SummaryReportInfo info)
-        {
-            _Summary = info;
-        }
-
-        /// <summary>Writes the list as CSV in the columns of this list.</summary>
-        public void SaveCSVReport(string fileName)
-        {
-            WriteCsv(fileName, CSVTitleRowVisable);
-        }
-
         /// <summary>Writes the list as CSV in the offline list's columns.</summary>
         public void SaveOfflineCSVReport(string fileName)
         {
-            _OfflineCsv = true;
+            bool online = IsOnlineList;
+            IsOnlineList = false;
             try
             {
-                WriteCsv(fileName, CSVTitleRowVisable);
+                SaveCSVReport(fileName);
             }
             finally
             {
-                _OfflineCsv = false;
+                IsOnlineList = online;
             }
         }
 
         protected override void BuildContent()
         {
-            SetStagingRows(_Info, _Summary, (IsOnlineList && !_OfflineCsv) ? _OnlineColumns : _OfflineColumns);
+            _Columns = IsOnlineList ? _OnlineColumns : _OfflineColumns;
+            base.BuildContent();
         }
     }
 

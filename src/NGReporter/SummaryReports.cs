@@ -10,7 +10,6 @@ namespace NGReporter
     /// <summary>The parameter summary of a configuration: summary block and a parameter table.</summary>
     public class SummaryReport : Report
     {
-        private SummaryReportInfo _Info;
         private Scanner _Scanner;
 
         /// <summary>True to list only the parameters whose value is not the default.</summary>
@@ -28,15 +27,9 @@ namespace NGReporter
             _Scanner = scanner;
         }
 
-        /// <summary>The summary block printed at the top of the report.</summary>
-        public void SetSummaryInfo(SummaryReportInfo info)
-        {
-            _Info = info;
-        }
-
         protected override void BuildContent()
         {
-            SetSummaryLines(_Info);
+            SetSummaryLines(_Summary);
             SetParameterRows(_Scanner, OnlyChangedParams);
         }
     }
@@ -44,7 +37,6 @@ namespace NGReporter
     /// <summary>The report of an SMS package's configuration: summary block and every parameter.</summary>
     public class SMSReport : Report
     {
-        private SMSReportInfo _Info;
         private Scanner _Scanner;
 
         /// <summary>Loads the report's titles.</summary>
@@ -59,15 +51,9 @@ namespace NGReporter
             _Scanner = scanner;
         }
 
-        /// <summary>The summary block printed at the top of the report.</summary>
-        public void SetSummaryInfo(SMSReportInfo info)
-        {
-            _Info = info;
-        }
-
         protected override void BuildContent()
         {
-            SetSummaryLines(_Info);
+            SetSummaryLines(_Summary);
             SetParameterRows(_Scanner, false);
         }
     }
@@ -127,7 +113,6 @@ namespace NGReporter
     /// <summary>The bi-optic scanner report: summary block and every parameter.</summary>
     public class BiOpticReport : Report
     {
-        private BiOpticReportInfo _Info;
         private Scanner _Scanner;
 
         /// <summary>Loads the report's titles.</summary>
@@ -139,7 +124,7 @@ namespace NGReporter
         /// <summary>The summary block the report prints.</summary>
         public void SetBiOpticReportInfo(BiOpticReportInfo info)
         {
-            _Info = info;
+            SetSummaryInfo(info);
         }
 
         /// <summary>The scanner whose parameters the report lists.</summary>
@@ -150,7 +135,7 @@ namespace NGReporter
 
         protected override void BuildContent()
         {
-            SetSummaryLines(_Info);
+            SetSummaryLines(_Summary);
             SetParameterRows(_Scanner, false);
         }
     }
@@ -282,44 +267,13 @@ namespace NGReporter
         public string DLParsingGenderFormat { get; set; }
     }
 
-    /// <summary>The details of a statistics report; pictures are kept as object.</summary>
-    public class StatisticsReportInfo
+    /// <summary>The details of a statistics report: the summary block's fields and the statistics' own.</summary>
+    public class StatisticsReportInfo : SummaryReportInfo
     {
-        private object _ScannerBitmap;
-        private object _FooterBitmap;
-
-        public string ScannerName { get; set; }
-        public string SerialNumber { get; set; }
         public string ModelNumber { get; set; }
         public string Firmware { get; set; }
-        public string FirmwareVersion { get; set; }
-        public string WindowsFileName { get; set; }
-        public string PlugInName { get; set; }
-        public string Notes { get; set; }
         public string TimeStamp { get; set; }
         public object StatData { get; set; }
         public object ExpList { get; set; }
-
-        public BitmapSource ScannerBitmap
-        {
-            get { return (BitmapSource)_ScannerBitmap; }
-            set { _ScannerBitmap = value; }
-        }
-
-        public BitmapSource FooterBitmap
-        {
-            get { return (BitmapSource)_FooterBitmap; }
-            set { _FooterBitmap = value; }
-        }
-
-        internal object ScannerBitmapObject
-        {
-            get { return _ScannerBitmap; }
-        }
-
-        internal object FooterBitmapObject
-        {
-            get { return _FooterBitmap; }
-        }
     }
 }

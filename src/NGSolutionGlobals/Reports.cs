@@ -1,16 +1,6 @@
-using System.Xml;
-using System.Net;
-using System.Windows.Media.Imaging;
-using System.Windows.Documents;
-using NGSolutionGlobals;
-using NGScannerCommunication;
-using NGSMSPackage;
-using NGReporter;
-using NGWebServiceManager;
-using NGPluginManager;
-using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Windows.Documents;
 
 namespace NGSolutionGlobals
 {
@@ -103,5 +93,4 @@ namespace NGSolutionGlobals
         public string Errors { get; set; }
         public string Filter { get; set; }
     }
-
 }

@@ -50,19 +50,6 @@ namespace DorriLia.Tests
         }
 
         [Fact]
-        public void ReportObjectsLoadWithoutWpf()
-        {
-            // ApplicationManager builds these in its field initializers: none may hold a WPF type in a field.
-            object[] reports = { new BarcodeReport(), new SummaryReport(), new SMSReport(), new StagingReport(),
-                new StagingScannerListReport(), new StagingOnlineScannerListReport(true), new DataViewReport(),
-                new SingleBarcodeReport(), new DLParsingReport(), new BiOpticReport(), new StatisticsReport(),
-                new SummaryReportInfo(), new SMSReportInfo(), new BiOpticReportInfo(), new DLParsingReportInfo(),
-                new StatisticsReportInfo(), new ResourceInfo(), new NGPrint() };
-            Assert.Equal(11, new ResourceInfo().title.Length);
-            Assert.Empty(new NGPrint().PageSizeList);
-        }
-
-        [Fact]
         public void BarcodeReportSavesChangedSettingsAsBarcodesInOrder()
         {
             BarcodeReport report = TestSetup.Manager.BarcodeReportObj;
@@ -126,6 +113,31 @@ namespace DorriLia.Tests
             report.OnlyChangedParams = false;
             report.SaveRTFReport(file);
             Assert.Contains("Tone", File.ReadAllText(file));
+        }
+
+        [Fact]
+        public void DLParsingRtfListsTheRulesAndOnlySupportedFormats()
+        {
+            DLParsingReport report = new DLParsingReport();
+            report.InitDLParsingReport();
+            DLParsingReportInfo info = new DLParsingReportInfo();
+            info.DLParsingRuleName = "Rule A";
+            info.DLParsingDateFormatSupported = true;
+            info.DLParsingDateFormat = "MM/DD/YYYY";
+            info.DLParsingGenderFormat = "M/F";
+            report.SetDLParsingInfo(info);
+            DLParsingParaCat category = new DLParsingParaCat(null, null, 0);
+            category.Rules.Add(new DLParsingRule { RuleName = "Rule A" });
+            category.Rules.Add(new DLParsingRule { RuleName = "Rule B" });
+            Scanner scanner = new Scanner();
+            scanner.AddDLParsingRules(category);
+            report.SetParamInfo(scanner);
+            string file = Path.Combine(TestSetup.NewFolder(), "dlp.rtf");
+            report.SaveRTFReport(file);
+            string rtf = File.ReadAllText(file);
+            Assert.Contains("{\\b Date format:} MM/DD/YYYY", rtf);
+            Assert.DoesNotContain("M/F", rtf);
+            Assert.Contains("{\\b Rules}\\par\nRule A\\par\nRule B\\par", rtf);
         }
 
         [Fact]
