@@ -27,6 +27,10 @@ namespace DorriLia.Tests
             rule.DeviceName = "Front desk";
             rule.EventOnDateTime = true;
             rule.OnDateTimeComplete = new DateTime(2030, 1, 2, 3, 4, 5);
+            rule.RecurrentPattern = new ParameterValue("Weekly", "weekly");
+            rule.EnableConfigureScanner = true;
+            rule.ConfigFileSource = Path.Combine(TestSetup.NewFolder(), "front.scncfg");
+            File.WriteAllText(rule.ConfigFileSource, "front desk configuration");
             string unlisted = Path.Combine(TestSetup.NewFolder(), "unlisted.smspkg");
             string file = Path.Combine(TestSetup.NewFolder(), "saved.smspkg");
 
@@ -44,7 +48,8 @@ namespace DorriLia.Tests
             Assert.Equal("Front desk", read.DeviceName);
             Assert.True(read.EventOnDateTime);
             Assert.Equal(rule.OnDateTimeComplete, read.OnDateTimeComplete);
-            Assert.Equal(rule.RecurrentPattern.Value, read.RecurrentPattern.Value);
+            Assert.Equal("weekly", read.RecurrentPattern.Value);
+            Assert.Equal("front desk configuration", File.ReadAllText(read.ConfigFileSource));
             Assert.True(reopened.GlobalData.IsSaved);
         }
     
@@ -164,11 +169,17 @@ namespace DorriLia.Tests
         public void SFDScannerDOMShowsFactoryDefaultsForRulesWithoutConfiguration()
         {
             ApplicationManager manager = TestSetup.Manager;
-            SMSPackage package = manager.GetSFDPackage(TestSetup.NewFolder());
-            package.Rules[0].Plugin = TestPlugins.Import("SMSPK", "SMSPK-M1", "01.00", "SMSFW100");
+            // A new staging package has the data definition's defaults, no rules and nothing to save.
+            SMSPackage package = manager.GetSFDPackage();
+            Assert.True(package.GlobalData.IsSaved);
+            Assert.Empty(package.Rules);
+            SMSRule rule;
+            package.AddNewRule(out rule);
+            rule.Plugin = TestPlugins.Import("SMSPK", "SMSPK-M1", "01.00", "SMSFW100");
 
             Scanner dom = manager.GetSFDScannerDOM(package);
 
+            Assert.StartsWith("Staging Package_New Package_", dom.ConfigFileName);
             Assert.Contains(dom.RawParameterDictionary.Values, p => p.Title == "Plug-in" && p.CurrentValue.Value == "SMSPK-SMSPK-M1");
             Assert.Contains(dom.RawParameterDictionary.Values, p => p.Title == "Configuration File" && p.CurrentValue.Value == "Factory Defaults");
         }
