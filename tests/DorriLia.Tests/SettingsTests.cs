@@ -43,11 +43,17 @@ namespace DorriLia.Tests
             resources.PreferencesDictionary["100101"].SetCurrentValue("75");
             resources.PreferencesDictionary["100100"].SetCurrentValue("1");
             Assert.True(resources.PreferencesSave());
-            Assert.Equal("A4", resources.PreferencesDictionary[" 100100 ".Trim()].CurrentValue.Caption);
-
+            
             XmlDocument saved = new XmlDocument();
             saved.Load(Path.Combine(TestSetup.OutputFolder, "AppConfig.xml"));
             Assert.Equal("75", saved.SelectSingleNode("/appconfig/settings/app-preferences/parameter[@id='100101']").InnerText);
+
+            // A reload reads the saved values over the defaults.
+            ApplicationResource reloaded = (ApplicationResource)Activator.CreateInstance(typeof(ApplicationResource), true);
+            reloaded.InitializePreferences(NGPluginManager.PluginManager.GetPluginManager());
+            Assert.Equal("75", reloaded.PreferenceGet("100101"));
+            Assert.Equal("A4", reloaded.PreferencesDictionary["100100"].CurrentValue.Caption);
+            Assert.Equal("50", reloaded.PreferencesDictionary["100101"].DefaultValue.Value);
 
             resources.PreferencesSetDefaults();
             Assert.Equal("50", resources.PreferenceGet(" 100101 "));
