@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using ZXing;
 using ZXing.Common;
@@ -9,7 +8,7 @@ namespace NGReporter
 {
     /// <summary>
     /// Makes barcodes: the module matrix of the data in a symbology (ZXing's encoders), and from it
-    /// a WPF image for the pages or a device-independent bitmap for RTF files. One module is one
+    /// a WPF image for the pages (ZXing's WPF writer) or a device-independent bitmap for RTF files. One module is one
     /// pixel; the report scales it to the mil size.
     /// </summary>
     public class BarcodeGenerator
@@ -22,18 +21,15 @@ namespace NGReporter
             return new MultiFormatWriter().encode(data ?? "", format, 0, 0, hints);
         }
 
-        /// <summary>A black-on-white 8-bit grey image of the matrix.</summary>
-        public BitmapSource CreateImage(BitMatrix matrix)
+        /// <summary>
+        /// A black-on-white image of the matrix, drawn by ZXing's WPF writer (one pixel a module, no
+        /// human-readable text).
+        /// </summary>
+        public BitmapSource CreateImage(BitMatrix matrix, BarcodeFormat format)
         {
-            byte[] pixels = new byte[matrix.Width * matrix.Height];
-            for (int y = 0; y < matrix.Height; y++)
-            {
-                for (int x = 0; x < matrix.Width; x++)
-                {
-                    pixels[y * matrix.Width + x] = matrix[x, y] ? (byte)0 : (byte)255;
-                }
-            }
-            BitmapSource image = BitmapSource.Create(matrix.Width, matrix.Height, 96, 96, PixelFormats.Gray8, null, pixels, matrix.Width);
+            EncodingOptions options = new EncodingOptions();
+            options.PureBarcode = true;
+            WriteableBitmap image = new ZXing.Rendering.WriteableBitmapRenderer().Render(matrix, format, "", options);
             image.Freeze();
             return image;
         }

@@ -445,7 +445,7 @@ namespace NGReporter
             {
                 BarcodeGenerator generator = new BarcodeGenerator();
                 ZXing.Common.BitMatrix matrix = generator.Encode(barcode.Data, barcode.Format);
-                source = generator.CreateImage(matrix);
+                source = generator.CreateImage(matrix, barcode.Format);
                 double module = _ModuleMils * DipPerInch / 1000;
                 imageWidth = matrix.Width * module;
                 imageHeight = (matrix.Height == 1) ? Math.Min(available, _BarHeightMils * DipPerInch / 1000) : matrix.Height * module;
