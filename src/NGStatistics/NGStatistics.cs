@@ -81,17 +81,12 @@ namespace NGStatistics
         #region Files
 
         /// <summary>
-        /// Reads the time stamp, notes and statistics of scanner.Filename. A missing file gives
-        /// File_Not_Found, a .scnstc file whose self-hash no longer matches gives NotValid, a file
+        /// Reads the time stamp, notes and statistics of scanner.Filename (the caller has checked
+        /// that it exists). A .scnstc file whose self-hash no longer matches gives NotValid, a file
         /// that cannot be read gives File_Error.
         /// </summary>
         public GlobalEnumerations.ScannerObjectStates GetStatisticDataFromFile(ref StatScanner scanner)
         {
-            if (!File.Exists(scanner.Filename))
-            {
-                return GlobalEnumerations.ScannerObjectStates.File_Not_Found;
-            }
-
             // Only the files this program saves (.scnstc) carry the self-hash; .stgstc files come
             // from a staging drive without one.
             if (scanner.Filename.ToLower().EndsWith(".scnstc") && !Validator.CheckValidity(scanner.Filename))

@@ -451,10 +451,14 @@ namespace NGWebServiceManager
                             RaiseProgress(item, done, Math.Max(totalSize, done), started);
                         }
                     }
+                    if (_DownloadCancelled)
+                    {
+                        return DownloadStage.STAGE_CANCELLED;
+                    }
                     Directory.CreateDirectory(Path.GetDirectoryName(items[item].Value));
                     File.Copy(partial, items[item].Value, true);
                 }
-                return _DownloadCancelled ? DownloadStage.STAGE_CANCELLED : DownloadStage.STAGE_COMPLETED;
+                return DownloadStage.STAGE_COMPLETED;
             }
             catch (Exception)
             {

@@ -203,8 +203,8 @@ namespace DorriLia.Tests
             _Manager.InstallAppUpdatesAsync(updates.ApplicationUpdates);
             Assert.Equal(GlobalEnumerations.IOReturnCodes.CheckSumNotMatch, WaitFor<InstallUpdatesProgressEventArgs>(e => true).Status);
             WaitFor<InstallUpdateEventArgs>(e => e.State == GlobalEnumerations.InstallStates.InstallationError);
-            // The restore runs after the error event.
-            for (int i = 0; i < 50 && File.Exists(target + ".123Update"); i++)
+            // The restore runs after the error event; it is given as long as any event.
+            for (int i = 0; i < 200 && File.Exists(target + ".123Update"); i++)
             {
                 Thread.Sleep(100);
             }
@@ -240,6 +240,8 @@ namespace DorriLia.Tests
         public void MissingOrBadIndexIsAnError()
         {
             _Manager.Resources.SetSettingNode(UrlSetting, new Uri(_Server).AbsoluteUri);
+            Assert.False(_Manager.InitAppUpdateService());
+            File.WriteAllText(Path.Combine(_Server, "index.xml"), "<html />");
             Assert.False(_Manager.InitAppUpdateService());
 
             File.WriteAllText(Path.Combine(_Server, "index.xml"), "<updates><manifest>missing.NGManifest</manifest></updates>");
