@@ -143,6 +143,24 @@ namespace DorriLia.Tests
         }
 
         [Fact]
+        public void HexBuffersFollowTheCablesAndTheAppendSetting()
+        {
+            string hexParameters = string.Concat(new[] { "135", "98", "104", "235" }.Select(id =>
+                "<parameter id='" + id + "' title='Buffer " + id + "' ui-type='text' permission='R W P' value-type='A' data-type='A' default='0x00' />"));
+            ScannerPlugInVersion version = TestPlugins.Import("PLGTG", "PLGTG-M1", "01.00", "PHHHHS00",
+                TestPlugins.SampleParameters.Replace("</group><group name='IMAGING'", hexParameters + "</group><group name='IMAGING'"));
+            Scanner scanner = Manager.GetScanner(version);
+            scanner.RawParameterDictionary["45002"].SetCurrentValue("10");
+            scanner.ConfiguredCables[1] = "RS232";
+            // A tab appended through suffix 1 where the scanner takes prefix/suffix codes.
+            scanner.ADFParameterCat.ADFSetting = GlobalEnumerations.ADFSettings.AppendTab;
+            scanner.ADFParameterCat.IsPrefixSuffixRequired = true;
+
+            Manager.RefreshScannerHexBuffers(scanner);
+            Assert.Equal(new[] { "0xAF 0xCA 0x0A 0xAF 0xCF 0x0D", "0x07", "0x09", "1" }, new[] { "135", "98", "104", "235" }.Select(id => scanner.RawParameterDictionary[id].CurrentValue.Value));
+        }
+
+        [Fact]
         public void CableBufferDecodesToTheEncodedValues()
         {
             ScannerPlugInVersion version = TestPlugins.Import("PLGTF", "PLGTF-M1", "01.00", "PGGGGS00");
