@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Windows.Media.Imaging;
 using System.Xml;
@@ -363,17 +362,7 @@ namespace NGSolutionGlobals
                 XmlDocument doc = new XmlDocument();
                 doc.Load(file);
                 XmlNode picture = doc.SelectSingleNode("/plug-in/picture");
-                if (picture == null)
-                {
-                    return null;
-                }
-                BitmapImage image = new BitmapImage();
-                image.BeginInit();
-                image.CacheOption = BitmapCacheOption.OnLoad;
-                image.StreamSource = new MemoryStream(Convert.FromBase64String(picture.InnerText));
-                image.EndInit();
-                image.Freeze();
-                return image;
+                return picture == null ? null : Images.FromBase64(picture.InnerText);
             }
         }
 

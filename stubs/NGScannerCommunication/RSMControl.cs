@@ -134,11 +134,7 @@ namespace NGScannerCommunication
                     XmlElement attribute = FindAttribute(element, id.Trim());
                     if (attribute != null)
                     {
-                        XmlElement item = reply.CreateElement("attribute");
-                        AddChild(item, "id", attribute.GetAttribute("id"));
-                        AddChild(item, "datatype", attribute.GetAttribute("datatype"));
-                        AddChild(item, "value", attribute.InnerText);
-                        root.AppendChild(item);
+                        AddAttribute(root, attribute);
                     }
                 }
                 responseXml = reply.OuterXml;
@@ -401,11 +397,23 @@ namespace NGScannerCommunication
             get { return _Attached; }
         }
 
-        internal static void AddChild(XmlElement parent, string name, string text)
+        private static void AddChild(XmlElement parent, string name, string text)
         {
             XmlElement child = parent.OwnerDocument.CreateElement(name);
             child.InnerText = text;
             parent.AppendChild(child);
+        }
+
+        /// <summary>
+        /// Adds a stored attribute to a reply as an attribute element with id, datatype and value.
+        /// </summary>
+        internal static void AddAttribute(XmlElement reply, XmlElement attribute)
+        {
+            XmlElement item = reply.OwnerDocument.CreateElement("attribute");
+            AddChild(item, "id", attribute.GetAttribute("id"));
+            AddChild(item, "datatype", attribute.GetAttribute("datatype"));
+            AddChild(item, "value", attribute.InnerText);
+            reply.AppendChild(item);
         }
 
         /// <summary>

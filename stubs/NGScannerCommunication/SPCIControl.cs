@@ -50,11 +50,7 @@ namespace NGScannerCommunication
                 reply.AppendChild(root);
                 foreach (XmlElement attribute in element.SelectNodes("attribute"))
                 {
-                    XmlElement item = reply.CreateElement("attribute");
-                    RSMControl.AddChild(item, "id", attribute.GetAttribute("id"));
-                    RSMControl.AddChild(item, "datatype", attribute.GetAttribute("datatype"));
-                    RSMControl.AddChild(item, "value", attribute.InnerText);
-                    root.AppendChild(item);
+                    RSMControl.AddAttribute(root, attribute);
                 }
                 if (hold)
                 {
