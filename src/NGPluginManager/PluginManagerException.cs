@@ -8,11 +8,13 @@ namespace NGPluginManager
     /// </summary>
     public class PluginManagerException : Exception
     {
+        /// <summary>An import failure of the kind id.</summary>
         public PluginManagerException(ExceptionType id, string message) : base(message)
         {
             ID = id;
         }
 
+        /// <summary>Why the import failed.</summary>
         public ExceptionType ID { get; private set; }
     }
 }

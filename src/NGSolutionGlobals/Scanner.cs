@@ -22,6 +22,7 @@ namespace NGSolutionGlobals
         private Dictionary<GlobalEnumerations.NGScannerCapabilities, Capability> _Capabilities = new Dictionary<GlobalEnumerations.NGScannerCapabilities, Capability>();
         private List<ProgrammingBarcodeType> _SupportedProgrammingBarcodeTypes = new List<ProgrammingBarcodeType>();
 
+        /// <summary>An empty scanner configuration.</summary>
         public Scanner()
             : this("", "", "")
         {
@@ -45,17 +46,29 @@ namespace NGSolutionGlobals
             ConfigOptions = new List<ParameterItem>();
         }
 
+        /// <summary>Whether the configuration was built or read, or why not.</summary>
         public GlobalEnumerations.ScannerObjectStates State { get; set; }
+        /// <summary>How the plug-in named in an opened file was found in the repository.</summary>
         public GlobalEnumerations.PluginStates PluginState { get; set; }
+        /// <summary>The plug-in version the configuration is made with.</summary>
         public ScannerPlugInVersion Plugin { get; set; }
+        /// <summary>Scanner family of the plug-in.</summary>
         public string Family { get; set; }
+        /// <summary>Configuration name.</summary>
         public string ConfigName { get; set; }
+        /// <summary>Path of the configuration file.</summary>
         public string ConfigFileName { get; set; }
+        /// <summary>Version of the configuration file.</summary>
         public string ConfigFileVersion { get; set; }
+        /// <summary>Last change of the configuration file.</summary>
         public DateTime ConfigFileModifiedDate { get; set; }
+        /// <summary>Notes of the configuration.</summary>
         public string Notes { get; set; }
+        /// <summary>Number of attributes sent to a scanner in one call, from the plug-in.</summary>
         public string RSMBatchSize { get; set; }
+        /// <summary>Cable the scanner reboots into.</summary>
         public string RebootDefaultCable { get; set; }
+        /// <summary>Whether a cable parameter was changed.</summary>
         public bool IsCableSettingChanged { get; set; }
 
         /// <summary>
@@ -90,24 +103,30 @@ namespace NGSolutionGlobals
             get { return _ScannerParameters; }
         }
 
+        /// <summary>The configuration options (the preference parameters kept with a configuration).</summary>
         public List<ParameterItem> ConfigOptions { get; set; }
 
+        /// <summary>The configuration options, by id.</summary>
         public Dictionary<string, Parameter> ConfigOptionsDictionary
         {
             get { return _ConfigOptionsDictionary; }
         }
 
+        /// <summary>The capabilities of the plug-in.</summary>
         public Dictionary<GlobalEnumerations.NGScannerCapabilities, Capability> Capabilities
         {
             get { return _Capabilities; }
         }
 
+        /// <summary>The symbologies the scanner takes programming barcodes in.</summary>
         public List<ProgrammingBarcodeType> SupportedProgrammingBarcodeTypes
         {
             get { return _SupportedProgrammingBarcodeTypes; }
         }
 
+        /// <summary>The ADF rules of the configuration.</summary>
         public ADFParaCat ADFParameterCat { get; private set; }
+        /// <summary>The driver's-licence parsing rules of the configuration.</summary>
         public DLParsingParaCat DLParsingParameterCat { get; private set; }
 
         /// <summary>
@@ -167,29 +186,35 @@ namespace NGSolutionGlobals
     {
         private List<ScannerPlugIn> _ScannerPlugInList = new List<ScannerPlugIn>();
 
+        /// <summary>A family with no plug-ins yet.</summary>
         public ScannerFamily(string name)
         {
             Name = name;
         }
 
+        /// <summary>Family name.</summary>
         public string Name { get; private set; }
 
+        /// <summary>The plug-ins of the family.</summary>
         public List<ScannerPlugIn> ScannerPlugInList
         {
             get { return _ScannerPlugInList; }
         }
 
+        /// <summary>Orders families by name.</summary>
         public int CompareTo(object obj)
         {
             return string.CompareOrdinal(Name, ((ScannerFamily)obj).Name);
         }
 
+        /// <summary>Families are equal by name.</summary>
         public override bool Equals(object obj)
         {
             ScannerFamily other = obj as ScannerFamily;
             return other != null && other.Name == Name;
         }
 
+        /// <summary>Hash of the name.</summary>
         public override int GetHashCode()
         {
             return (Name ?? "").GetHashCode();
@@ -206,6 +231,7 @@ namespace NGSolutionGlobals
         private string _Name;
         private SortedDictionary<string, ScannerPlugInVersion> _ScannerPlugInVersionList = new SortedDictionary<string, ScannerPlugInVersion>(StringComparer.Ordinal);
 
+        /// <summary>A plug-in with no versions yet.</summary>
         public ScannerPlugIn(string family, string name)
         {
             _Family = family;
@@ -214,6 +240,7 @@ namespace NGSolutionGlobals
             Models = new List<string>();
         }
 
+        /// <summary>"family-name".</summary>
         public string FullName { get; private set; }
 
         /// <summary>
@@ -236,10 +263,14 @@ namespace NGSolutionGlobals
             }
         }
 
+        /// <summary>The version that fits an attached scanner's firmware.</summary>
         public ScannerPlugInVersion CompatiblePluginVersion { get; set; }
+        /// <summary>How CompatiblePluginVersion stands to the latest version.</summary>
         public GlobalEnumerations.CompatiblePluginVersionStates CompatiblePluginVersionState { get; set; }
+        /// <summary>Status of the plug-in for an attached scanner.</summary>
         public GlobalEnumerations.ScannerPluginStatuses Status { get; set; }
 
+        /// <summary>The versions, by full name ("family-name-revision"), in name order.</summary>
         public SortedDictionary<string, ScannerPlugInVersion> ScannerPlugInVersionList
         {
             get { return _ScannerPlugInVersionList; }
@@ -265,12 +296,14 @@ namespace NGSolutionGlobals
             }
         }
 
+        /// <summary>Plug-ins are equal by family and name.</summary>
         public override bool Equals(object obj)
         {
             ScannerPlugIn other = obj as ScannerPlugIn;
             return other != null && other._Family == _Family && other._Name == _Name;
         }
 
+        /// <summary>Hash of the full name.</summary>
         public override int GetHashCode()
         {
             return FullName.GetHashCode();
@@ -286,6 +319,7 @@ namespace NGSolutionGlobals
         private Dictionary<GlobalEnumerations.ScannerPluginFileTypes, string> _FilePaths = new Dictionary<GlobalEnumerations.ScannerPluginFileTypes, string>();
         private Dictionary<GlobalEnumerations.NGScannerCapabilities, Capability> _Capabilities = new Dictionary<GlobalEnumerations.NGScannerCapabilities, Capability>();
 
+        /// <summary>An empty version, not available.</summary>
         public ScannerPlugInVersion()
         {
             Name = "";
@@ -300,12 +334,19 @@ namespace NGSolutionGlobals
             FirmwareDownloadDriverVersion = new Version(0, 0);
         }
 
+        /// <summary>Whether the version is in the local repository.</summary>
         public bool IsAvailable { get; set; }
+        /// <summary>Whether a scanner of this version is attached.</summary>
         public bool IsConnected { get; set; }
+        /// <summary>Whether this is the newest version for an attached scanner.</summary>
         public bool IsLatest { get; set; }
+        /// <summary>Plug-in name (the model it is made for).</summary>
         public string Name { get; set; }
+        /// <summary>Scanner family.</summary>
         public string Family { get; set; }
+        /// <summary>Revision of 5 characters ("01.00").</summary>
         public string Revision { get; set; }
+        /// <summary>Build within the revision.</summary>
         public int Build { get; set; }
 
         /// <summary>
@@ -337,14 +378,23 @@ namespace NGSolutionGlobals
             get { return Family + "-" + Name + "-" + Revision; }
         }
 
+        /// <summary>Scanner firmware the version is made for.</summary>
         public string Firmware { get; set; }
+        /// <summary>Firmware of the scanner and its paired device together.</summary>
         public string CombinedFirmware { get; set; }
+        /// <summary>Firmware name shown to the user.</summary>
         public string FirmwareDisplayName { get; set; }
+        /// <summary>Firmware of each paired device, by model.</summary>
         public Dictionary<string, string> FirmwareComponents { get; set; }
+        /// <summary>The models the version is for.</summary>
         public List<string> Models { get; set; }
+        /// <summary>Kind of the plug-in, copied between versions.</summary>
         public object Type { get; set; }
+        /// <summary>RSM version of the scanner (1 or 2).</summary>
         public int RSMVersion { get; set; }
+        /// <summary>Where the update server offers the version.</summary>
         public string DownloadURL { get; set; }
+        /// <summary>Size of the plug-in file on the update server.</summary>
         public long Size { get; set; }
 
         /// <summary>
@@ -374,10 +424,14 @@ namespace NGSolutionGlobals
             get { return _FilePaths; }
         }
 
+        /// <summary>How firmware may be downloaded to scanners of this version.</summary>
         public GlobalEnumerations.FirmwareDownloadCapabilities FirmwareDownloadCapability { get; set; }
+        /// <summary>Driver version the firmware download was made for.</summary>
         public Version FirmwareDownloadDriverVersion { get; set; }
+        /// <summary>How the version stands to the newest one for an attached scanner.</summary>
         public GlobalEnumerations.CompatiblePluginVersionStates CompatiblePluginState { get; set; }
 
+        /// <summary>The capabilities by id, once FillCapabilities has read them.</summary>
         public Dictionary<GlobalEnumerations.NGScannerCapabilities, Capability> Capabilities
         {
             get { return _Capabilities; }
@@ -407,13 +461,16 @@ namespace NGSolutionGlobals
     /// </summary>
     public class ScannerModel
     {
+        /// <summary>A model and its base model.</summary>
         public ScannerModel(string baseModel, string model)
         {
             BaseModel = baseModel;
             Model = model;
         }
 
+        /// <summary>The base model.</summary>
         public string BaseModel { get; private set; }
+        /// <summary>The model.</summary>
         public string Model { get; private set; }
     }
 
@@ -422,8 +479,11 @@ namespace NGSolutionGlobals
     /// </summary>
     public class Capability
     {
+        /// <summary>Capability id.</summary>
         public string ID { get; set; }
+        /// <summary>The capabilities below this one.</summary>
         public IEnumerable Capabilities { get; set; }
+        /// <summary>The attributes of the capability.</summary>
         public IEnumerable Attributes { get; set; }
     }
 
@@ -432,7 +492,9 @@ namespace NGSolutionGlobals
     /// </summary>
     public class Attribute
     {
+        /// <summary>Attribute id.</summary>
         public string ID { get; set; }
+        /// <summary>Attribute value.</summary>
         public string Value { get; set; }
     }
 
@@ -442,10 +504,15 @@ namespace NGSolutionGlobals
     /// </summary>
     public class ProgrammingBarcodeType
     {
+        /// <summary>Symbology id.</summary>
         public string BarcodeID { get; set; }
+        /// <summary>Most barcodes on one page.</summary>
         public int MaxBarcodesPerPage { get; set; }
+        /// <summary>Most characters in one barcode.</summary>
         public int MaxCharLength { get; set; }
+        /// <summary>Barcode height.</summary>
         public int BarcodeHeight { get; set; }
+        /// <summary>Module width in mils.</summary>
         public int MILSize { get; set; }
     }
 }

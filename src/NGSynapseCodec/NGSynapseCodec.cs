@@ -12,6 +12,7 @@ namespace NGSynapseCodec
     /// </summary>
     public class BufferDecodingFailedException : Exception
     {
+        /// <summary>A failure that message describes.</summary>
         public BufferDecodingFailedException(string message)
             : base(message)
         {
@@ -29,6 +30,7 @@ namespace NGSynapseCodec
     {
         private XmlDocument _Meta = new XmlDocument();
 
+        /// <summary>A codec reading the buffer description from the meta file.</summary>
         public SynapseCodec(string metaFilePath)
         {
             _Meta.XmlResolver = null;

@@ -32,9 +32,13 @@ namespace NGScannerCommunication
         /// </summary>
         public static class ErrorCodes
         {
+            /// <summary>The call succeeded.</summary>
             public const RSMStatus Success = RSMStatus.Success;
+            /// <summary>The scanner did not answer the attribute call.</summary>
             public const RSMStatus ScannerAttrib = RSMStatus.ScannerAttrib;
+            /// <summary>The reply could not be read.</summary>
             public const RSMStatus InvalidReply = RSMStatus.InvalidReply;
+            /// <summary>The reply lacks the data asked for.</summary>
             public const RSMStatus DataUnknown = RSMStatus.DataUnknown;
         }
 
