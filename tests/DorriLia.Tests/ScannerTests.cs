@@ -96,6 +96,8 @@ namespace DorriLia.Tests
         {
             List<RSMScanner> scanners = Attach(Base + Slow);
             RSMScanner dock = scanners[0], slow = scanners[1];
+            // The scanners found are set to Idle in the background (until CleanUp below).
+            Assert.True(Recorded("B" + _Id + " beeper-led 61,70 100ms"));
             ScannerEx dockRow = new ScannerEx { Model = dock.Model, SerialNumber = dock.SerialNumber, Scanner = dock, ActionMessage = "Idle" };
             ScannerEx slowRow = new ScannerEx { Model = slow.Model, SerialNumber = slow.SerialNumber, Scanner = slow, ActionMessage = "Updating firmware: " };
             FindMultipleScannerData data = new FindMultipleScannerData();
