@@ -21,14 +21,12 @@ namespace NGPluginManager
 
         private string _PluginFolder;
         private string _TempFolder;
-        private string _LogFolder;
         private List<ScannerPlugInVersion> _Versions;
 
-        private PluginManager(string pluginFolder, string tempFolder, string logFolder)
+        private PluginManager(string pluginFolder, string tempFolder)
         {
             _PluginFolder = pluginFolder;
             _TempFolder = tempFolder;
-            _LogFolder = logFolder;
         }
 
         /// <summary>
@@ -40,13 +38,14 @@ namespace NGPluginManager
         }
 
         /// <summary>
-        /// Makes the instance on the first call; later calls return that same instance.
+        /// Makes the instance on the first call; later calls return that same instance. Nothing is
+        /// logged, so the log folder is not kept.
         /// </summary>
         public static PluginManager GetPluginManager(string pluginFolder, string tempFolder, string logFolder)
         {
             if (_PluginManager == null)
             {
-                _PluginManager = new PluginManager(pluginFolder, tempFolder, logFolder);
+                _PluginManager = new PluginManager(pluginFolder, tempFolder);
             }
             return _PluginManager;
         }
