@@ -27,7 +27,6 @@ namespace DorriLia.Tests
             ScannerPlugInVersion rsm = TestPlugins.Import("PLGTA", "PLGTA-M2", "01.00", "PAAABS00", TestPlugins.SampleParameters, secondary, "RSMUpgradeAllowed");
             Assert.Equal("PLGTA-PLGTA-M1-01.00", version.FullNameEx);
 
-            Manager.RefreshPluginList();
             Assert.Contains("PLGTA", Manager.GetOfflineScannerList().Keys);
             Assert.Contains("PLGTA", Manager.GetOfflineSMSScannerList().Keys);
             Assert.Equal("PLGTA", Manager.GetScannerModel("PLGTA-M1").BaseModel);
@@ -47,6 +46,16 @@ namespace DorriLia.Tests
             Manager.ShowPluginList();
             string report = Directory.GetFiles(folder).Except(before).Single();
             Assert.Contains("PLGTA-PLGTA-M1-01.00  (Firmware: PAAAAS00)", File.ReadAllText(report));
+
+            // A plug-in taken out of the plug-in folder leaves the lists on a refresh, and comes back with the next.
+            string installed = Path.GetDirectoryName(rsm.FilePaths[GlobalEnumerations.ScannerPluginFileTypes.CONFIGXML].Replace('\\', Path.DirectorySeparatorChar));
+            string aside = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(installed)), Guid.NewGuid().ToString("N"));
+            Directory.Move(installed, aside);
+            Manager.RefreshPluginList();
+            Assert.False(Manager.GetScannerPluginVersion(rsm.FullNameEx).IsAvailable);
+            Directory.Move(aside, installed);
+            Manager.RefreshPluginList();
+            Assert.True(Manager.GetScannerPluginVersion(rsm.FullNameEx).IsAvailable);
         }
 
         [Fact]
