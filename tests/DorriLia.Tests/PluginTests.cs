@@ -27,7 +27,6 @@ namespace DorriLia.Tests
             ScannerPlugInVersion rsm = TestPlugins.Import("PLGTA", "PLGTA-M2", "01.00", "PAAABS00", TestPlugins.SampleParameters, secondary, "RSMUpgradeAllowed");
             Assert.Equal("PLGTA-PLGTA-M1-01.00", version.FullNameEx);
 
-            Manager.RefreshPluginList();
             Assert.Contains("PLGTA", Manager.GetOfflineScannerList().Keys);
             Assert.Contains("PLGTA", Manager.GetOfflineSMSScannerList().Keys);
             Assert.Equal("PLGTA", Manager.GetScannerModel("PLGTA-M1").BaseModel);
@@ -47,6 +46,16 @@ namespace DorriLia.Tests
             Manager.ShowPluginList();
             string report = Directory.GetFiles(folder).Except(before).Single();
             Assert.Contains("PLGTA-PLGTA-M1-01.00  (Firmware: PAAAAS00)", File.ReadAllText(report));
+
+            // A plug-in taken out of the plug-in folder leaves the lists on a refresh, and comes back with the next.
+            string installed = Path.GetDirectoryName(rsm.FilePaths[GlobalEnumerations.ScannerPluginFileTypes.CONFIGXML].Replace('\\', Path.DirectorySeparatorChar));
+            string aside = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(installed)), Guid.NewGuid().ToString("N"));
+            Directory.Move(installed, aside);
+            Manager.RefreshPluginList();
+            Assert.False(Manager.GetScannerPluginVersion(rsm.FullNameEx).IsAvailable);
+            Directory.Move(aside, installed);
+            Manager.RefreshPluginList();
+            Assert.True(Manager.GetScannerPluginVersion(rsm.FullNameEx).IsAvailable);
         }
 
         [Fact]
@@ -140,6 +149,24 @@ namespace DorriLia.Tests
             newer.Revision = "00.99";
             Assert.Equal(GlobalEnumerations.ConfigurationCompatibilities.CFEqCFIsQuiteSufficice, Manager.PluginScannerCompatibility(newer, scanner));
             Assert.Equal(GlobalEnumerations.FirmwareCompareReturnCodes.NewerImage, Manager.CompareFirmware("PFFFFS02", "PFFFFS01"));
+        }
+
+        [Fact]
+        public void HexBuffersFollowTheCablesAndTheAppendSetting()
+        {
+            string hexParameters = string.Concat(new[] { "135", "98", "104", "235" }.Select(id =>
+                "<parameter id='" + id + "' title='Buffer " + id + "' ui-type='text' permission='R W P' value-type='A' data-type='A' default='0x00' />"));
+            ScannerPlugInVersion version = TestPlugins.Import("PLGTG", "PLGTG-M1", "01.00", "PHHHHS00",
+                TestPlugins.SampleParameters.Replace("</group><group name='IMAGING'", hexParameters + "</group><group name='IMAGING'"));
+            Scanner scanner = Manager.GetScanner(version);
+            scanner.RawParameterDictionary["45002"].SetCurrentValue("10");
+            scanner.ConfiguredCables[1] = "RS232";
+            // A tab appended through suffix 1 where the scanner takes prefix/suffix codes.
+            scanner.ADFParameterCat.ADFSetting = GlobalEnumerations.ADFSettings.AppendTab;
+            scanner.ADFParameterCat.IsPrefixSuffixRequired = true;
+
+            Manager.RefreshScannerHexBuffers(scanner);
+            Assert.Equal(new[] { "0xAF 0xCA 0x0A 0xAF 0xCF 0x0D", "0x07", "0x09", "1" }, new[] { "135", "98", "104", "235" }.Select(id => scanner.RawParameterDictionary[id].CurrentValue.Value));
         }
 
         [Fact]
