@@ -373,9 +373,17 @@ namespace NGSolutionGlobals
         }
     }
 
+    /// <summary>
+    /// Constants shared by the application and the libraries.
+    /// </summary>
     public static class GlobalConstants
     {
+        /// <summary>The id of the parameter that holds a scanner's configuration name.</summary>
         public const string USB_CONFIG_NAME_PARAMETER = "616";
-        public static readonly List<string> SAFE_ARRRAY_PARAMETER_LIST;
+        /// <summary>
+        /// Ids of the string and array parameters that may be read from a scanner in one request;
+        /// none is known, so each is read on its own.
+        /// </summary>
+        public static readonly List<string> SAFE_ARRRAY_PARAMETER_LIST = new List<string>();
     }
 }
