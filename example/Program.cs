@@ -11,6 +11,7 @@ namespace DorriLia.Example
     /// </summary>
     public static class Program
     {
+        /// <summary>Starts the manager, opens each file named on the command line and cleans up.</summary>
         public static int Main(string[] args)
         {
             ApplicationManager manager = Start();

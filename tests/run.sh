@@ -1,7 +1,7 @@
 #!/bin/bash
 # Builds the library and its tests, then runs them under Mono with the console runner that the
-# build places beside them (so that Application.StartupPath is the test output folder), in its own
-# application domain (so that the entry assembly is the runner, as ShowPluginList needs).
+# build places beside them (so that Application.StartupPath is the test output folder), in the
+# runner's own application domain (so that the entry assembly is the runner, as ShowPluginList needs).
 set -e
 cd "$(dirname "$0")/.."
 export MONO_IOMAP=all

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 
 namespace NGSolutionGlobals
 {
+    /// <summary>
+    /// The enumerations shared by the application and the libraries, and the host-type table.
+    /// </summary>
     public static class GlobalEnumerations
     {
         /// <summary>
@@ -18,17 +21,26 @@ namespace NGSolutionGlobals
             mapping.Add(4, "KBW");
             return mapping;
         }
+        /// <summary>
+        /// The forms of an ADF rule buffer: the expanded rules kept in saved configurations and the buffer
+        /// written to the scanner.
+        /// </summary>
         public enum ADFBufferType
         {
             ExpandedRulesWithAttributes,
             NGenADFBondBuffer
         }
+        /// <summary>Results of saving an ADF rule.</summary>
         public enum ADFReturnCodes
         {
             ADFRC_FailedSaveFailure,
             ADFRC_FailedSaveRuleNameAlreadyExits,
             ADFRC_OK
         }
+        /// <summary>
+        /// How the ADF of a scanner is set; Rule and RULES are Advanced, SuffixEnter and SuffixTab are
+        /// AppendAnEnter and AppendTab.
+        /// </summary>
         public enum ADFSettings
         {
             Advanced,
@@ -44,6 +56,7 @@ namespace NGSolutionGlobals
             SuffixEnter = AppendAnEnter,
             SuffixTab = AppendTab
         }
+        /// <summary>Results of a check for updates.</summary>
         public enum CheckForUpdatesReturnCodes
         {
             CANCELED,
@@ -55,6 +68,7 @@ namespace NGSolutionGlobals
             UpdateExists,
             WebQueryFailed
         }
+        /// <summary>How the compatible version of a plug-in compares with its latest version.</summary>
         public enum CompatiblePluginVersionStates
         {
             EQUAL,
@@ -63,6 +77,7 @@ namespace NGSolutionGlobals
             NO_MATCH,
             NO_MATCH_IF_RSM
         }
+        /// <summary>How a configuration or a plug-in fits a scanner.</summary>
         public enum ConfigurationCompatibilities
         {
             CFEqCFIsQuiteSufficice,
@@ -72,6 +87,7 @@ namespace NGSolutionGlobals
             Equal,
             Incompatible
         }
+        /// <summary>The installed scanner driver against the versions the settings allow.</summary>
         public enum DriverStates
         {
             GOOD,
@@ -79,6 +95,9 @@ namespace NGSolutionGlobals
             NOT_INSTALLED,
             OLDER
         }
+        /// <summary>
+        /// The ways a configuration reaches a scanner; the names are the cable names of the parameter mods.
+        /// </summary>
         public enum EConfigurationProtocols
         {
             NG100,
@@ -89,6 +108,11 @@ namespace NGSolutionGlobals
             Synapse,
             localstorage
         }
+        /// <summary>
+        /// The kinds of files the application opens and lists. StatisticsScanner is FileType_123Scan2EXP, SFC
+        /// and STAGING_CONFIGFILE are FileType_123Scan2CONF, SMS_PACKAGE is FileType_SMS: the names that
+        /// IsValidFile and Get123Scan2FileInfo test.
+        /// </summary>
         public enum FileTypes
         {
             ADC,
@@ -112,6 +136,9 @@ namespace NGSolutionGlobals
             STAGING_CONFIGFILE = FileType_123Scan2CONF,
             SMS_PACKAGE = FileType_SMS
         }
+        /// <summary>
+        /// Results of comparing two firmware names; BASE and NORMAL_MODE are Equal, NO_MATCH is Incompatible.
+        /// </summary>
         public enum FirmwareCompareReturnCodes
         {
             Equal,
@@ -123,6 +150,7 @@ namespace NGSolutionGlobals
             NORMAL_MODE = Equal,
             NO_MATCH = Incompatible
         }
+        /// <summary>How firmware is loaded into the scanners of a plug-in.</summary>
         public enum FirmwareDownloadCapabilities
         {
             FirmwareDownloadAllowed,
@@ -134,6 +162,9 @@ namespace NGSolutionGlobals
             UPGRADEDOWNGRADE,
             UPGRADEONLY
         }
+        /// <summary>
+        /// Results of file operations; Success, SUCCESS, OK and IOReturnCode_OK are one value.
+        /// </summary>
         public enum IOReturnCodes
         {
             Success = 0,
@@ -175,6 +206,7 @@ namespace NGSolutionGlobals
             OK = Success,
             SUCCESS = Success
         }
+        /// <summary>The formats an image is saved in, named like their file extensions.</summary>
         public enum ImageTypes
         {
             BMP,
@@ -182,6 +214,7 @@ namespace NGSolutionGlobals
             PNG,
             GIF
         }
+        /// <summary>Progress of installing downloaded updates.</summary>
         public enum InstallStates
         {
             InstallationCancel,
@@ -189,21 +222,29 @@ namespace NGSolutionGlobals
             InstallationError,
             InstallationInProgress
         }
+        /// <summary>The kinds of images that plug-ins hold.</summary>
         public enum NGImageType
         {
             NGImageType_CONFBC
         }
+        /// <summary>Whether a node of the parameter tree is a group or a parameter.</summary>
         public enum NGItemTypes
         {
             GROUP,
             PARAMETER
         }
+        /// <summary>The capabilities a plug-in declares for its scanners.</summary>
         public enum NGScannerCapabilities
         {
             ADF,
             BARCODE,
             StatisticsOnline
         }
+        /// <summary>
+        /// States of a plug-in looked up by its full name. The states its callers switch on are the lookup
+        /// results: Exist and LocallyAvailable are FOUND, NotInstalled is NOTFOUND, Old and SetPluginInConfig
+        /// are NEWER (the looked-up revision is newer than the local one), UpdatedImported is OLDER.
+        /// </summary>
         public enum PluginStates
         {
             BADNAME,
@@ -224,6 +265,7 @@ namespace NGSolutionGlobals
             SetPluginInConfig = NEWER,
             UpdatedImported = OLDER
         }
+        /// <summary>The prefix and suffix choices of a scanner.</summary>
         public enum PrefixSuffixSettings
         {
             Disabled,
@@ -246,6 +288,7 @@ namespace NGSolutionGlobals
             Suffix1AndSuffix2,
             Suffix2
         }
+        /// <summary>States of an attached scanner.</summary>
         public enum RSMScannerStates
         {
             AppManagerConnected,
@@ -261,6 +304,7 @@ namespace NGSolutionGlobals
             Testing,
             Unknown
         }
+        /// <summary>The printed reports and barcode sheets.</summary>
         public enum ReportTypes
         {
             COMM_USB,
@@ -288,12 +332,14 @@ namespace NGSolutionGlobals
             USBCOMM_BARCODE,
             USER_MODE_CODE
         }
+        /// <summary>States of an SMS or staging package; OK is Valid.</summary>
         public enum SMSPackageStates
         {
             PATH_ERROR,
             Valid,
             OK = Valid
         }
+        /// <summary>States of a scanner configuration built from a file, a plug-in or a scanner.</summary>
         public enum ScannerObjectStates
         {
             ADFAndCableInvalid,
@@ -320,15 +366,18 @@ namespace NGSolutionGlobals
             UnExpectedErrorOccurred,
             Valid
         }
+        /// <summary>The files inside a plug-in, named like the files.</summary>
         public enum ScannerPluginFileTypes
         {
             CONFIGXML,
             FirmwareDownload
         }
+        /// <summary>Statuses of a plug-in made up for a scanner.</summary>
         public enum ScannerPluginStatuses
         {
             Fake
         }
+        /// <summary>States of a web download.</summary>
         public enum WebDownloadStates
         {
             DOWNLOADING,
@@ -337,11 +386,16 @@ namespace NGSolutionGlobals
             DOWNLOAD_FAILED,
             WebDownloadComplete
         }
+        /// <summary>How a web update ended.</summary>
         public enum WebUpdateCompleteReturnCodes
         {
             NetworkUnreachable,
             RestartRequested
         }
+        /// <summary>
+        /// The kinds of web updates; NEW_PLUGIN is PluginsNew, APPLICATION is ApplicationUpdatesDownload and
+        /// PLUGIN is PluginsCombined.
+        /// </summary>
         public enum WebUpdateFileTypes
         {
             ALL,
@@ -358,6 +412,7 @@ namespace NGSolutionGlobals
             NEW_PLUGIN = PluginsNew,
             PLUGIN = PluginsCombined
         }
+        /// <summary>Stages of a web update.</summary>
         public enum WebUpdateStages
         {
             Applying,

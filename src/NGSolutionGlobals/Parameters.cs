@@ -11,6 +11,7 @@ namespace NGSolutionGlobals
     {
         private Dictionary<string, ParameterValue> _ParaValues = new Dictionary<string, ParameterValue>();
 
+        /// <summary>An empty parameter; its current and default values are empty pairs.</summary>
         public Parameter()
         {
             ID = "";
@@ -24,18 +25,27 @@ namespace NGSolutionGlobals
             DefaultValue = new ParameterValue("", "");
         }
 
+        /// <summary>The parameter id (the scanner attribute number).</summary>
         public string ID { get; set; }
+        /// <summary>The title shown for the parameter.</summary>
         public string Title { get; set; }
         /// <summary>
         /// The titles of the groups above the parameter, joined with '\'.
         /// </summary>
         public string AbsolutePath { get; set; }
+        /// <summary>How the parameter is shown (list, check, text...).</summary>
         public string UIType { get; set; }
+        /// <summary>The access to the parameter, e.g. "R W P".</summary>
         public string Permission { get; set; }
+        /// <summary>The type of the value, e.g. B, W, F, S or A.</summary>
         public string ValueType { get; set; }
+        /// <summary>The data type written with the value.</summary>
         public string DataType { get; set; }
+        /// <summary>Set for each parameter read from a definition or built from staging data.</summary>
         public bool IsRealParameter { get; set; }
+        /// <summary>The value the parameter has now.</summary>
         public ParameterValue CurrentValue { get; set; }
+        /// <summary>The value the parameter starts with.</summary>
         public ParameterValue DefaultValue { get; set; }
 
         /// <summary>
@@ -64,6 +74,7 @@ namespace NGSolutionGlobals
             }
         }
 
+        /// <summary>Sets the current value to a copy of the given pair.</summary>
         public void SetCurrentValue(ParameterValue value)
         {
             CurrentValue = new ParameterValue(value.Caption, value.Value);
@@ -77,6 +88,7 @@ namespace NGSolutionGlobals
     {
         private List<ParameterItem> _Items = new List<ParameterItem>();
 
+        /// <summary>An empty group without a name.</summary>
         public ParameterGroup()
         {
             Name = "";
@@ -84,11 +96,16 @@ namespace NGSolutionGlobals
             UIType = "";
         }
 
+        /// <summary>The name of the group.</summary>
         public string Name { get; set; }
+        /// <summary>The title shown for the group.</summary>
         public string Title { get; set; }
+        /// <summary>How the group is shown.</summary>
         public string UIType { get; set; }
+        /// <summary>Whether the title is shown.</summary>
         public bool ShowTitle { get; set; }
 
+        /// <summary>The parameters and sub-groups of the group, in order.</summary>
         public List<ParameterItem> Items
         {
             get { return _Items; }
@@ -100,7 +117,9 @@ namespace NGSolutionGlobals
     /// </summary>
     public class ParameterItem
     {
+        /// <summary>Whether Item is a parameter or a group.</summary>
         public GlobalEnumerations.NGItemTypes ItemType { get; set; }
+        /// <summary>The Parameter or ParameterGroup.</summary>
         public object Item { get; set; }
     }
 
@@ -109,13 +128,16 @@ namespace NGSolutionGlobals
     /// </summary>
     public class ParameterValue
     {
+        /// <summary>A pair of the caption and the value.</summary>
         public ParameterValue(string caption, string value)
         {
             Caption = caption;
             Value = value;
         }
 
+        /// <summary>The value.</summary>
         public string Value { get; set; }
+        /// <summary>The text shown for the value.</summary>
         public string Caption { get; set; }
     }
 
@@ -126,15 +148,19 @@ namespace NGSolutionGlobals
     {
         private List<Parameter> _Parameters = new List<Parameter>();
 
+        /// <summary>An empty group with the given name and title.</summary>
         public RawParameterGroup(string name, string title)
         {
             Name = name;
             Title = title;
         }
 
+        /// <summary>The name of the group.</summary>
         public string Name { get; private set; }
+        /// <summary>The title shown for the group.</summary>
         public string Title { get; private set; }
 
+        /// <summary>The parameters of the group, in order.</summary>
         public List<Parameter> Parameters
         {
             get { return _Parameters; }
@@ -146,6 +172,7 @@ namespace NGSolutionGlobals
     /// </summary>
     public class FileItem
     {
+        /// <summary>An entry for the file with the given type, name, version, path, model and date.</summary>
         public FileItem(GlobalEnumerations.FileTypes fileType, string name, string version, string filenameWithPath, string model, DateTime modifiedDate)
         {
             FileTypeCode = fileType;
@@ -156,11 +183,17 @@ namespace NGSolutionGlobals
             ModifiedDate = modifiedDate;
         }
 
+        /// <summary>The type of the file.</summary>
         public GlobalEnumerations.FileTypes FileTypeCode { get; private set; }
+        /// <summary>The name shown for the file.</summary>
         public string Name { get; private set; }
+        /// <summary>The version of its content.</summary>
         public string Version { get; private set; }
+        /// <summary>The full path of the file.</summary>
         public string FilenameWithPath { get; private set; }
+        /// <summary>The model or family the file is for.</summary>
         public string Model { get; private set; }
+        /// <summary>When the file was last changed or used.</summary>
         public DateTime ModifiedDate { get; private set; }
     }
 
