@@ -435,7 +435,7 @@ namespace DorriLia
 
             string fileItemDir = new FileInfo(newFileItem.FilenameWithPath).Directory.ToString().ToUpper();
 
-            if (fileItemDir == Paths.SystemTemp.ToUpper() ||
+            if (fileItemDir == Paths.SystemTemp.ToUpper().TrimEnd(Path.DirectorySeparatorChar) ||
                 fileItemDir == Paths.Temp.ToUpper() ||
                 fileItemDir.Contains(Path.GetTempPath().ToUpper()))
                 return;

@@ -74,9 +74,12 @@ namespace DorriLia.Tests
                 File.WriteAllText(file, "<scannerconfig />");
                 resources.UpdateRecentFileList(new FileItem(GlobalEnumerations.FileTypes.SCANNER_CONFIG, "config" + i, "1", file, "MODEL", DateTime.Now.AddDays(-1).AddMinutes(i)));
             }
-            string tempFile = Path.Combine(Paths.Temp.Replace('\\', '/'), "recent-temp.scncfg");
-            File.WriteAllText(tempFile, "<scannerconfig />");
-            resources.UpdateRecentFileList(new FileItem(GlobalEnumerations.FileTypes.SCANNER_CONFIG, "temp", "1", tempFile, "MODEL", DateTime.Now));
+            foreach (string tempFolder in new string[] { Paths.Temp.Replace('\\', '/'), Path.GetTempPath() })
+            {
+                string tempFile = Path.Combine(tempFolder, "recent-temp.scncfg");
+                File.WriteAllText(tempFile, "<scannerconfig />");
+                resources.UpdateRecentFileList(new FileItem(GlobalEnumerations.FileTypes.SCANNER_CONFIG, "temp", "1", tempFile, "MODEL", DateTime.Now));
+            }
 
             var list = ApplicationManager.GetManager().GetRecentFileList();
             Assert.Equal(10, list.Count);
