@@ -147,6 +147,22 @@ namespace DorriLia.Tests
         }
 
         [Fact]
+        public void AppendAnEnterOrATabIsKeptWhenSavedAndReopened()
+        {
+            ApplicationManager manager = TestSetup.Manager;
+            ScannerPlugInVersion version = TestPlugins.Import("ADFTA", "ADFTA-M1", "01.00", "PADFAS00", DataFormatParameters, DataFormatCapabilities);
+            foreach (GlobalEnumerations.ADFSettings setting in new[] { GlobalEnumerations.ADFSettings.AppendAnEnter, GlobalEnumerations.ADFSettings.AppendTab })
+            {
+                Scanner scanner = manager.GetScanner(version);
+                scanner.ADFParameterCat.ADFSetting = setting;
+                string file = Path.Combine(TestSetup.NewFolder(), "append.scncfg");
+                Assert.Equal(GlobalEnumerations.IOReturnCodes.Success, manager.SaveScannerConfiguration(scanner, file));
+                // Read back as SuffixEnter / SuffixTab, the same settings.
+                Assert.Equal(setting, manager.GetScanner(file, false).ADFParameterCat.ADFSetting);
+            }
+        }
+
+        [Fact]
         public void RuleBuffersFollowTheDefinitionAndTheScannerSizes()
         {
             TestSetup.Manager.GetNewRule();

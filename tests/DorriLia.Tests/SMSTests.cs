@@ -133,6 +133,29 @@ namespace DorriLia.Tests
         }
 
         [Fact]
+        public void BundledPluginNewerThanTheRepositoryOneIsImportedFromThePackage()
+        {
+            ApplicationManager manager = TestSetup.Manager;
+            ScannerPlugInVersion newer = TestPlugins.Import("SMSNW", "SMSNW-M1", "01.01", "SMSFW400");
+            SMSPackage package = manager.GetSMSPackage();
+            SMSRule rule;
+            package.AddNewRule(out rule);
+            rule.Plugin = newer;
+            string file = Path.Combine(TestSetup.NewFolder(), "newer.smspkg");
+            Assert.Equal(GlobalEnumerations.IOReturnCodes.Success, manager.SaveSMSPackage(package, file, false));
+            // The repository holds only the older revision.
+            string installed = Path.Combine(Paths.ApplicationData.Replace('\\', Path.DirectorySeparatorChar), "Plug-ins", newer.FullNameEx);
+            Directory.Delete(installed, true);
+            TestPlugins.Import("SMSNW", "SMSNW-M1", "01.00", "SMSFW400");
+
+            SMSRule read = Assert.Single(manager.GetSMSPackage(file, false).Rules);
+
+            Assert.True(Directory.Exists(installed));
+            Assert.Equal(newer.FullNameEx, read.Plugin.FullNameEx);
+            Assert.Equal(GlobalEnumerations.PluginStates.LocallyAvailable, read.PluginState);
+        }
+
+        [Fact]
         public void OfflineListsLeaveOutTheirExcludedFamilies()
         {
             ApplicationManager manager = TestSetup.Manager;

@@ -173,6 +173,39 @@ namespace DorriLia.Tests
         }
 
         [Fact]
+        public void NameAndTextParametersAreReadFromAnAttachedScanner()
+        {
+            string texts = "<group name='NAMES' title='Names' ui-type='CATEGORY'>"
+                + "<parameter id='616' title='Configuration name' ui-type='text' permission='R W P' value-type='S' data-type='S' default='' />"
+                + "<parameter id='700' title='Site' ui-type='text' permission='R W P' value-type='S' data-type='S' default='' /></group>";
+            TestPlugins.Import("SCNTD", "SCNTD-M1", "01.00", "SCNTDS00", TestPlugins.SampleParameters + texts);
+            RSMScanner rsm = Attach("<scanner model='SCNTD-M1' serial='D#' firmware='SCNTDS00'><attribute id='20011' datatype='S'>2.0</attribute>"
+                + "<attribute id='616' datatype='S'>Lane 7</attribute><attribute id='700' datatype='S'>North hall</attribute></scanner>")[0];
+
+            Scanner config = _Manager.GetScanner(rsm);
+            Assert.Equal(GlobalEnumerations.ScannerObjectStates.Connected, config.State);
+            Assert.Equal("Lane 7", config.ConfigName);
+            Assert.Equal("North hall", config.RawParameterDictionary["700"].CurrentValue.Value);
+        }
+
+        [Fact]
+        public void ScannersWithoutTheirOwnPluginBorrowOneWhoseFirmwareMatches()
+        {
+            // Two plug-ins for the model; the first (in name order) has firmware of another series.
+            TestPlugins.Import("SCNTE", "SCNTE-M1", "01.00", "ZZZZZS00");
+            TestPlugins.Import("SCNTF", "SCNTE-M1", "01.00", "SCNTES00");
+            TestPlugins.Import("SCNTG", "SCNTG-M1", "01.00", "SCNTGS00");
+            // Firmware that no plug-in names, but compares as equal to SCNTES00 / SCNTGS00.
+            Attach("<scanner model='SCNTE-M1' serial='E#' firmware='SCNTEX00' /><scanner model='SCNTG-M1' serial='G#' firmware='SCNTGX00' />");
+
+            Dictionary<string, ScannerPlugIn> online = _Manager.GetOnlineScannerList();
+            Assert.Contains("SCNTF-SCNTE-M1", online.Keys);
+            Assert.DoesNotContain("SCNTE-SCNTE-M1", online.Keys);
+            // The RSM version differs: the plug-in gives none, the scanner (not RSM 2) 1.
+            Assert.Equal(GlobalEnumerations.CompatiblePluginVersionStates.EQUAL_IF_RSM, online["SCNTG-SCNTG-M1"].CompatiblePluginVersionState);
+        }
+
+        [Fact]
         public void ImageSettingsLoadForNowOrForGood()
         {
             TestPlugins.Import("SCNTB", "SCNTB-M1", "01.00", "SCNTBS00");
