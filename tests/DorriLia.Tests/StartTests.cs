@@ -28,6 +28,10 @@ namespace DorriLia.Tests
             File.WriteAllText(file, "<scannerconfig />");
             Validator.AddSelfHash(file);
 
+            // The start puts back a shipped application data file that is missing.
+            string shipped = Path.Combine(Paths.ApplicationData.Replace('\\', '/'), "Specifications", "DLP", "DLP_CODEC_DEF_1_0.xml");
+            File.Delete(shipped);
+
             ProcessStartInfo start = new ProcessStartInfo("mono", "DorriLia.Example.exe \"" + file + "\"");
             start.WorkingDirectory = TestSetup.OutputFolder;
             start.UseShellExecute = false;
@@ -39,6 +43,7 @@ namespace DorriLia.Tests
                 Assert.Equal(0, example.ExitCode);
                 Assert.Contains("FileClickedEvent: " + file + " type SCANNER_CONFIG " + GlobalEnumerations.IOReturnCodes.Success, output);
                 Assert.DoesNotContain("ForceExitEvent", output);
+                Assert.True(File.Exists(shipped));
             }
         }
 
