@@ -68,6 +68,13 @@ namespace DorriLia.Tests
             string folder = Path.Combine(TestSetup.OutputFolder, "recent-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
 
+            // Entries that other tests left go first, so that only this test's files count.
+            foreach (FileItem left in ApplicationManager.GetManager().GetRecentFileList().Values)
+            {
+                ApplicationManager.GetManager().DeleteFromRecentFileList(left);
+            }
+            Assert.Empty(ApplicationManager.GetManager().GetRecentFileList());
+
             for (int i = 0; i < 12; i++)
             {
                 string file = Path.Combine(folder, "config" + i + ".scncfg");
