@@ -151,6 +151,9 @@ namespace DorriLia
                             // to "1"/"0"; any other text, including "yes", becomes "0".
                             if (scanner.RawParameterDictionary[attr.SelectSingleNode("id").InnerText].ValueType == "F")
                                 scanner.RawParameterDictionary[attr.SelectSingleNode("id").InnerText].SetCurrentValue(attr.SelectSingleNode("value").InnerText.ToLower() == "true" ? "1" : "0");
+                            // A text value is read without the padding and the "'" that the save adds to it.
+                            else if (scanner.RawParameterDictionary[attr.SelectSingleNode("id").InnerText].ValueType == "S" && attr.SelectSingleNode("id").InnerText != "616" && attr.SelectSingleNode("value").InnerText.EndsWith("'"))
+                                scanner.RawParameterDictionary[attr.SelectSingleNode("id").InnerText].SetCurrentValue(attr.SelectSingleNode("value").InnerText.Substring(0, attr.SelectSingleNode("value").InnerText.Length - 1).TrimEnd(' '));
                             else
                                 scanner.RawParameterDictionary[attr.SelectSingleNode("id").InnerText].SetCurrentValue(attr.SelectSingleNode("value").InnerText);
                         }
@@ -177,6 +180,9 @@ namespace DorriLia
                         {
                             if (scanner.RawParameterDictionary[attr.SelectSingleNode("id").InnerText].ValueType == "F")
                                 scanner.RawParameterDictionary[attr.SelectSingleNode("id").InnerText].SetCurrentValue(attr.SelectSingleNode("value").InnerText.ToLower() == "true" ? "1" : "0");
+                            // A text value is read without the padding and the "'" that the save adds to it.
+                            else if (scanner.RawParameterDictionary[attr.SelectSingleNode("id").InnerText].ValueType == "S" && attr.SelectSingleNode("id").InnerText != "616" && attr.SelectSingleNode("value").InnerText.EndsWith("'"))
+                                scanner.RawParameterDictionary[attr.SelectSingleNode("id").InnerText].SetCurrentValue(attr.SelectSingleNode("value").InnerText.Substring(0, attr.SelectSingleNode("value").InnerText.Length - 1).TrimEnd(' '));
                             else
                                 scanner.RawParameterDictionary[attr.SelectSingleNode("id").InnerText].SetCurrentValue(attr.SelectSingleNode("value").InnerText);
                         }

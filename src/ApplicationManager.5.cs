@@ -1160,10 +1160,10 @@ namespace DorriLia
         {
             try
             {
-                // The file name has a resolution of one second, so two saves within the same
-                // second use the same path.
+                // Each save gets a path of its own, so saves within the same second do not
+                // overwrite each other.
                 String SavePath = Paths.Temp + @"\" + "LC-" + DateTime.Now.Year + "." + DateTime.Now.Month + "." + DateTime.Now.Day + "."
-                              + DateTime.Now.Hour + "." + DateTime.Now.Minute + "." + DateTime.Now.Second + ".scncfg";
+                              + DateTime.Now.Hour + "." + DateTime.Now.Minute + "." + DateTime.Now.Second + "." + Guid.NewGuid().ToString("N") + ".scncfg";
 
                 if (SaveScannerConfiguration(ScannerObject, SavePath, SaveMode) == GlobalEnumerations.IOReturnCodes.Success)
                 {

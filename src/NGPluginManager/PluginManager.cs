@@ -118,7 +118,8 @@ namespace NGPluginManager
 
         /// <summary>
         /// Reads the plug-ins of the plug-in folder again: one sub-folder per version, named by
-        /// its full name, listed in full-name order. A folder that cannot be read is left out.
+        /// its full name, listed in full-name order, and their images. A folder that cannot be read
+        /// is left out.
         /// </summary>
         public void RefreshLocalPluginList()
         {
@@ -136,6 +137,7 @@ namespace NGPluginManager
             }
             versions.Sort((a, b) => string.CompareOrdinal(a.FullNameEx, b.FullNameEx));
             _Versions = versions;
+            Images.RefreshImageDictionary();
         }
 
         /// <summary>
@@ -403,7 +405,9 @@ namespace NGPluginManager
         /// Reads a tree of parameter definitions:
         /// &lt;group name title ui-type show-title&gt; holds groups and parameters;
         /// &lt;parameter id title ui-type permission value-type data-type default&gt; holds its allowed
-        /// values as &lt;value caption="..."&gt;value&lt;/value&gt;. A parameter starts at its default.
+        /// values as &lt;value caption="..." key="..."&gt;value&lt;/value&gt;, keyed by the key (the value
+        /// when it has none; key 999 of a text parameter holds its allowed-text pattern). A parameter
+        /// starts at its default.
         /// Other nodes are skipped.
         /// </summary>
         public List<ParameterItem> ReadParameters(XmlNodeList parameterNodes)
@@ -453,7 +457,8 @@ namespace NGPluginManager
             foreach (XmlNode valueNode in element.SelectNodes("value"))
             {
                 XmlAttribute caption = valueNode.Attributes["caption"];
-                parameter.ParaValues[valueNode.InnerText] = new ParameterValue(caption == null ? valueNode.InnerText : caption.Value, valueNode.InnerText);
+                XmlAttribute key = valueNode.Attributes["key"];
+                parameter.ParaValues[key == null ? valueNode.InnerText : key.Value] = new ParameterValue(caption == null ? valueNode.InnerText : caption.Value, valueNode.InnerText);
             }
             parameter.SetCurrentValue(element.GetAttribute("default"));
             parameter.DefaultValue = new ParameterValue(parameter.CurrentValue.Caption, parameter.CurrentValue.Value);

@@ -38,7 +38,7 @@ namespace NGSolutionGlobals
         }
         /// <summary>
         /// How the ADF of a scanner is set; Rule and RULES are Advanced, SuffixEnter and SuffixTab are
-        /// AppendAnEnter and AppendTab.
+        /// AppendAnEnter and AppendTab, NoneButPrefixSuffix (read) is PrefixSuffix (written).
         /// </summary>
         public enum ADFSettings
         {
@@ -47,9 +47,9 @@ namespace NGSolutionGlobals
             AppendTab,
             Contiguous3OutOf3Match,
             None,
-            NoneButPrefixSuffix,
             Off,
             PrefixSuffix,
+            NoneButPrefixSuffix = PrefixSuffix,
             RULES = Advanced,
             Rule = Advanced,
             SuffixEnter = AppendAnEnter,
@@ -264,28 +264,34 @@ namespace NGSolutionGlobals
             SetPluginInConfig = NEWER,
             UpdatedImported = OLDER
         }
-        /// <summary>The prefix and suffix choices of a scanner.</summary>
+        /// <summary>
+        /// The prefix and suffix choices of a scanner. The names read from parameter 235 (0-7) and
+        /// the names written to it are one value each by that number: Disabled is NoSymbology,
+        /// Suffix1 PNoSymbology, Suffix2 PPerSymbology, Suffix1AndSuffix2 PSSameSymbology, Prefix
+        /// PSNoSymbology, PrefixAndSuffix1 PSPerSymbology, PrefixAndSuffix2 SNoSymbology and
+        /// PrefixAndSuffix1AndSuffix2 SPerSymbology.
+        /// </summary>
         public enum PrefixSuffixSettings
         {
             Disabled,
             IncludeTrigger,
-            NoSymbology,
             None,
             Off,
-            PNoSymbology,
-            PPerSymbology,
-            PSNoSymbology,
-            PSPerSymbology,
-            PSSameSymbology,
             Prefix,
             PrefixAndSuffix1,
             PrefixAndSuffix1AndSuffix2,
             PrefixAndSuffix2,
-            SNoSymbology,
-            SPerSymbology,
             Suffix1,
             Suffix1AndSuffix2,
-            Suffix2
+            Suffix2,
+            NoSymbology = Disabled,
+            PNoSymbology = Suffix1,
+            PPerSymbology = Suffix2,
+            PSSameSymbology = Suffix1AndSuffix2,
+            PSNoSymbology = Prefix,
+            PSPerSymbology = PrefixAndSuffix1,
+            SNoSymbology = PrefixAndSuffix2,
+            SPerSymbology = PrefixAndSuffix1AndSuffix2
         }
         /// <summary>States of an attached scanner.</summary>
         public enum RSMScannerStates

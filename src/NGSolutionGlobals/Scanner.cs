@@ -222,14 +222,15 @@ namespace NGSolutionGlobals
     }
 
     /// <summary>
-    /// A scanner plug-in (family and name) with its versions, keyed and ordered by the versions'
-    /// full names, so the last one is the newest revision. Plug-ins are equal by family and name.
+    /// A scanner plug-in (family and name) with its versions, keyed by the versions' full names and
+    /// ordered newest first, so the first one is the newest revision. Plug-ins are equal by family
+    /// and name.
     /// </summary>
     public class ScannerPlugIn
     {
         private string _Family;
         private string _Name;
-        private SortedDictionary<string, ScannerPlugInVersion> _ScannerPlugInVersionList = new SortedDictionary<string, ScannerPlugInVersion>(StringComparer.Ordinal);
+        private SortedDictionary<string, ScannerPlugInVersion> _ScannerPlugInVersionList = new SortedDictionary<string, ScannerPlugInVersion>(Comparer<string>.Create((a, b) => string.CompareOrdinal(b, a)));
 
         /// <summary>A plug-in with no versions yet.</summary>
         public ScannerPlugIn(string family, string name)
@@ -259,7 +260,7 @@ namespace NGSolutionGlobals
                 {
                     return new ScannerPlugInVersion() { Family = _Family, Name = _Name, IsAvailable = false };
                 }
-                return _ScannerPlugInVersionList.Values.Last();
+                return _ScannerPlugInVersionList.Values.First();
             }
         }
 
@@ -270,7 +271,7 @@ namespace NGSolutionGlobals
         /// <summary>Status of the plug-in for an attached scanner.</summary>
         public GlobalEnumerations.ScannerPluginStatuses Status { get; set; }
 
-        /// <summary>The versions, by full name ("family-name-revision"), in name order.</summary>
+        /// <summary>The versions, by full name ("family-name-revision"), newest first.</summary>
         public SortedDictionary<string, ScannerPlugInVersion> ScannerPlugInVersionList
         {
             get { return _ScannerPlugInVersionList; }

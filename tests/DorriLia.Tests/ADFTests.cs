@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using DorriLia;
 using NGADFMachine;
 using NGDLParsingCodec;
@@ -160,6 +161,23 @@ namespace DorriLia.Tests
                 // Read back as SuffixEnter / SuffixTab, the same settings.
                 Assert.Equal(setting, manager.GetScanner(file, false).ADFParameterCat.ADFSetting);
             }
+        }
+
+        [Fact]
+        public void PrefixSuffixChoiceIsKeptWhenReopenedAndSavedAgain()
+        {
+            ApplicationManager manager = TestSetup.Manager;
+            ScannerPlugInVersion version = TestPlugins.Import("ADFTA", "ADFTA-M1", "01.00", "PADFAS00", DataFormatParameters, DataFormatCapabilities);
+            string file = Path.Combine(TestSetup.NewFolder(), "prefix.scncfg");
+            Assert.Equal(GlobalEnumerations.IOReturnCodes.Success, manager.SaveScannerConfiguration(manager.GetScanner(version), file));
+            // A file with prefix and suffix 1 (235 = 5), as a scanner gives it.
+            File.WriteAllText(file, Regex.Replace(File.ReadAllText(file), @"(<id>235</id>\s*<datatype>B</datatype>\s*<value>)0<", "${1}5<"));
+            Assert.True(NGValidator.Validator.AddSelfHash(file));
+            Scanner scanner = manager.GetScanner(file, false);
+            Assert.Equal(GlobalEnumerations.PrefixSuffixSettings.PrefixAndSuffix1, scanner.ADFParameterCat.PrefixSuffixSetting);
+
+            Assert.Equal(GlobalEnumerations.IOReturnCodes.Success, manager.SaveScannerConfiguration(scanner, file));
+            Assert.Equal("5", manager.GetScanner(file, false).RawParameterDictionary["235"].CurrentValue.Value);
         }
 
         [Fact]

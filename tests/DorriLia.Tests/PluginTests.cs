@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using NGSolutionGlobals;
 using NGValidator;
 using Xunit;
@@ -56,6 +57,50 @@ namespace DorriLia.Tests
             Directory.Move(aside, installed);
             Manager.RefreshPluginList();
             Assert.True(Manager.GetScannerPluginVersion(rsm.FullNameEx).IsAvailable);
+        }
+
+        [Fact]
+        public void LatestVersionIsTheNewestRevision()
+        {
+            string secondary = "<models><model>PLGTH-S1</model></models>";
+            foreach (string revision in new[] { "01.00", "01.10" })
+            {
+                TestPlugins.Import("PLGTH", "PLGTH-M1", revision, "PHHHHS00", TestPlugins.SampleParameters, "", "UPGRADEDOWNGRADE");
+                TestPlugins.Import("PLGTH", "PLGTH-M2", "02" + revision.Substring(2), "PHHHIS00", TestPlugins.SampleParameters, secondary, "RSMUpgradeAllowed");
+            }
+            Assert.Equal("01.10", Manager.GetLatestScannerPluginVersion("PLGTH-M1").Revision);
+            Assert.Equal("02.10", Manager.GetLatestCombinedScannerPluginVersion("PLGTH-M2", "PLGTH-S1").Revision);
+        }
+
+        [Fact]
+        public void PluginImagesAreReadFromTheRepository()
+        {
+            TestPlugins.Import("PLGTI", "PLGTI-M1", "01.00", "PIIIIS00", TestPlugins.SampleParameters,
+                "<images><image type='NGImageType_CONFBC' key='PLGTI'>AAAA</image></images>");
+            // A new start has no image table until the plug-ins are read.
+            FieldInfo table = typeof(Images).GetField("_ImageDictionary", BindingFlags.NonPublic | BindingFlags.Static);
+            table.SetValue(null, null);
+            Manager.RefreshPluginList();
+            Assert.Equal("AAAA", ((Dictionary<string, string>)table.GetValue(null))["NGImageType_CONFBC/PLGTI"]);
+        }
+
+        [Fact]
+        public void TextValueIsSavedPaddedToItsPatternAndReopensAsItWas()
+        {
+            string text = "<group name='HOST' title='Host' ui-type='CATEGORY'>" +
+                "<parameter id='700' title='Host name' ui-type='text' permission='R W P' value-type='S' data-type='S' default=''>" +
+                "<value key='999'>^[A-Z0-9 ]{0,10}$</value></parameter></group>";
+            ScannerPlugInVersion version = TestPlugins.Import("PLGTJ", "PLGTJ-M1", "01.00", "PJJJJS00", TestPlugins.SampleParameters + text);
+            Scanner scanner = Manager.GetScanner(version);
+            scanner.RawParameterDictionary["700"].SetCurrentValue("HOST A");
+            string file = Path.Combine(TestSetup.NewFolder(), "host.scncfg");
+            for (int round = 0; round < 2; round++)
+            {
+                Assert.Equal(GlobalEnumerations.IOReturnCodes.Success, Manager.SaveScannerConfiguration(scanner, file));
+                Assert.Contains("<value>HOST A    '</value>", File.ReadAllText(file));
+                scanner = Manager.GetScanner(file, false);
+                Assert.Equal("HOST A", scanner.RawParameterDictionary["700"].CurrentValue.Value);
+            }
         }
 
         [Fact]

@@ -177,14 +177,22 @@ namespace DorriLia.Tests
             ApplicationManager manager = TestSetup.Manager;
             SMSPackage package = manager.GetSFDPackage(TestSetup.NewFolder());
             package.Rules[0].Plugin = TestPlugins.Import("SMSPK", "SMSPK-M1", "01.00", "SMSFW100");
+            SMSRule second;
+            package.AddNewRule(out second);
+            second.Plugin = TestPlugins.Import("SMSPK", "SMSPK-M2", "01.00", "SMSFW200");
             string drive = TestSetup.NewFolder();
             Assert.Equal(GlobalEnumerations.IOReturnCodes.Success, manager.IsSDFFolderExist(package, drive));
 
             Assert.Equal(GlobalEnumerations.IOReturnCodes.Success, manager.SaveSFDPackage(package, drive));
 
             Assert.Equal(GlobalEnumerations.IOReturnCodes.FILE_ALREADY_EXISTS, manager.IsSDFFolderExist(package, drive));
-            string config = Assert.Single(Directory.GetFiles(Path.Combine(drive, "Pritatro_Flash_Drive", package.Rules[0].Id.ToString())));
-            Assert.Equal("Defaults", manager.GetScanner(config, false).ConfigName);
+            // Each rule holds the defaults of its own model, though both were saved within a second.
+            foreach (SMSRule rule in package.Rules)
+            {
+                Scanner defaults = manager.GetScanner(Assert.Single(Directory.GetFiles(Path.Combine(drive, "Pritatro_Flash_Drive", rule.Id.ToString()))), false);
+                Assert.Equal("Defaults", defaults.ConfigName);
+                Assert.Equal(rule.Plugin.FullNameEx, defaults.Plugin.FullNameEx);
+            }
             Assert.Equal(GlobalEnumerations.IOReturnCodes.INVALID_PATH, manager.SaveSFDPackage(package, Path.Combine(drive, "missing")));
         }
 

@@ -161,10 +161,21 @@ namespace DorriLia.Tests
                 CheckForUpdatesCompleteEventArgs check = WaitFor<CheckForUpdatesCompleteEventArgs>(e => true);
                 Assert.Empty(check.NewPlugins);
                 Assert.Equal("02.00", Assert.Single(check.PluginUpdates).Revision);
+
+                // Once installed beside 01.00, the newer revision is no longer offered.
+                _Manager.DownloadPlugInsAsync(check.PluginUpdates);
+                WaitFor<WebDownloadStatusEventArgs>(e => e.State == GlobalEnumerations.WebDownloadStates.DOWNLOAD_COMPLETE);
+                _Manager.InstallPlugInsAsync(check.PluginUpdates);
+                WaitFor<InstallUpdateEventArgs>(e => e.State == GlobalEnumerations.InstallStates.InstallationComplete);
+                _Manager.CheckForNewAndUpdatedPlugInsAsync();
+                check = WaitFor<CheckForUpdatesCompleteEventArgs>(e => true);
+                Assert.Empty(check.NewPlugins);
+                Assert.Empty(check.PluginUpdates);
             }
             finally
             {
                 Directory.Delete(installed, true);
+                Directory.Delete(installed.Replace("-01.00", "-02.00"), true);
                 _Manager.RefreshPluginList();
             }
         }
