@@ -791,7 +791,7 @@ namespace DorriLia
 			ADFRuleLibrary = new Dictionary<int, ADFRule>();
 			try
 			{
-				List<ADFRule> adfRuleLibrary = ADFRuleMachine.Instance.GetADFRuleLibrary();
+				List<ADFRule> adfRuleLibrary = ADFRuleMachine.Instance.GetADFRuleLibrary(FilePath);
 				adfRuleLibrary.Sort();
 				int num = 0;
 				foreach (ADFRule current in adfRuleLibrary)
@@ -906,9 +906,7 @@ namespace DorriLia
 		public GlobalEnumerations.IOReturnCodes ImportADFRule(string FilePath, bool Overwrite, out Dictionary<int, ADFRule> NewRuleLibrary)
 		{
 			NewRuleLibrary = new Dictionary<int, ADFRule>();
-			Dictionary<int, ADFRule> dictionary = new Dictionary<int, ADFRule>();
-			// The library is reloaded after import only to confirm it still loads; the reloaded
-			// dictionary is not handed back through NewRuleLibrary, which stays empty.
+			// The library reloaded after the import is handed back through NewRuleLibrary.
 			GlobalEnumerations.IOReturnCodes fileStatus = this.GetFileStatus(FilePath, false, 0.0);
 			if (fileStatus != GlobalEnumerations.IOReturnCodes.IOReturnCode_OK)
 			{
@@ -919,7 +917,7 @@ namespace DorriLia
 				ADFRuleMachine.Instance.ImportFromFile(FilePath, Overwrite);
 				try
 				{
-					GlobalEnumerations.IOReturnCodes aDFLibrary = this.GetADFLibrary(out dictionary);
+					GlobalEnumerations.IOReturnCodes aDFLibrary = this.GetADFLibrary(out NewRuleLibrary);
 					if (aDFLibrary == GlobalEnumerations.IOReturnCodes.IOReturnCode_OK)
 					{
 						return GlobalEnumerations.IOReturnCodes.IOReturnCode_OK;

@@ -247,12 +247,13 @@ namespace NGADFMachine
         #region Library
 
         /// <summary>
-        /// The rules of the library file. Throws ADFRuleLibraryLoadingFailedException when the
-        /// file is not a rule library; a missing file throws FileNotFoundException.
+        /// The rules of the library file, or of the rule file named. Throws
+        /// ADFRuleLibraryLoadingFailedException when the file is not a rule library; a missing
+        /// file throws FileNotFoundException.
         /// </summary>
-        public List<ADFRule> GetADFRuleLibrary()
+        public List<ADFRule> GetADFRuleLibrary(string filePath = null)
         {
-            return ReadRules(ADFLibraryPath);
+            return ReadRules(filePath ?? ADFLibraryPath);
         }
 
         /// <summary>

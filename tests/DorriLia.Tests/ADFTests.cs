@@ -58,10 +58,8 @@ namespace DorriLia.Tests
                 string file = Path.Combine(folder, "rule.adf");
                 Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.ExportADFRule(saved, file));
                 Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.IsValidFile(file, GlobalEnumerations.FileTypes.ADF));
-                Dictionary<int, ADFRule> unused;
-                Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.ImportADFRule(file, false, out unused));
-                Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.ImportADFRule(file, true, out unused));
-                manager.GetADFLibrary(out library);
+                Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.ImportADFRule(file, false, out library));
+                Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.ImportADFRule(file, true, out library));
                 Assert.Equal(new[] { name, name + " (1)" }, library.Values.Select(r => r.Name).Where(n => n.StartsWith(name)).ToArray());
                 Assert.Equal(name + " (2)", manager.GetNewADFRuleName(name, new ObservableCollection<ADFRule>(library.Values)));
 
@@ -73,14 +71,14 @@ namespace DorriLia.Tests
                 manager.GetADFLibrary(out library);
                 Assert.Equal(new[] { name + " (1)" }, library.Values.Select(r => r.Name).Where(n => n.StartsWith(name)).ToArray());
 
-                ADFRuleMachine.Instance.ADFLibraryPath = exported;
-                manager.GetADFLibrary(out library);
+                // A library file opened by its path gives its own rules, with the same error codes.
+                Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_OK, manager.GetADFLibrary(out library, exported));
+                Assert.Equal(new[] { name, name + " (1)" }, library.Values.Select(r => r.Name).ToArray());
                 Assert.Equal(new[] { "37,33,71", "37,33,71" }, library.Values.Select(Actions).ToArray());
+                Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_File_InvalidPath, manager.GetADFLibrary(out library, file + ".missing"));
                 ADFRuleMachine.Instance.ADFLibraryPath = file + ".missing";
                 Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_File_InvalidPath, manager.GetADFLibrary(out library));
                 File.WriteAllText(file, "<scannerconfig />");
-                // The FilePath overload, like the other, reads the library the machine names.
-                ADFRuleMachine.Instance.ADFLibraryPath = file;
                 Assert.Equal(GlobalEnumerations.IOReturnCodes.IOReturnCode_File_LibraryLoadingFailed, manager.GetADFLibrary(out library, file));
             }
             finally
