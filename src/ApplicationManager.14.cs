@@ -885,13 +885,14 @@ namespace DorriLia
         }
 
         /// <summary>
-        /// Always returns a loopback range. The stored preferences are not read.
+        /// The network preferences stored under /appconfig/settings/preference/network (a loopback
+        /// range as shipped).
         /// </summary>
         public void GetNetworkPreferences(out bool IsIPRange, out string IPAddress1, out string IPAddress2)
         {
-            IsIPRange = true;
-            IPAddress1 = IPAddress.Loopback.ToString();
-            IPAddress2 = IPAddress.Loopback.ToString();
+            IsIPRange = _AppResource.GetSettingNode("/appconfig/settings/preference/network/ip-range") == "true";
+            IPAddress1 = _AppResource.GetSettingNode("/appconfig/settings/preference/network/ip-address1");
+            IPAddress2 = _AppResource.GetSettingNode("/appconfig/settings/preference/network/ip-address2");
         }
     }
 }

@@ -97,7 +97,12 @@ namespace DorriLia
 		
 		public void SaveWindowInfo(double top, double left, double height, double width, short state)
 		{
-
+			Resources.SetSettingNode("/appconfig/settings/session/window/top", top.ToString(CultureInfo.InvariantCulture));
+			Resources.SetSettingNode("/appconfig/settings/session/window/left", left.ToString(CultureInfo.InvariantCulture));
+			Resources.SetSettingNode("/appconfig/settings/session/window/height", height.ToString(CultureInfo.InvariantCulture));
+			Resources.SetSettingNode("/appconfig/settings/session/window/width", width.ToString(CultureInfo.InvariantCulture));
+			Resources.SetSettingNode("/appconfig/settings/session/window/state", state.ToString(CultureInfo.InvariantCulture));
+			Resources.Save();
 		}
 
 		public GlobalEnumerations.IOReturnCodes SaveAsTextFile(string Path, string Data)

@@ -74,6 +74,23 @@ namespace DorriLia.Tests
             manager.GetNetworkPreferences(out isRange, out first, out second);
             Assert.True(isRange);
             Assert.Equal("127.0.0.1", first);
+            manager.Resources.SetSettingNode("/appconfig/settings/preference/network/ip-range", "false");
+            manager.Resources.SetSettingNode("/appconfig/settings/preference/network/ip-address2", "127.0.0.2");
+            manager.GetNetworkPreferences(out isRange, out first, out second);
+            manager.Resources.SetSettingNode("/appconfig/settings/preference/network/ip-range", "true");
+            manager.Resources.SetSettingNode("/appconfig/settings/preference/network/ip-address2", "127.0.0.1");
+            Assert.False(isRange);
+            Assert.Equal("127.0.0.2", second);
+        }
+
+        [Fact]
+        public void WindowPlacementIsKeptForTheNextStart()
+        {
+            TestSetup.Manager.SaveWindowInfo(12.5, 40, 600, 800, 2);
+            ApplicationResource reloaded = (ApplicationResource)Activator.CreateInstance(typeof(ApplicationResource), true);
+            Assert.Equal("12.5", reloaded.GetSettingNode("/appconfig/settings/session/window/top"));
+            Assert.Equal("800", reloaded.GetSettingNode("/appconfig/settings/session/window/width"));
+            Assert.Equal("2", reloaded.GetSettingNode("/appconfig/settings/session/window/state"));
         }
 
         [Fact]
