@@ -261,6 +261,9 @@ namespace DorriLia {
 				// refresh barcode data
 				barcodeData = GetManager()._AppResource.GetSettingNode("/appconfig/settings/reporter/single-barcode-report-set-defaults/barcode-data");
 				PrintObject.PairingBarcode = barcodeData;
+				// The printed and saved label carries the barcode the preview shows.
+				DefaultsBarcodeReportObj.BarcodeData = barcodeData;
+				DefaultsBarcodeReportObj.Caption = DefaultsBarcodeReportObj.GetReportResource("single-barcode-report-set-defaults/barcode-caption");
 
 				// populate print resource lists 
 				BarcodeGenerator BarcodeObj = new NGReporter.BarcodeGenerator();

@@ -68,10 +68,11 @@ namespace NGReporter
         }
 
         /// <summary>
-        /// The barcodes of the settings added, as { data, caption } pairs of at most maxChars
-        /// characters each. With concatenate, consecutive settings share a barcode, separated by
-        /// ';', as long as they fit; otherwise each setting has its own. A setting longer than
-        /// maxChars is split over several barcodes, each caption saying which part it is.
+        /// The barcodes of the settings added, in their order, as { data, caption } pairs of at
+        /// most maxChars characters each. With concatenate, consecutive settings share a barcode,
+        /// separated by ';', as long as they fit; otherwise each setting has its own. A setting
+        /// longer than maxChars is split over several barcodes, after a space where the part has
+        /// one (so that no byte token is cut), each caption saying which part it is.
         /// </summary>
         public static List<string[]> GetBarcodes(int maxChars, bool concatenate)
         {
@@ -81,11 +82,25 @@ namespace NGReporter
             {
                 if (setting[0].Length > maxChars)
                 {
-                    int parts = (setting[0].Length + maxChars - 1) / maxChars;
-                    for (int i = 0; i < parts; i++)
+                    if (data != "")
                     {
-                        barcodes.Add(new string[] { setting[0].Substring(i * maxChars, Math.Min(maxChars, setting[0].Length - i * maxChars)),
-                            setting[1] + " (" + (i + 1) + "/" + parts + ")" });
+                        barcodes.Add(new string[] { data, caption });
+                        data = "";
+                    }
+                    List<string> parts = new List<string>();
+                    for (int start = 0; start < setting[0].Length; start += parts[parts.Count - 1].Length)
+                    {
+                        int length = Math.Min(maxChars, setting[0].Length - start);
+                        int space = setting[0].LastIndexOf(' ', start + length - 1, length);
+                        if (start + length < setting[0].Length && space > start)
+                        {
+                            length = space + 1 - start;
+                        }
+                        parts.Add(setting[0].Substring(start, length));
+                    }
+                    for (int i = 0; i < parts.Count; i++)
+                    {
+                        barcodes.Add(new string[] { parts[i], setting[1] + " (" + (i + 1) + "/" + parts.Count + ")" });
                     }
                     continue;
                 }

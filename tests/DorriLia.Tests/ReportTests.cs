@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using DorriLia;
 using NGReporter;
 using NGSolutionGlobals;
 using Xunit;
@@ -149,6 +150,45 @@ namespace DorriLia.Tests
             List<string[]> barcodes = ParamBarcodes.GetBarcodes(8, false);
             Assert.Equal(new List<string> { "10=ABCDE", "FGHIJ", "11=1" }, Data(barcodes));
             Assert.Equal("Prefix: ABCDEFGHIJ (2/2)", barcodes[1][1]);
+
+            // A waiting setting goes first, and a split falls after a whole byte token.
+            ParamBarcodes.Clear();
+            ParamBarcodes.Add(NewParameter("1", "Volume", "5", ""));
+            ParamBarcodes.Add(NewParameter("3", "Rules", "0x41 0x42 0x43 0x44 0x45", ""));
+            ParamBarcodes.Add(NewParameter("4", "Tone", "9", ""));
+            Assert.Equal(new List<string> { "1=5", "3=0x41 0x42 ", "0x43 0x44 ", "0x45", "4=9" }, Data(ParamBarcodes.GetBarcodes(12, true)));
+        }
+
+        [Fact]
+        public void ANewConfigurationCarriesThePageSetupAndSizesThatNameWhatTheySelect()
+        {
+            // The report dialogs themselves need WPF; this checks what they read.
+            ApplicationManager manager = TestSetup.Manager;
+            ScannerPlugInVersion version = TestPlugins.Import("RPTPS", "RPTPS-M1", "01.00", "PRPTPS00");
+            Scanner scanner = manager.GetScanner(version);
+            foreach (string id in new[] { "100100", "100101", "100102", "100103", "100104", "100105" })
+            {
+                Assert.True(scanner.ConfigOptionsDictionary.ContainsKey(id), id);
+            }
+            foreach (ParameterValue paper in scanner.ConfigOptionsDictionary["100100"].ParaValues.Values)
+            {
+                Assert.StartsWith(paper.Caption + " ", manager.BarcodeReportObj.GetPaperSizeList()[paper.Value].PaperName);
+            }
+            foreach (ParameterValue mil in scanner.ConfigOptionsDictionary["100301"].ParaValues.Values)
+            {
+                Assert.Equal(mil.Caption, ((milSizeInfo)manager.BarcodeReportObj.GetBarcodeFormats()[mil.Value]).desc);
+            }
+            Assert.Equal("10 mil", scanner.ConfigOptionsDictionary["100301"].CurrentValue.Caption);
+
+            // The height and mil limits start at the values the dialog's code starts them at.
+            Assert.Equal("500", manager.Resources.GetSettingNode("/appconfig/settings/reporter/max-1-barcode-height"));
+            Assert.Equal("280", manager.Resources.GetSettingNode("/appconfig/settings/reporter/max-16-barcode-height"));
+            Assert.Equal("500", manager.Resources.GetSettingNode("/appconfig/settings/reporter/max-6-barcode-height-landscape"));
+            Assert.Equal("11", manager.Resources.GetSettingNode("/appconfig/settings/reporter/max-1-barcode-mil-landscape"));
+
+            // The restore-defaults label prints the setting's data, which the preview's barcode holds.
+            Assert.Equal(new SingleBarcodeReport().GetReportResource("set-defaults-barcodes/barcode"),
+                manager.Resources.GetSettingNode("/appconfig/settings/reporter/single-barcode-report-set-defaults/barcode-data"));
         }
 
         [Fact]

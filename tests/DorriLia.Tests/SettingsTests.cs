@@ -19,7 +19,7 @@ namespace DorriLia.Tests
             Assert.Equal("release", resources.GetSettingNode("/appconfig/application/type"));
             Assert.Equal("", resources.GetSettingNode("/appconfig/application/no-such-node"));
             Assert.StartsWith("<driver>", resources.GetSettingXML("/appconfig/driver"));
-            Assert.Equal(2, resources.GetSettingXMLNodeList("/child::appconfig/child::settings/child::config-preferences/child::*").Count);
+            Assert.Equal(3, resources.GetSettingXMLNodeList("/child::appconfig/child::settings/child::config-preferences/child::*").Count);
 
             Assert.True(resources.SetSettingNode("/appconfig/application/locale", "deu"));
             Assert.False(resources.SetSettingNode("/appconfig/driver/driver-folder", "x"));
@@ -41,7 +41,7 @@ namespace DorriLia.Tests
             Assert.Equal("", resources.PreferenceGet("no-such-id"));
 
             resources.PreferencesDictionary["100101"].SetCurrentValue("75");
-            resources.PreferencesDictionary["100100"].SetCurrentValue("1");
+            resources.PreferencesDictionary["100100"].SetCurrentValue("2");
             Assert.True(resources.PreferencesSave());
             
             XmlDocument saved = new XmlDocument();
