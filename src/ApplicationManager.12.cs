@@ -856,10 +856,11 @@ namespace DorriLia
             state.ResetWebDownloadState();
 
             // return valid updates
-            CheckForUpdatesCompleteEventArgs args = new CheckForUpdatesCompleteEventArgs(updates.ApplicationUpdates, updates.NewPlugins, updates.PluginUpdates, GlobalEnumerations.CheckForUpdatesReturnCodes.SUCCESS);
-            // This SUCCESS event is raised even after a CANCELED, CONNECTION_ERROR or NO_UPDATES
-            // event, so subscribers can receive two completion events for one check.
-            NGEvents.GetManager().CheckForUpdateCompleteEventRaiser(args);
+            if (updates.IsValid)
+            {
+                CheckForUpdatesCompleteEventArgs args = new CheckForUpdatesCompleteEventArgs(updates.ApplicationUpdates, updates.NewPlugins, updates.PluginUpdates, GlobalEnumerations.CheckForUpdatesReturnCodes.SUCCESS);
+                NGEvents.GetManager().CheckForUpdateCompleteEventRaiser(args);
+            }
             return updates;
         }
         

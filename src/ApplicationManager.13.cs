@@ -124,6 +124,7 @@ namespace DorriLia
 
             state.ResetWebQueryState();
 
+            if (webUpdates.IsValid)
             {
                 CheckForUpdatesCompleteEventArgs upadateExistsArgs = new CheckForUpdatesCompleteEventArgs(
                     webUpdates.ApplicationUpdates, webUpdates.NewPlugins, webUpdates.PluginUpdates, CheckForUpdatesReturnCodes.UpdateExists);
@@ -394,7 +395,7 @@ namespace DorriLia
                             {
                                 //Following line determines the actual file name from the download URL
                                 Uri fileName = new Uri(new Uri(destinationLocalPath), Uri.UnescapeDataString(new Uri(npg.DownloadURL).Segments[new Uri(npg.DownloadURL).Segments.Length - 1]));
-                                downloadURLToLocalPathDictionary.Add(npg.DownloadURL, fileName.LocalPath);
+                                downloadURLToLocalPathDictionary[npg.DownloadURL] = fileName.LocalPath;
                             }
                         }
                         totalFileDownloadSize += GetTotalPlugInsSize(webUpdates.NewPlugins);
@@ -408,7 +409,7 @@ namespace DorriLia
                             {
                                 //Following line determines the actual file name from the download URL
                                 Uri fileName = new Uri(new Uri(destinationLocalPath), Uri.UnescapeDataString(new Uri(npg.DownloadURL).Segments[new Uri(npg.DownloadURL).Segments.Length - 1]));
-                                downloadURLToLocalPathDictionary.Add(npg.DownloadURL, fileName.LocalPath);
+                                downloadURLToLocalPathDictionary[npg.DownloadURL] = fileName.LocalPath;
                             }
                         }
                         totalFileDownloadSize += GetTotalPlugInsSize(webUpdates.PluginUpdates);
@@ -440,7 +441,7 @@ namespace DorriLia
                             {
                                 //Following line determines the actual file name from the download URL
                                 Uri fileName = new Uri(new Uri(destinationLocalPath), Uri.UnescapeDataString(new Uri(npg.DownloadURL).Segments[new Uri(npg.DownloadURL).Segments.Length - 1]));
-                                downloadURLToLocalPathDictionary.Add(npg.DownloadURL, fileName.LocalPath);
+                                downloadURLToLocalPathDictionary[npg.DownloadURL] = fileName.LocalPath;
                             }
                         }
                         totalFileDownloadSize += GetTotalPlugInsSize(downloadPlugInsList);
@@ -614,6 +615,7 @@ namespace DorriLia
                 state.InstallationError = true;
                 NGEvents.GetManager().InstallUpdateEventRaiser(new InstallUpdateEventArgs(InstallStates.InstallationError, WebUpdateFileTypes.ApplicationUpdatesDownload, manifestSaved));
                 RestoreAppUpdateChangesAndCleanUp(appUpdates);
+                return;
             }
 
             //All files have been copied with a success back in client caller
@@ -741,14 +743,14 @@ namespace DorriLia
         {
             if (appUpdateManifest != null)
             {
-                //Delete the target files listed in the manifest
+                //Delete the staged update copies of the files listed in the manifest
                 foreach (ApplicationUpdate manifestUpdate in appUpdateManifest.FileUpdates)
                 {
-                    if (File.Exists(manifestUpdate.AbsoluteTargetPath))
+                    if (File.Exists(manifestUpdate.AbsoluteTargetPath + ".123Update"))
                     {
                         try
                         {
-                            File.Delete(manifestUpdate.AbsoluteTargetPath);
+                            File.Delete(manifestUpdate.AbsoluteTargetPath + ".123Update");
                         }
                         catch { }
                     }

@@ -550,7 +550,7 @@ namespace DorriLia
 
         public GlobalEnumerations.IOReturnCodes SaveImageToPC(string filename, BitmapSource image, bool overWrite)
         {
-            FileStream FStream;
+            FileStream FStream = null;
             try
             {
                 //Do not overwrite and the file exists (if overwrite, just over write the damn thing no questions asked)
@@ -606,6 +606,15 @@ namespace DorriLia
             }
             catch (Exception ex)
             {
+                // The file is closed first, so that a partly written file can be deleted below.
+                if (FStream != null)
+                {
+                    try
+                    {
+                        FStream.Close();
+                    }
+                    catch (Exception) { }
+                }
                 if (ex is UnauthorizedAccessException)
                 {
                     return GlobalEnumerations.IOReturnCodes.ACCESS_DENIED;
@@ -641,7 +650,7 @@ namespace DorriLia
 
         public GlobalEnumerations.IOReturnCodes SaveImageToPC(string filename, Object rawImage, bool overWrite,GlobalEnumerations.ImageTypes originalImageType)
         {
-            FileStream FStream;
+            FileStream FStream = null;
             try
             {
                 // Only a MemoryStream is accepted. Any other object returns WRONG_INPUT before the
@@ -715,6 +724,15 @@ namespace DorriLia
             }
             catch (Exception ex)
             {
+                // The file is closed first, so that a partly written file can be deleted below.
+                if (FStream != null)
+                {
+                    try
+                    {
+                        FStream.Close();
+                    }
+                    catch (Exception) { }
+                }
                 if (ex is UnauthorizedAccessException)
                 {
                     return GlobalEnumerations.IOReturnCodes.ACCESS_DENIED;

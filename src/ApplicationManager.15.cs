@@ -869,7 +869,7 @@ namespace DorriLia
 					}
 					if(e is IOException)
 						return GlobalEnumerations.IOReturnCodes.IOReturnCode_File_MemoryFull;
-					return GlobalEnumerations.IOReturnCodes.IOReturnCode_File_MemoryFull;
+					return GlobalEnumerations.IOReturnCodes.IOReturnCode_File_UnknownException;
 				}
 			}
 			catch (Exception)

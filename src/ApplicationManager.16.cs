@@ -210,12 +210,12 @@ namespace DorriLia
             int num2 = 0;
             if (flag3)
             {
-                // The prefix key code is the fourth character of parameter 99 times 1000 plus the
+                // The prefix key code is the hex byte after "0x" in parameter 99 times 1000 plus the
                 // hex byte after "0x" in parameter 105; for example "0x01" and "0x0D" give 1 *
                 // 1000 + 13 = 1013, which must equal a KeyCodeASCII in GlobalData. A value shorter
-                // than four characters or with a non-digit there throws, and nothing in this
+                // than four characters or with a non-hex digit there throws, and nothing in this
                 // method catches it.
-                num2 = int.Parse(returnScanner.RawParameterDictionary["99"].CurrentValue.Value.Trim().Substring(3, 1)) * 1000 + Convert.ToInt32(returnScanner.RawParameterDictionary["105"].CurrentValue.Value.Trim().Substring(2, 2), 16);
+                num2 = Convert.ToInt32(returnScanner.RawParameterDictionary["99"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 + Convert.ToInt32(returnScanner.RawParameterDictionary["105"].CurrentValue.Value.Trim().Substring(2, 2), 16);
                 foreach (ADFKeyCodeGroup value3 in returnScanner.ADFParameterCat.GlobalData.KeyCodeGroups.Values)
                 {
                     foreach (ADFKeyCode value4 in value3.KeyCodes.Values)
@@ -240,7 +240,7 @@ namespace DorriLia
 
             if (flag)
             {
-                num2 = int.Parse(returnScanner.RawParameterDictionary["98"].CurrentValue.Value.Trim().Substring(3, 1)) * 1000 + Convert.ToInt32(returnScanner.RawParameterDictionary["104"].CurrentValue.Value.Trim().Substring(2, 2), 16);
+                num2 = Convert.ToInt32(returnScanner.RawParameterDictionary["98"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 + Convert.ToInt32(returnScanner.RawParameterDictionary["104"].CurrentValue.Value.Trim().Substring(2, 2), 16);
                 foreach (ADFKeyCodeGroup value5 in returnScanner.ADFParameterCat.GlobalData.KeyCodeGroups.Values)
                 {
                     foreach (ADFKeyCode value6 in value5.KeyCodes.Values)
@@ -281,7 +281,7 @@ namespace DorriLia
             // ignored even if present.
             if (flag2 && returnScanner.ADFParameterCat.SupportSuffix2)
             {
-                num2 = int.Parse(returnScanner.RawParameterDictionary["100"].CurrentValue.Value.Trim().Substring(3, 1)) * 1000 + Convert.ToInt32(returnScanner.RawParameterDictionary["106"].CurrentValue.Value.Trim().Substring(2, 2), 16);
+                num2 = Convert.ToInt32(returnScanner.RawParameterDictionary["100"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 + Convert.ToInt32(returnScanner.RawParameterDictionary["106"].CurrentValue.Value.Trim().Substring(2, 2), 16);
                 foreach (ADFKeyCodeGroup value7 in returnScanner.ADFParameterCat.GlobalData.KeyCodeGroups.Values)
                 {
                     foreach (ADFKeyCode value8 in value7.KeyCodes.Values)
@@ -384,7 +384,10 @@ namespace DorriLia
                     try
                     {
                         File.Delete(text2);
-                        SaveScannerStatistics(ScannerObject, text2);
+                        if (SaveScannerStatistics(ScannerObject, text2) != GlobalEnumerations.IOReturnCodes.Success)
+                        {
+                            throw new IOException();
+                        }
                     }
                     catch (Exception)
                     {
@@ -394,12 +397,15 @@ namespace DorriLia
                         text2 = Path.GetTempFileName();
                         File.Delete(text2);
                         text2 += ".scnstc";
-                        SaveScannerStatistics(ScannerObject, text2);
+                        if (SaveScannerStatistics(ScannerObject, text2) != GlobalEnumerations.IOReturnCodes.Success)
+                        {
+                            return false;
+                        }
                     }
                 }
-                else
+                else if (SaveScannerStatistics(ScannerObject, text2) != GlobalEnumerations.IOReturnCodes.Success)
                 {
-                    SaveScannerStatistics(ScannerObject, text2);
+                    return false;
                 }
 
                 // Puts back the caller's original name, which may be empty, because
@@ -727,21 +733,29 @@ namespace DorriLia
                     return fileStatus;
                 }
 
+                // The document is written beside the file first, so an existing file is replaced
+                // only once the write has succeeded.
+                string tempPath = Filename + ".tmp";
                 try
                 {
+                    // Encoding.Default is the system ANSI code page, so the same file can read
+                    // differently on a machine with another code page.
+                    XmlTextWriter xmlTextWriter = new XmlTextWriter(tempPath, Encoding.Default);
+                    try
+                    {
+                        xmlTextWriter.Formatting = Formatting.Indented;
+                        xmlDocument.Save(xmlTextWriter);
+                        xmlTextWriter.Flush();
+                    }
+                    finally
+                    {
+                        xmlTextWriter.Close();
+                    }
                     if (File.Exists(Filename))
                     {
                         File.Delete(Filename);
                     }
-
-                    // Encoding.Default is the system ANSI code page, so the same file can read
-                    // differently on a machine with another code page.
-                    XmlTextWriter xmlTextWriter = new XmlTextWriter(Filename, Encoding.Default);
-                    xmlTextWriter.Formatting = Formatting.Indented;
-                    xmlDocument.Save(xmlTextWriter);
-                    xmlTextWriter.Flush();
-                    xmlTextWriter.Close();
-                    xmlTextWriter = null;
+                    File.Move(tempPath, Filename);
                 }
                 catch (Exception ex)
                 {
@@ -764,11 +778,11 @@ namespace DorriLia
 
                         if (ex.Message.ToLower().Contains("not enough space"))
                         {
-                            if (File.Exists(Filename))
+                            if (File.Exists(tempPath))
                             {
                                 try
                                 {
-                                    File.Delete(Filename);
+                                    File.Delete(tempPath);
                                 }
                                 catch (Exception)
                                 {

@@ -189,10 +189,10 @@ namespace DorriLia
                     try
                     {
                         // Combines two parts of the parameter values into one key code. The
-                        // character at index 3 of the first value gives the thousands digit, and
-                        // characters 2 and 3 of the second value are read as hex. For example,
+                        // characters 2 and 3 of each value are read as hex; the first gives the
+                        // thousands, the second the rest. For example,
                         // "0x07" and "0x0D" give 7*1000 + 0x0D = 7013.
-                        keyCodeASCII = int.Parse(tempScanner.RawParameterDictionary["99"].CurrentValue.Value.Trim().Substring(3, 1)) * 1000 + Convert.ToInt32(tempScanner.RawParameterDictionary["105"].CurrentValue.Value.Trim().Substring(2, 2), 16);
+                        keyCodeASCII = Convert.ToInt32(tempScanner.RawParameterDictionary["99"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 + Convert.ToInt32(tempScanner.RawParameterDictionary["105"].CurrentValue.Value.Trim().Substring(2, 2), 16);
                     }
                     catch
                     {
@@ -226,7 +226,7 @@ namespace DorriLia
                 {
                     try
                     {
-                        keyCodeASCII = int.Parse(tempScanner.RawParameterDictionary["98"].CurrentValue.Value.Trim().Substring(3, 1)) * 1000 + Convert.ToInt32(tempScanner.RawParameterDictionary["104"].CurrentValue.Value.Trim().Substring(2, 2), 16);
+                        keyCodeASCII = Convert.ToInt32(tempScanner.RawParameterDictionary["98"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 + Convert.ToInt32(tempScanner.RawParameterDictionary["104"].CurrentValue.Value.Trim().Substring(2, 2), 16);
                     }
                     catch
                     {
@@ -257,7 +257,7 @@ namespace DorriLia
                 {
                     try
                     {
-                        keyCodeASCII = int.Parse(tempScanner.RawParameterDictionary["100"].CurrentValue.Value.Trim().Substring(3, 1)) * 1000 + Convert.ToInt32(tempScanner.RawParameterDictionary["106"].CurrentValue.Value.Trim().Substring(2, 2), 16);
+                        keyCodeASCII = Convert.ToInt32(tempScanner.RawParameterDictionary["100"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 + Convert.ToInt32(tempScanner.RawParameterDictionary["106"].CurrentValue.Value.Trim().Substring(2, 2), 16);
                     }
                     catch
                     {
@@ -533,7 +533,7 @@ namespace DorriLia
                                                 // second try, marks the scanner Failed.
                                                 if (_status == RSMStatus.PrivilegeRequired)
                                                 {
-                                                    attribs = "<attrib_list>533," + attribs.Substring(0, attribs.Length - 1) + "</attrib_list>";
+                                                    attribs = attribs.Replace("<attrib_list>", "<attrib_list>533,");
                                                     rsmControl.EnterPrivilegeModeWhenProgramming = false;
 
                                                     _status = rsmControl.GetScannerAttributes(ConnectedScanner, attribs, out attribsVal);
@@ -673,7 +673,7 @@ namespace DorriLia
                                         // Writes the configuration name back to the device, padded
                                         // to 16 characters. Privilege mode is turned off only for
                                         // this write and then turned back on.
-                                        rsmControl.SetAttributes(ConnectedScanner, "<attrib_list><attribute><id>" + GlobalConstants.USB_CONFIG_NAME_PARAMETER + "</id><datatype>S</datatype><value>" + requiredScanner.ConfigName.PadRight(16, ' ') + "'</value></attribute></attrib_list>", true);
+                                        rsmControl.SetAttributes(ConnectedScanner, "<attrib_list><attribute><id>" + GlobalConstants.USB_CONFIG_NAME_PARAMETER + "</id><datatype>S</datatype><value>" + requiredScanner.ConfigName.PadRight(16, ' ') + "</value></attribute></attrib_list>", true);
                                         rsmControl.EnterPrivilegeModeWhenProgramming = true;
 
                                         // Marks the model as changed once it has been read from an

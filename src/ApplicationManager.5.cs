@@ -257,7 +257,7 @@ namespace DorriLia
                     // this is based on this logic since 
                     // 31 (group) * 256 (max for device key code) 
                     // exceeds int.MAX
-                    Value = System.Int32.Parse(ScannerObject.RawParameterDictionary["99"].CurrentValue.Value.Trim().Substring(3, 1)) * 1000 +
+                    Value = System.Convert.ToInt32(ScannerObject.RawParameterDictionary["99"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 +
                         System.Convert.ToInt32(ScannerObject.RawParameterDictionary["105"].CurrentValue.Value.Trim().Substring(2, 2), 16);
                 }
                 catch (Exception)
@@ -295,7 +295,7 @@ namespace DorriLia
             {
                 try
                 {
-                    Value = System.Int32.Parse(ScannerObject.RawParameterDictionary["98"].CurrentValue.Value.Trim().Substring(3, 1)) * 1000 +
+                    Value = System.Convert.ToInt32(ScannerObject.RawParameterDictionary["98"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 +
                         System.Convert.ToInt32(ScannerObject.RawParameterDictionary["104"].CurrentValue.Value.Trim().Substring(2, 2), 16);
                 }
                 catch (Exception)
@@ -331,7 +331,7 @@ namespace DorriLia
             {
                 try
                 {
-                    Value = System.Int32.Parse(ScannerObject.RawParameterDictionary["100"].CurrentValue.Value.Trim().Substring(3, 1)) * 1000 +
+                    Value = System.Convert.ToInt32(ScannerObject.RawParameterDictionary["100"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 +
                         System.Convert.ToInt32(ScannerObject.RawParameterDictionary["106"].CurrentValue.Value.Trim().Substring(2, 2), 16);
                 }
                 catch (Exception)
@@ -1011,11 +1011,11 @@ namespace DorriLia
         /// <returns>Key used to compare the firmware version</returns>
         private string GetFirmwareKeyLen8(string firmware)
         {
-            // If the last character is a digit from 1 to 9, the key is the last two characters.
+            // If the last character is a digit from 0 to 9, the key is the last two characters.
             // Otherwise the key is the last character followed by 'Z', which places it after digit
             // keys in the string compare. For example, "ABCDE012" gives "12" and "ABCDE01A" gives
             // "AZ".
-            if ((firmware.Substring(7, 1).ToCharArray()[0] >= '1') && (firmware.Substring(7, 1).ToCharArray()[0] <= '9'))
+            if ((firmware.Substring(7, 1).ToCharArray()[0] >= '0') && (firmware.Substring(7, 1).ToCharArray()[0] <= '9'))
             {
                 firmware = firmware.Substring(6);
             }

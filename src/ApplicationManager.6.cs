@@ -309,22 +309,29 @@ namespace DorriLia
                     return fileStatus;
                 }
 
+                // The document is written beside the file first, so an existing file is replaced
+                // only once the write has succeeded.
+                string tempPath = FilePath + ".tmp";
                 try
                 {
-                    // An existing file is deleted before writing. If the write then fails, the
-                    // previous configuration is lost.
+                    // The file is written in the system default code page, not UTF-8; the
+                    // declaration names that encoding.
+                    XmlTextWriter Writer = new XmlTextWriter(tempPath, System.Text.Encoding.Default);
+                    try
+                    {
+                        Writer.Formatting = Formatting.Indented;
+                        ConfigurationXmlDocument.Save(Writer);
+                        Writer.Flush();
+                    }
+                    finally
+                    {
+                        Writer.Close();
+                    }
                     if (System.IO.File.Exists(FilePath))
                     {
                         System.IO.File.Delete(FilePath);
                     }
-                    // The file is written in the system default code page, not UTF-8, and the
-                    // declaration carries no encoding.
-                    XmlTextWriter Writer = new XmlTextWriter(FilePath, System.Text.Encoding.Default);
-                    Writer.Formatting = Formatting.Indented;
-                    ConfigurationXmlDocument.Save(Writer);
-                    Writer.Flush();
-                    Writer.Close();
-                    Writer = null;
+                    System.IO.File.Move(tempPath, FilePath);
 
 
                     // Only saves by name update ConfigFileName. Every successful write is still
@@ -362,11 +369,11 @@ namespace DorriLia
                         {
                             // A partly written file left by a full disk is removed on a
                             // best-effort basis; a failure to delete it is ignored.
-                            if (File.Exists(FilePath))
+                            if (File.Exists(tempPath))
                             {
                                 try
                                 {
-                                    File.Delete(FilePath);
+                                    File.Delete(tempPath);
                                 }
                                 catch (Exception) { }
                             }

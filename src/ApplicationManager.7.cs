@@ -145,10 +145,10 @@ namespace DorriLia
                 {
                     // Each limit is the smaller of the scanner plugin's MaxCharLength and the
                     // reporter setting. For example, plugin 2000 with setting 1500 gives 1500;
-                    // plugin 1200 gives 1200. The literal is only the starting value passed to
-                    // TryParse, which overwrites it.
+                    // plugin 1200 gives 1200. The literal stays when the setting is missing or not
+                    // a number.
                     maxBarcodeChars = 1500;
-                    int.TryParse(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-dtm-chars"), out maxBarcodeChars);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-dtm-chars"), ref maxBarcodeChars);
                     int pbc = scanSupportedProgBC["PBC-DATAMATRIX"].MaxCharLength;
 
                     if( pbc > maxBarcodeChars)
@@ -160,7 +160,7 @@ namespace DorriLia
                 if (scanSupportedProgBC.ContainsKey("PBC-PDF417"))  //Code123P, "PDF417(Maxi Code)" (always a new scanner saw this one)
                 {
                     maxBarcodeChars = 1700;
-                    int.TryParse(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-pdf-chars"), out maxBarcodeChars);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-pdf-chars"), ref maxBarcodeChars);
 
                     int pbc = scanSupportedProgBC["PBC-PDF417"].MaxCharLength;
 
@@ -173,7 +173,7 @@ namespace DorriLia
                 if (scanSupportedProgBC.ContainsKey("PBC-CODE128CONCAT"))  //Code123C, "Code 128 Concat"  (always a new scanner saw this one)
                 {
                     maxBarcodeChars = 20;
-                    int.TryParse(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-concat-chars"), out maxBarcodeChars);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-concat-chars"), ref maxBarcodeChars);
                     int pbc = scanSupportedProgBC["PBC-CODE128CONCAT"].MaxCharLength;
 
                     if( pbc > maxBarcodeChars)
@@ -189,7 +189,7 @@ namespace DorriLia
                     BarcodeReportObj.Max1DChars = scanSupportedProgBC["PBC-CODE128"].MaxCharLength;  
                     maxBarcodeChars = 20;
 
-                    int.TryParse(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-1d-chars"), out maxBarcodeChars);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-1d-chars"), ref maxBarcodeChars);
                     int pbc = scanSupportedProgBC["PBC-CODE128"].MaxCharLength;
 
                     if (pbc > maxBarcodeChars)
@@ -243,25 +243,25 @@ namespace DorriLia
                     // Each max-N setting fills the entry for the next key up: max-1 goes to "1",
                     // max-2 to "2", max-4 to "4", max-16 to "16". The variable names do not match
                     // the keys.
-                    int.TryParse(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-1-barcode-height"), out maxbc2);
-                    int.TryParse(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-2-barcode-height"), out maxbc4);
-                    int.TryParse(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-4-barcode-height"), out maxbc6);
-                    int.TryParse(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-6-barcode-height"), out maxbc8);
-                    int.TryParse(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-8-barcode-height"), out maxbc10);
-                    int.TryParse(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-10-barcode-height"), out maxbc12);
-                    int.TryParse(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-12-barcode-height"), out maxbc14);
-                    int.TryParse(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-14-barcode-height"), out maxbc16);
-                    int.TryParse(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-16-barcode-height"), out maxbcs);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-1-barcode-height"), ref maxbc2);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-2-barcode-height"), ref maxbc4);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-4-barcode-height"), ref maxbc6);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-6-barcode-height"), ref maxbc8);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-8-barcode-height"), ref maxbc10);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-10-barcode-height"), ref maxbc12);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-12-barcode-height"), ref maxbc14);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-14-barcode-height"), ref maxbc16);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-16-barcode-height"), ref maxbcs);
 
-                    int.TryParse(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-1-barcode-height-landscape"), out maxbc1L);
-                    int.TryParse(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-2-barcode-height-landscape"), out maxbc2L);
-                    int.TryParse(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-4-barcode-height-landscape"), out maxbc4L);
-                    int.TryParse(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-6-barcode-height-landscape"), out maxbc6L);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-1-barcode-height-landscape"), ref maxbc1L);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-2-barcode-height-landscape"), ref maxbc2L);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-4-barcode-height-landscape"), ref maxbc4L);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-6-barcode-height-landscape"), ref maxbc6L);
 
-                    int.TryParse(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-barcode-mil"), out maxbs2);
-                    int.TryParse(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-barcode-mil-landscape"), out maxbs3);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-barcode-mil"), ref maxbs2);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-barcode-mil-landscape"), ref maxbs3);
 
-                    int.TryParse(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-1-barcode-mil-landscape"), out maxbs);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-1-barcode-mil-landscape"), ref maxbs);
 
                     // Keys are barcodes-per-page counts as strings; an "L" suffix marks landscape.
                     // The report looks up the height limit by these keys.
@@ -805,6 +805,19 @@ namespace DorriLia
             {
                 ReporterUtil.LogError(ex.ToString(), ex);
                 //Just continue, if file doesn't save we will just use the default files
+            }
+        }
+
+        /// <summary>
+        /// Sets value to the number that the setting holds; a setting that is missing or not a
+        /// number leaves value as it was.
+        /// </summary>
+        private static void ReadIntSetting(string setting, ref int value)
+        {
+            int parsed;
+            if (int.TryParse(setting, out parsed))
+            {
+                value = parsed;
             }
         }
 

@@ -843,7 +843,7 @@ namespace DorriLia
             try
             {
                 // The ".csv" test is case sensitive, and any other name goes to RTF. Failures here
-                // are dropped without being logged.
+                // are logged.
                 if (fileName.EndsWith(".csv"))
                 {
                     StagingScannerListReportObj.SaveCSVReport(fileName);
@@ -853,7 +853,10 @@ namespace DorriLia
                     StagingScannerListReportObj.SaveRTFReport(fileName);
                 }
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                NGReporter.ReporterUtil.LogError(ex.ToString(), ex);
+            }
         }
 
         public void SaveOnlineStagingScannerListReport(string fileName)
@@ -861,7 +864,7 @@ namespace DorriLia
             try
             {
                 // The ".csv" test is case sensitive, and any other name goes to RTF. Failures here
-                // are dropped without being logged.
+                // are logged.
                 if (fileName.EndsWith(".csv"))
                 {
                     StagingOnlineScannerListReportObj.SaveCSVReport(fileName);
@@ -871,7 +874,10 @@ namespace DorriLia
                     StagingOnlineScannerListReportObj.SaveRTFReport(fileName);
                 }
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                NGReporter.ReporterUtil.LogError(ex.ToString(), ex);
+            }
         }
 
         public void SaveOfflineStagingScannerListReport(string fileName)
@@ -890,7 +896,10 @@ namespace DorriLia
                     StagingOfflineScannerListReportObj.SaveRTFReport(fileName);
                 }
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                NGReporter.ReporterUtil.LogError(ex.ToString(), ex);
+            }
         }
 
         /// <summary>

@@ -502,6 +502,7 @@ namespace DorriLia
                 // and a string that sorts lower wins over the current pick.
                 if (String.Compare(oldestPlugIn.Firmware, s.Firmware, true) > 0)
                 {
+                    RSMScanner previousPick = oldestPlugIn;
                     // Select the oldest plugin
                     oldestPlugIn = s;
                     // We need to remember the first "secondary model" in case there was one
@@ -510,11 +511,11 @@ namespace DorriLia
                     // for example radios comes up in loopback mode as LS52xx-DR instead
                     // of LS52xx-BT, so using the BT as secondary
                     if (string.IsNullOrEmpty(oldestPlugIn.SecondaryModel) &&
-                        !string.IsNullOrEmpty(s.SecondaryModel))
+                        !string.IsNullOrEmpty(previousPick.SecondaryModel))
                     {
                         // Set the 2ndary model to whats in the list
-                        oldestPlugIn.SecondaryModel = s.SecondaryModel;
-                        oldestPlugIn.SecondaryFirmware = s.SecondaryFirmware;
+                        oldestPlugIn.SecondaryModel = previousPick.SecondaryModel;
+                        oldestPlugIn.SecondaryFirmware = previousPick.SecondaryFirmware;
                     }
                 }
                 if (s.PlugIn.IsAvailable)
@@ -602,7 +603,7 @@ namespace DorriLia
                 rsmControl.EnterPrivilegeModeWhenProgramming = false;
                 // The name is padded to at least 16 characters with spaces before XML escaping.
                 // Longer names are not cut.
-                rsmControl.SetAttributes(Scanner, "<attrib_list><attribute><id>616</id><datatype>S</datatype><value>" + System.Security.SecurityElement.Escape(configName.PadRight(16, ' ')) + "'</value></attribute></attrib_list>", true);
+                rsmControl.SetAttributes(Scanner, "<attrib_list><attribute><id>616</id><datatype>S</datatype><value>" + System.Security.SecurityElement.Escape(configName.PadRight(16, ' ')) + "</value></attribute></attrib_list>", true);
                 rsmControl.EnterPrivilegeModeWhenProgramming = true; 
             }
             catch { }

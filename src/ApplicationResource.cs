@@ -155,8 +155,6 @@ namespace DorriLia
 
             try
             {
-                XmlReader XmlFile = XmlReader.Create(Paths.App + "\\AppConfig.xml");
-
                 //Load the internal app config so valeus that are only internal are readable;
                 Assembly assembly = Assembly.GetExecutingAssembly();
                 // The internal config is embedded in this assembly under its own name, so renaming
@@ -167,9 +165,15 @@ namespace DorriLia
                     _AppConfigInternal.Load(trialXML);
                 }
 
-                _AppConfig.Load(XmlFile);
-
-                XmlFile.Close();
+                XmlReader XmlFile = XmlReader.Create(Paths.App + "\\AppConfig.xml");
+                try
+                {
+                    _AppConfig.Load(XmlFile);
+                }
+                finally
+                {
+                    XmlFile.Close();
+                }
 
                 _Settings = _AppConfig.DocumentElement["settings"] as XmlElement;
                 _SettingsInternal = _AppConfigInternal.DocumentElement["settings"] as XmlElement;
@@ -331,9 +335,12 @@ namespace DorriLia
 
             foreach (XmlNode node in nodeList)
             {
-                if (node.InnerText.Contains("%DOCUMENTPATH%"))
+                foreach (XmlNode text in node.SelectNodes("descendant-or-self::text()"))
                 {
-                    node.InnerText = node.InnerText.Replace("%DOCUMENTPATH%", (Environment.OSVersion.Version.Major == 5 ? "%ALLUSERSPROFILE%\\Documents" : "%PUBLIC%\\Documents"));
+                    if (text.Value.Contains("%DOCUMENTPATH%"))
+                    {
+                        text.Value = text.Value.Replace("%DOCUMENTPATH%", (Environment.OSVersion.Version.Major == 5 ? "%ALLUSERSPROFILE%\\Documents" : "%PUBLIC%\\Documents"));
+                    }
                 }
             }
 
@@ -403,18 +410,20 @@ namespace DorriLia
             }
         }
         /// <summary>
-        /// Overwrites the user config file in place with indented UTF-8. The writer is not closed
-        /// if writing throws.
+        /// Overwrites the user config file in place with indented UTF-8. The writer is closed
+        /// even if writing throws.
         /// </summary>
         public bool Save()
         {
             try
             {
-                XmlTextWriter xmlWriter = new XmlTextWriter(Paths.App + "\\AppConfig.xml", System.Text.Encoding.UTF8);
-                xmlWriter.Formatting = Formatting.Indented;
-                _AppConfig.WriteTo(xmlWriter);
-                xmlWriter.Flush();
-                xmlWriter.Close();
+                using (XmlTextWriter xmlWriter = new XmlTextWriter(Paths.App + "\\AppConfig.xml", System.Text.Encoding.UTF8))
+                {
+                    xmlWriter.Formatting = Formatting.Indented;
+                    _AppConfig.WriteTo(xmlWriter);
+                    xmlWriter.Flush();
+                    xmlWriter.Close();
+                }
                 return true;
             }
             catch

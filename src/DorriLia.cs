@@ -665,6 +665,10 @@ namespace DorriLia
 
             _IsCanceled = true;
 
+            // A cancelled sequence goes no further, so no second completion follows the one above.
+            if (_IsCanceled)
+                return;
+
             Args.UpdateProgress(GlobalEnumerations.WebUpdateStages.PreCheck, 100);
             Args.UpdateProgress(GlobalEnumerations.WebUpdateStages.Determining, 0);
 
@@ -730,7 +734,7 @@ namespace DorriLia
         /// </summary>
         public void StopWebDownload()
         {
-            // Only sets the flag; StartWebDownload reads it at no point in its sequence.
+            // StartWebDownload reads the flag and goes no further once it is set.
             _IsCanceled = true;
         }
     }

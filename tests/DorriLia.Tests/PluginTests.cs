@@ -194,6 +194,7 @@ namespace DorriLia.Tests
             newer.Revision = "00.99";
             Assert.Equal(GlobalEnumerations.ConfigurationCompatibilities.CFEqCFIsQuiteSufficice, Manager.PluginScannerCompatibility(newer, scanner));
             Assert.Equal(GlobalEnumerations.FirmwareCompareReturnCodes.NewerImage, Manager.CompareFirmware("PFFFFS02", "PFFFFS01"));
+            Assert.Equal(GlobalEnumerations.FirmwareCompareReturnCodes.NewerImage, Manager.CompareFirmware("PFFFFS20", "PFFFFS11"));
         }
 
         [Fact]

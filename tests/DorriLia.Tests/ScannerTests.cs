@@ -81,7 +81,7 @@ namespace DorriLia.Tests
 
             _Manager.SetConfigName("Lane 4", dock);
             Assert.Equal(RSMStatus.Success, _Manager.RefreshConfigName(ref dock));
-            Assert.StartsWith("Lane 4", dock.ConfigName);
+            Assert.Equal("Lane 4          ", dock.ConfigName);
             Assert.Equal(dock.ConfigName, _Manager.RSMControl.GetLocalScanners()[0].ConfigName);
 
             RSMScanner oldest;
@@ -89,6 +89,14 @@ namespace DorriLia.Tests
             Assert.Same(slow, oldest);
             // A base without a paired scanner needs a plug-in in the repository.
             Assert.False(_Manager.CompareRSMScanners(scanners, out oldest));
+
+            // The oldest scanner takes the secondary model of the scanner picked before it.
+            TestPlugins.Import("SCNTH", "SCNTH-M1", "01.00", "SCNTHS00");
+            List<RSMScanner> pair = Attach("<scanner model='SCNTH-M1' serial='H#' firmware='SCNTHS01' secondary-model='SCNTH-BT' secondary-firmware='SCNTHB01' />"
+                + "<scanner model='SCNTH-M1' serial='I#' firmware='SCNTHS00' />");
+            Assert.True(_Manager.CompareRSMScanners(pair, out oldest));
+            Assert.Equal("I" + _Id, oldest.SerialNumber);
+            Assert.Equal("SCNTH-BT", oldest.SecondaryModel);
         }
 
         [Fact]
@@ -157,7 +165,7 @@ namespace DorriLia.Tests
             Assert.Equal("0", config.RawParameterDictionary["45001"].CurrentValue.Value);
             // A plug-in without a name parameter gives the default name, which is written back to the scanner.
             Assert.Equal("Untitled_USB", config.ConfigName);
-            Assert.Equal("Untitled_USB    '", _Manager.RSMControl.GetLocalScanners()[0].ConfigName);
+            Assert.Equal("Untitled_USB    ", _Manager.RSMControl.GetLocalScanners()[0].ConfigName);
 
             Assert.Equal(plugin.PluginName, _Manager.GetSupportedPlugin(rsm).LatestPlugIn.PluginName);
             Dictionary<string, ScannerPlugIn> online = _Manager.GetOnlineScannerList();

@@ -145,7 +145,8 @@ namespace DorriLia.Tests
             _Manager.CheckForNewAndUpdatedPlugInsAsync();
             List<ScannerPlugInVersion> offered = WaitFor<CheckForUpdatesCompleteEventArgs>(e => true).NewPlugins;
 
-            _Manager.DownloadPlugInsAsync(offered);
+            // A download file named twice is fetched once.
+            _Manager.DownloadPlugInsAsync(offered.Concat(offered).ToList());
             WaitFor<WebDownloadStatusEventArgs>(e => e.State == GlobalEnumerations.WebDownloadStates.DOWNLOAD_COMPLETE);
             _Manager.InstallPlugInsAsync(offered);
             Assert.Equal(GlobalEnumerations.IOReturnCodes.Success, WaitFor<InstallUpdatesProgressEventArgs>(e => true).Status);
@@ -259,10 +260,33 @@ namespace DorriLia.Tests
             Assert.True(_Manager.InitAppUpdateService());
             Assert.False(_Manager.CheckForAllUpdates().IsValid);
             WaitFor<CheckForUpdatesCompleteEventArgs>(e => e.Status == GlobalEnumerations.CheckForUpdatesReturnCodes.CONNECTION_ERROR);
+            // A failed check completes once.
+            Assert.DoesNotContain(_Events, e => e is CheckForUpdatesCompleteEventArgs);
 
             File.WriteAllText(Path.Combine(_Server, "index.xml"), "<updates><plug-in family=\"F\" build=\"x\" /></updates>");
             _Manager.CheckForNewAndUpdatedPlugInsAsync();
             WaitFor<CheckForUpdatesCompleteEventArgs>(e => e.Status == GlobalEnumerations.CheckForUpdatesReturnCodes.CONNECTION_ERROR);
+            _Manager.CheckPlugInsUpdatesForScnFamilyAsync("F");
+            WaitFor<CheckForUpdatesCompleteEventArgs>(e => e.Status == GlobalEnumerations.CheckForUpdatesReturnCodes.WebQueryFailed);
+            EventArgs late;
+            Assert.False(_Events.TryTake(out late, 1000) && late is CheckForUpdatesCompleteEventArgs);
+        }
+
+        [Fact]
+        public void WebUpdateSequenceCompletesOnce()
+        {
+            List<WebUpdateCompleteEventArgs> completions = new List<WebUpdateCompleteEventArgs>();
+            EventHandler<WebUpdateCompleteEventArgs> collect = (sender, args) => completions.Add(args);
+            NGEvents.GetManager().WebUpdateCompleteEvent += collect;
+            try
+            {
+                WebDownloadInterface.GetManager().StartWebDownload();
+            }
+            finally
+            {
+                NGEvents.GetManager().WebUpdateCompleteEvent -= collect;
+            }
+            Assert.Equal(GlobalEnumerations.WebUpdateCompleteReturnCodes.NetworkUnreachable, Assert.Single(completions).Status);
         }
 
         [Fact]
