@@ -695,9 +695,8 @@ namespace DorriLia {
 		// saves a Report
 		public void SaveDataViewReport(String fileName) {
 			try {
-				// The check is case- and culture-sensitive, so a name ending in ".CSV" is saved as
-				// RTF.
-				if (fileName.EndsWith(".csv")) {
+				// The extension check ignores case, so a name ending in ".CSV" is saved as CSV.
+				if (fileName.EndsWith(".csv", StringComparison.OrdinalIgnoreCase)) {
 					DataViewReportObj.SaveCSVReport(fileName);
 				} else {
 					this.DataViewReportObj.SaveRTFReport(fileName);

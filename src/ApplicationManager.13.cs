@@ -71,7 +71,7 @@ namespace DorriLia
                             if (plugInFilterFieldsDictionary[PlugInQueryField.FIRMWARE].Substring(0, 5).ToUpper() == 
                                 pug.Firmware.Substring(0, 5).ToUpper())
                             {
-                                webUpdates.NewPlugins.Add(pug);
+                                webUpdates.PluginUpdates.Add(pug);
                             }
                         }
                     }
@@ -622,13 +622,14 @@ namespace DorriLia
             NGEvents.GetManager().InstallUpdateEventRaiser(new InstallUpdateEventArgs(InstallStates.InstallationComplete, WebUpdateFileTypes.ApplicationUpdatesDownload, manifestSaved));
         }
 
-        //Removes the downloaded update files listed in the persisted manifest and deletes the manifest
+        //Removes the downloaded update files listed in the persisted manifest (or in updates when no manifest was saved) and deletes the manifest
         //If a previous update that was incompletey installed left that a temp .xml file and a temp folder, the ensuing updated would clobber those fies
         private void RestoreAppUpdateChangesAndCleanUp(List<ApplicationUpdate> updates)
         {
             try
             {
-                appUpdateManifest.LoadManifest(APP_UPDATE_MANIFEST_FILE);
+                if (!appUpdateManifest.LoadManifest(APP_UPDATE_MANIFEST_FILE))
+                    appUpdateManifest.FileUpdates = new List<ApplicationUpdate>(updates);
 
                 foreach(ApplicationUpdate currentAppUpdate in appUpdateManifest.FileUpdates)
                 {

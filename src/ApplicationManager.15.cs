@@ -606,10 +606,10 @@ namespace DorriLia
 
 		internal void StopDriverServices()
 		{
-			ServiceController serviceController = new ServiceController("CoreScanner");
 			// Tries the stop at most 3 times with a 10 second wait each, so this gives up after
 			// about 30 seconds without throwing. WaitForStatus throws a timeout exception when the
 			// wait runs out, and that exception leaves the loop.
+			using (ServiceController serviceController = new ServiceController("CoreScanner"))
 			for (int i = 0; i < 3; i++)
 			{
 				serviceController.Stop();
@@ -623,7 +623,7 @@ namespace DorriLia
 
 		internal void StartDriverServices()
 		{
-			ServiceController serviceController = new ServiceController("CoreScanner");
+			using (ServiceController serviceController = new ServiceController("CoreScanner"))
 			for (int i = 0; i < 3; i++)
 			{
 				// If the service is already running, it is stopped first and given 3 seconds to

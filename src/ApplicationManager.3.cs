@@ -432,7 +432,7 @@ namespace DorriLia
                 // This marks the plugin version as 1 for a scanner that is not RSM2. It writes to
                 // the plugin object itself, which is the object passed in through
                 // ConnectedScanner.
-                if (ConnectedScanner.IsRSM2 == false)
+                if (ConnectedScanner.IsRSM2 == false && requiredScanner.Plugin != null)
                     requiredScanner.Plugin.RSMVersion = 1;
 
                 if (requiredScanner.State != GlobalEnumerations.ScannerObjectStates.Valid)

@@ -30,8 +30,9 @@ namespace DorriLia
     {
         /// <summary>
         /// Builds the configuration XML in memory, writes it to FilePath, then appends a self-hash.
-        /// Returns SUCCESS only when the write and the hash both succeed. Any failure that escapes
-        /// the inner write handler, including a failed hash, reports HASH_CHANGED.
+        /// Returns SUCCESS only when the write and the hash both succeed. A failed hash reports
+        /// HASH_CHANGED; any other failure that escapes the inner write handler reports
+        /// IOReturnCode_File_UnknownException.
         /// </summary>
         private GlobalEnumerations.IOReturnCodes SaveScannerConfiguration(Scanner ScannerObject, string FilePath, GlobalEnumerations.EConfigurationProtocols SaveMode)
         {
@@ -394,7 +395,7 @@ namespace DorriLia
             }
             catch (Exception)
             {
-                return GlobalEnumerations.IOReturnCodes.HASH_CHANGED;
+                return GlobalEnumerations.IOReturnCodes.IOReturnCode_File_UnknownException;
             }
         }
 

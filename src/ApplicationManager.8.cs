@@ -249,7 +249,7 @@ namespace DorriLia
             {
                 // EndsWith here is case sensitive and culture aware, so a name ending in ".CSV" is
                 // saved as RTF. Every name without the exact ".csv" ending is saved as RTF.
-                if (fileName.EndsWith(".csv"))
+                if (fileName.EndsWith(".csv", StringComparison.OrdinalIgnoreCase))
                 {
                     StagingReportObj.SaveCSVReport(fileName);
                 }
@@ -844,7 +844,7 @@ namespace DorriLia
             {
                 // The ".csv" test is case sensitive, and any other name goes to RTF. Failures here
                 // are logged.
-                if (fileName.EndsWith(".csv"))
+                if (fileName.EndsWith(".csv", StringComparison.OrdinalIgnoreCase))
                 {
                     StagingScannerListReportObj.SaveCSVReport(fileName);
                 }
@@ -865,7 +865,7 @@ namespace DorriLia
             {
                 // The ".csv" test is case sensitive, and any other name goes to RTF. Failures here
                 // are logged.
-                if (fileName.EndsWith(".csv"))
+                if (fileName.EndsWith(".csv", StringComparison.OrdinalIgnoreCase))
                 {
                     StagingOnlineScannerListReportObj.SaveCSVReport(fileName);
                 }
@@ -886,7 +886,7 @@ namespace DorriLia
             StagingOfflineScannerListReportObj.IsOnlineList = false;
             try
             {
-                if (fileName.EndsWith(".csv"))
+                if (fileName.EndsWith(".csv", StringComparison.OrdinalIgnoreCase))
                 {
                     // The offline list has its own CSV writer, unlike the other lists.
                     StagingOfflineScannerListReportObj.SaveOfflineCSVReport(fileName);

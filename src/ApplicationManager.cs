@@ -598,15 +598,15 @@ namespace DorriLia
         {
             try
             {
-                // Privilege mode is turned off only for this write. If SetAttributes throws, the
-                // flag stays false, because the catch does not restore it.
+                // Privilege mode is turned off only for this write; the finally restores it even
+                // when SetAttributes throws.
                 rsmControl.EnterPrivilegeModeWhenProgramming = false;
                 // The name is padded to at least 16 characters with spaces before XML escaping.
                 // Longer names are not cut.
                 rsmControl.SetAttributes(Scanner, "<attrib_list><attribute><id>616</id><datatype>S</datatype><value>" + System.Security.SecurityElement.Escape(configName.PadRight(16, ' ')) + "</value></attribute></attrib_list>", true);
-                rsmControl.EnterPrivilegeModeWhenProgramming = true; 
             }
             catch { }
+            finally { rsmControl.EnterPrivilegeModeWhenProgramming = true; }
         }
 
         #region SMS Package Manager Wrapper Methods
