@@ -247,8 +247,8 @@ namespace DorriLia
         {
             try
             {
-                // EndsWith here is case sensitive and culture aware, so a name ending in ".CSV" is
-                // saved as RTF. Every name without the exact ".csv" ending is saved as RTF.
+                // EndsWith here ignores case, so a name ending in ".CSV" is saved as CSV. Every
+                // name without a ".csv" ending is saved as RTF.
                 if (fileName.EndsWith(".csv", StringComparison.OrdinalIgnoreCase))
                 {
                     StagingReportObj.SaveCSVReport(fileName);
@@ -842,7 +842,7 @@ namespace DorriLia
         {
             try
             {
-                // The ".csv" test is case sensitive, and any other name goes to RTF. Failures here
+                // The ".csv" test ignores case, and any other name goes to RTF. Failures here
                 // are logged.
                 if (fileName.EndsWith(".csv", StringComparison.OrdinalIgnoreCase))
                 {
@@ -863,7 +863,7 @@ namespace DorriLia
         {
             try
             {
-                // The ".csv" test is case sensitive, and any other name goes to RTF. Failures here
+                // The ".csv" test ignores case, and any other name goes to RTF. Failures here
                 // are logged.
                 if (fileName.EndsWith(".csv", StringComparison.OrdinalIgnoreCase))
                 {
