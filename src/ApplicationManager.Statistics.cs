@@ -34,13 +34,13 @@ namespace DorriLia
         /// </summary>
         private static void processADF(Scanner returnScanner)
         {
-            bool flag = returnScanner.RawParameterDictionary.ContainsKey("98") && returnScanner.RawParameterDictionary.ContainsKey("104");
-            bool flag2 = returnScanner.RawParameterDictionary.ContainsKey("100") && returnScanner.RawParameterDictionary.ContainsKey("106");
-            bool flag3 = returnScanner.RawParameterDictionary.ContainsKey("99") && returnScanner.RawParameterDictionary.ContainsKey("105");
-            bool flag4 = returnScanner.RawParameterDictionary.ContainsKey("392");
-            bool flag5 = returnScanner.RawParameterDictionary.ContainsKey("235");
+            bool hasSuffix1Parameters = returnScanner.RawParameterDictionary.ContainsKey("98") && returnScanner.RawParameterDictionary.ContainsKey("104");
+            bool hasSuffix2Parameters = returnScanner.RawParameterDictionary.ContainsKey("100") && returnScanner.RawParameterDictionary.ContainsKey("106");
+            bool hasPrefixParameters = returnScanner.RawParameterDictionary.ContainsKey("99") && returnScanner.RawParameterDictionary.ContainsKey("105");
+            bool hasRuleParameter = returnScanner.RawParameterDictionary.ContainsKey("392");
+            bool hasPrefixSuffixModeParameter = returnScanner.RawParameterDictionary.ContainsKey("235");
             returnScanner.ADFParameterCat.ADFSetting = GlobalEnumerations.ADFSettings.None;
-            if (flag4)
+            if (hasRuleParameter)
             {
                 bool flag6 = false;
                 int length = "0x00 ".Length;
@@ -172,7 +172,7 @@ namespace DorriLia
                     flag6 = true;
                 }
             }
-            if (flag5)
+            if (hasPrefixSuffixModeParameter)
             {
                 switch (returnScanner.RawParameterDictionary["235"].CurrentValue.Value)
                 {
@@ -208,7 +208,7 @@ namespace DorriLia
 
             bool flag7 = false;
             int num2 = 0;
-            if (flag3)
+            if (hasPrefixParameters)
             {
                 // The prefix key code is the hex byte after "0x" in parameter 99 times 1000 plus the
                 // hex byte after "0x" in parameter 105; for example "0x01" and "0x0D" give 1 *
@@ -238,7 +238,7 @@ namespace DorriLia
                 flag7 = false;
             }
 
-            if (flag)
+            if (hasSuffix1Parameters)
             {
                 num2 = Convert.ToInt32(returnScanner.RawParameterDictionary["98"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 + Convert.ToInt32(returnScanner.RawParameterDictionary["104"].CurrentValue.Value.Trim().Substring(2, 2), 16);
                 foreach (ADFKeyCodeGroup value5 in returnScanner.ADFParameterCat.GlobalData.KeyCodeGroups.Values)
@@ -262,7 +262,7 @@ namespace DorriLia
                 // The Tab/Enter suffix setting is derived from parameters 98 and 104 only when
                 // parameter 235 selects Suffix1 alone. The comparison is done after trimming and
                 // lower-casing.
-                if (flag5 && returnScanner.RawParameterDictionary["235"].CurrentValue.Value == "1")
+                if (hasPrefixSuffixModeParameter && returnScanner.RawParameterDictionary["235"].CurrentValue.Value == "1")
                 {
                     if (returnScanner.RawParameterDictionary["98"].CurrentValue.Value.Trim().ToLower() == "0x07" && returnScanner.RawParameterDictionary["104"].CurrentValue.Value.Trim().ToLower() == "0x09")
                     {
@@ -279,7 +279,7 @@ namespace DorriLia
 
             // Suffix2 is read only when the category supports it; otherwise its parameters are
             // ignored even if present.
-            if (flag2 && returnScanner.ADFParameterCat.SupportSuffix2)
+            if (hasSuffix2Parameters && returnScanner.ADFParameterCat.SupportSuffix2)
             {
                 num2 = Convert.ToInt32(returnScanner.RawParameterDictionary["100"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 + Convert.ToInt32(returnScanner.RawParameterDictionary["106"].CurrentValue.Value.Trim().Substring(2, 2), 16);
                 foreach (ADFKeyCodeGroup value7 in returnScanner.ADFParameterCat.GlobalData.KeyCodeGroups.Values)
