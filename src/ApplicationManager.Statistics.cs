@@ -42,35 +42,35 @@ namespace DorriLia
             returnScanner.ADFParameterCat.ADFSetting = GlobalEnumerations.ADFSettings.None;
             if (hasRuleParameter)
             {
-                bool flag6 = false;
+                bool settingDecided = false;
                 int length = "0x00 ".Length;
                 int length2 = returnScanner.ADFParameterCat.GlobalData.AppendAnEnterADFBuffer.Length;
                 int length3 = returnScanner.ADFParameterCat.GlobalData.AppendATabADFBuffer.Length;
-                // A value starting with "0x00 " means no formatting rule, and flag6 then skips
+                // A value starting with "0x00 " means no formatting rule, and settingDecided then skips
                 // both the suffix checks and rule parsing. Prefix and suffix parameters are still
                 // read further down.
                 if (returnScanner.RawParameterDictionary["392"].CurrentValue.Value.ToUpper().StartsWith("0x00 ".ToUpper()))
                 {
                     returnScanner.ADFParameterCat.ADFSetting = GlobalEnumerations.ADFSettings.None;
-                    flag6 = true;
+                    settingDecided = true;
                 }
                 // Enter and Tab suffix buffers are matched only when the category does not require
                 // prefix/suffix handling. If both buffers match, Tab wins because it is checked
                 // second.
-                if (!returnScanner.ADFParameterCat.IsPrefixSuffixRequired && !flag6)
+                if (!returnScanner.ADFParameterCat.IsPrefixSuffixRequired && !settingDecided)
                 {
                     if (returnScanner.RawParameterDictionary["392"].CurrentValue.Value.ToUpper().StartsWith(returnScanner.ADFParameterCat.GlobalData.AppendAnEnterADFBuffer.ToUpper()))
                     {
                         returnScanner.ADFParameterCat.ADFSetting = GlobalEnumerations.ADFSettings.SuffixEnter;
-                        flag6 = true;
+                        settingDecided = true;
                     }
                     if (returnScanner.RawParameterDictionary["392"].CurrentValue.Value.ToUpper().StartsWith(returnScanner.ADFParameterCat.GlobalData.AppendATabADFBuffer.ToUpper()))
                     {
                         returnScanner.ADFParameterCat.ADFSetting = GlobalEnumerations.ADFSettings.SuffixTab;
-                        flag6 = true;
+                        settingDecided = true;
                     }
                 }
-                if (!flag6)
+                if (!settingDecided)
                 {
                     ADFGlobalData aDFGlobalData = returnScanner.ADFParameterCat.GlobalData;
                     Dictionary<int, ADFRuleSet> rules = new Dictionary<int, ADFRuleSet>();
@@ -169,7 +169,7 @@ namespace DorriLia
                         returnScanner.ADFParameterCat.ADFSetting = GlobalEnumerations.ADFSettings.None;
                     }
 
-                    flag6 = true;
+                    settingDecided = true;
                 }
             }
             if (hasPrefixSuffixModeParameter)
@@ -206,8 +206,8 @@ namespace DorriLia
                 }
             }
 
-            bool flag7 = false;
-            int num2 = 0;
+            bool keyCodeFound = false;
+            int keyCodeAscii = 0;
             if (hasPrefixParameters)
             {
                 // The prefix key code is the hex byte after "0x" in parameter 99 times 1000 plus the
@@ -215,45 +215,45 @@ namespace DorriLia
                 // 1000 + 13 = 1013, which must equal a KeyCodeASCII in GlobalData. A value shorter
                 // than four characters or with a non-hex digit there throws, and nothing in this
                 // method catches it.
-                num2 = Convert.ToInt32(returnScanner.RawParameterDictionary["99"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 + Convert.ToInt32(returnScanner.RawParameterDictionary["105"].CurrentValue.Value.Trim().Substring(2, 2), 16);
+                keyCodeAscii = Convert.ToInt32(returnScanner.RawParameterDictionary["99"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 + Convert.ToInt32(returnScanner.RawParameterDictionary["105"].CurrentValue.Value.Trim().Substring(2, 2), 16);
                 foreach (ADFKeyCodeGroup value3 in returnScanner.ADFParameterCat.GlobalData.KeyCodeGroups.Values)
                 {
                     foreach (ADFKeyCode value4 in value3.KeyCodes.Values)
                     {
-                        if (value4.KeyCodeASCII == num2)
+                        if (value4.KeyCodeASCII == keyCodeAscii)
                         {
                             returnScanner.ADFParameterCat.Prefix = value4;
-                            flag7 = true;
+                            keyCodeFound = true;
                             break;
                         }
                     }
 
-                    if (flag7)
+                    if (keyCodeFound)
                     {
                         break;
                     }
                 }
 
                 // Resets the found flag so that the following suffix search starts fresh.
-                flag7 = false;
+                keyCodeFound = false;
             }
 
             if (hasSuffix1Parameters)
             {
-                num2 = Convert.ToInt32(returnScanner.RawParameterDictionary["98"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 + Convert.ToInt32(returnScanner.RawParameterDictionary["104"].CurrentValue.Value.Trim().Substring(2, 2), 16);
+                keyCodeAscii = Convert.ToInt32(returnScanner.RawParameterDictionary["98"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 + Convert.ToInt32(returnScanner.RawParameterDictionary["104"].CurrentValue.Value.Trim().Substring(2, 2), 16);
                 foreach (ADFKeyCodeGroup value5 in returnScanner.ADFParameterCat.GlobalData.KeyCodeGroups.Values)
                 {
                     foreach (ADFKeyCode value6 in value5.KeyCodes.Values)
                     {
-                        if (value6.KeyCodeASCII == num2)
+                        if (value6.KeyCodeASCII == keyCodeAscii)
                         {
                             returnScanner.ADFParameterCat.Suffix1 = value6;
-                            flag7 = true;
+                            keyCodeFound = true;
                             break;
                         }
                     }
 
-                    if (flag7)
+                    if (keyCodeFound)
                     {
                         break;
                     }
@@ -274,27 +274,27 @@ namespace DorriLia
                     }
                 }
 
-                flag7 = false;
+                keyCodeFound = false;
             }
 
             // Suffix2 is read only when the category supports it; otherwise its parameters are
             // ignored even if present.
             if (hasSuffix2Parameters && returnScanner.ADFParameterCat.SupportSuffix2)
             {
-                num2 = Convert.ToInt32(returnScanner.RawParameterDictionary["100"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 + Convert.ToInt32(returnScanner.RawParameterDictionary["106"].CurrentValue.Value.Trim().Substring(2, 2), 16);
+                keyCodeAscii = Convert.ToInt32(returnScanner.RawParameterDictionary["100"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 + Convert.ToInt32(returnScanner.RawParameterDictionary["106"].CurrentValue.Value.Trim().Substring(2, 2), 16);
                 foreach (ADFKeyCodeGroup value7 in returnScanner.ADFParameterCat.GlobalData.KeyCodeGroups.Values)
                 {
                     foreach (ADFKeyCode value8 in value7.KeyCodes.Values)
                     {
-                        if (value8.KeyCodeASCII == num2)
+                        if (value8.KeyCodeASCII == keyCodeAscii)
                         {
                             returnScanner.ADFParameterCat.Suffix2 = value8;
-                            flag7 = true;
+                            keyCodeFound = true;
                             break;
                         }
                     }
 
-                    if (flag7)
+                    if (keyCodeFound)
                     {
                         break;
                     }
