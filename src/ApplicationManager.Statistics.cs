@@ -349,8 +349,7 @@ namespace DorriLia
                     // With no filename, a name is built from the model, serial number and time
                     // stamp, for example "Statistics File_M_S_2020.01.02_03-04-05.scnstc". "hh" is
                     // a 12-hour clock, so AM and PM times can give the same name.
-                    StatScanner obj = ScannerObject;
-                    string[] obj2 = new string[9]
+                    string[] fileNameParts = new string[9]
                     {
                 "Statistics File_",
                 ScannerObject.Model,
@@ -363,12 +362,12 @@ namespace DorriLia
                 null
                     };
                     DateTime timeStamp = ScannerObject.TimeStamp;
-                    obj2[5] = timeStamp.ToString("yyyy.MM.dd");
-                    obj2[6] = "_";
+                    fileNameParts[5] = timeStamp.ToString("yyyy.MM.dd");
+                    fileNameParts[6] = "_";
                     timeStamp = ScannerObject.TimeStamp;
-                    obj2[7] = timeStamp.ToString("hh-mm-ss");
-                    obj2[8] = ".scnstc";
-                    obj.Filename = string.Concat(obj2);
+                    fileNameParts[7] = timeStamp.ToString("hh-mm-ss");
+                    fileNameParts[8] = ".scnstc";
+                    ScannerObject.Filename = string.Concat(fileNameParts);
                     Path.GetFileNameWithoutExtension(ScannerObject.Filename);
                 }
 
