@@ -372,18 +372,18 @@ namespace DorriLia
                 }
 
                 _ = ScannerObject.TimeStamp;
-                string text = VendorInfo.GetText("stat-email-body");
-                text = text.Replace("%family%", ScannerObject.Plugin.Family).Replace("%configfilename%", Path.GetFileName(ScannerObject.Filename)).Replace("%model%", ScannerObject.Model)
+                string emailBody = VendorInfo.GetText("stat-email-body");
+                emailBody = emailBody.Replace("%family%", ScannerObject.Plugin.Family).Replace("%configfilename%", Path.GetFileName(ScannerObject.Filename)).Replace("%model%", ScannerObject.Model)
                     .Replace("%serialno%", ScannerObject.SerialNumber);
                 DateTime emailTimeStamp = ScannerObject.TimeStamp;
-                text = text.Replace("%timestamp%", emailTimeStamp.ToString()).Replace("%pluginname%", ScannerObject.Plugin.FullNameEx).Replace("%notes%", ScannerObject.Notes);
-                string text2 = Paths.Temp + "\\" + Path.GetFileName(ScannerObject.Filename);
-                if (File.Exists(text2))
+                emailBody = emailBody.Replace("%timestamp%", emailTimeStamp.ToString()).Replace("%pluginname%", ScannerObject.Plugin.FullNameEx).Replace("%notes%", ScannerObject.Notes);
+                string attachmentPath = Paths.Temp + "\\" + Path.GetFileName(ScannerObject.Filename);
+                if (File.Exists(attachmentPath))
                 {
                     try
                     {
-                        File.Delete(text2);
-                        if (SaveScannerStatistics(ScannerObject, text2) != GlobalEnumerations.IOReturnCodes.Success)
+                        File.Delete(attachmentPath);
+                        if (SaveScannerStatistics(ScannerObject, attachmentPath) != GlobalEnumerations.IOReturnCodes.Success)
                         {
                             throw new IOException();
                         }
@@ -393,16 +393,16 @@ namespace DorriLia
                         // If the old temporary copy cannot be replaced, a unique temp name with a
                         // .scnstc extension is used instead. The empty file made by
                         // GetTempFileName is deleted first.
-                        text2 = Path.GetTempFileName();
-                        File.Delete(text2);
-                        text2 += ".scnstc";
-                        if (SaveScannerStatistics(ScannerObject, text2) != GlobalEnumerations.IOReturnCodes.Success)
+                        attachmentPath = Path.GetTempFileName();
+                        File.Delete(attachmentPath);
+                        attachmentPath += ".scnstc";
+                        if (SaveScannerStatistics(ScannerObject, attachmentPath) != GlobalEnumerations.IOReturnCodes.Success)
                         {
                             return false;
                         }
                     }
                 }
-                else if (SaveScannerStatistics(ScannerObject, text2) != GlobalEnumerations.IOReturnCodes.Success)
+                else if (SaveScannerStatistics(ScannerObject, attachmentPath) != GlobalEnumerations.IOReturnCodes.Success)
                 {
                     return false;
                 }
@@ -412,8 +412,8 @@ namespace DorriLia
                 ScannerObject.Filename = filename;
                 EmailClient emailClient = new EmailClient();
                 ArrayList arrayList = new ArrayList();
-                arrayList.Add(text2);
-                emailClient.SendEmail(new ArrayList(), ScannerObject.Model + " - " + ScannerObject.SerialNumber + " - " + ScannerObject.TimeStamp.ToString() + " - Scanner Statistics", arrayList, text);
+                arrayList.Add(attachmentPath);
+                emailClient.SendEmail(new ArrayList(), ScannerObject.Model + " - " + ScannerObject.SerialNumber + " - " + ScannerObject.TimeStamp.ToString() + " - Scanner Statistics", arrayList, emailBody);
 
                 return true;
             }
