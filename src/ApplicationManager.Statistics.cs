@@ -85,20 +85,20 @@ namespace DorriLia
                             // ADFValue.
                             for (int i = 0; i < 6; i++)
                             {
-                                string str = (i + 98).ToString();
-                                string str2 = (i + 104).ToString();
+                                string actionParameterId = (i + 98).ToString();
+                                string keyCodeParameterId = (i + 104).ToString();
                                 int result = 7;
                                 int result2 = 13;
-                                if (returnScanner.RawParameterDictionary.ContainsKey(str))
+                                if (returnScanner.RawParameterDictionary.ContainsKey(actionParameterId))
                                 {
                                     // Parsing starts after the two-character "0x" prefix. If
                                     // TryParse fails, result becomes 0 rather than keeping the
                                     // default 7, so a malformed value selects action value 64.
-                                    int.TryParse(returnScanner.RawParameterDictionary[str].CurrentValue.Value.Substring(2), NumberStyles.HexNumber, null, out result);
+                                    int.TryParse(returnScanner.RawParameterDictionary[actionParameterId].CurrentValue.Value.Substring(2), NumberStyles.HexNumber, null, out result);
                                 }
-                                if (returnScanner.RawParameterDictionary.ContainsKey(str2))
+                                if (returnScanner.RawParameterDictionary.ContainsKey(keyCodeParameterId))
                                 {
-                                    int.TryParse(returnScanner.RawParameterDictionary[str2].CurrentValue.Value.Substring(2), NumberStyles.HexNumber, null, out result2);
+                                    int.TryParse(returnScanner.RawParameterDictionary[keyCodeParameterId].CurrentValue.Value.Substring(2), NumberStyles.HexNumber, null, out result2);
                                 }
                                 // The action is looked up by 64 + the parameter byte, so the
                                 // default byte 7 gives action value 71. The key code index
