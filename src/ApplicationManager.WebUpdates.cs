@@ -106,25 +106,25 @@ namespace DorriLia
                 BiOpticReportObj.SetResourceInfo(resourceObj);
 
                 // Bioptic report data.
-                BiOpticReportInfo SingleBarcodeReportInfoObj = new BiOpticReportInfo();
+                BiOpticReportInfo BiOpticReportInfoObj = new BiOpticReportInfo();
 
-                SingleBarcodeReportInfoObj.ScannerName = ScannerObj.Family;
+                BiOpticReportInfoObj.ScannerName = ScannerObj.Family;
                 // SerialNumber is filled with the plugin name, the same value as PlugInName.
-                SingleBarcodeReportInfoObj.SerialNumber = ScannerObj.Plugin.FullName;
-                SingleBarcodeReportInfoObj.ConfigFileName = ScannerObj.ConfigName;
-                SingleBarcodeReportInfoObj.FileVersion = ScannerObj.ConfigFileVersion;
-                SingleBarcodeReportInfoObj.FilePrintDate = DateTime.Now.ToString();
+                BiOpticReportInfoObj.SerialNumber = ScannerObj.Plugin.FullName;
+                BiOpticReportInfoObj.ConfigFileName = ScannerObj.ConfigName;
+                BiOpticReportInfoObj.FileVersion = ScannerObj.ConfigFileVersion;
+                BiOpticReportInfoObj.FilePrintDate = DateTime.Now.ToString();
                 // The modified date uses a fixed dd-MMM-yy pattern, while the print date uses the
                 // current culture's default format.
-                SingleBarcodeReportInfoObj.FileModifyDate = ScannerObj.ConfigFileModifiedDate.ToString("dd-MMM-yy");
-                SingleBarcodeReportInfoObj.ScannerBitmap = ScannerObj.Plugin.Picture;
-                SingleBarcodeReportInfoObj.FirmwareVersion = ScannerObj.Plugin.Revision;
-                SingleBarcodeReportInfoObj.WindowsFileName = Path.GetFileName(ScannerObj.ConfigFileName);
-                SingleBarcodeReportInfoObj.PlugInName = ScannerObj.Plugin.FullName;
-                SingleBarcodeReportInfoObj.Notes = ScannerObj.Notes;
-                SingleBarcodeReportInfoObj.FooterBitmap = NGVendor.VendorInfo.GetImage("PrintFooterLogo");
+                BiOpticReportInfoObj.FileModifyDate = ScannerObj.ConfigFileModifiedDate.ToString("dd-MMM-yy");
+                BiOpticReportInfoObj.ScannerBitmap = ScannerObj.Plugin.Picture;
+                BiOpticReportInfoObj.FirmwareVersion = ScannerObj.Plugin.Revision;
+                BiOpticReportInfoObj.WindowsFileName = Path.GetFileName(ScannerObj.ConfigFileName);
+                BiOpticReportInfoObj.PlugInName = ScannerObj.Plugin.FullName;
+                BiOpticReportInfoObj.Notes = ScannerObj.Notes;
+                BiOpticReportInfoObj.FooterBitmap = NGVendor.VendorInfo.GetImage("PrintFooterLogo");
 
-                BiOpticReportObj.SetBiOpticReportInfo(SingleBarcodeReportInfoObj);
+                BiOpticReportObj.SetBiOpticReportInfo(BiOpticReportInfoObj);
                 BiOpticReportObj.SetParamInfo(ScannerObj);
             }
             catch (Exception ex)
@@ -222,13 +222,13 @@ namespace DorriLia
 
                 // Set the milSize list for the combo box.
                 BarcodeGenerator dummyObj = new BarcodeGenerator();
-                Dictionary<String, object> value = DefaultsBarcodeReportObj.GetBarcodeFormats();
+                Dictionary<String, object> barcodeFormats = DefaultsBarcodeReportObj.GetBarcodeFormats();
 
                 // The format dictionary has to use the keys "0" to Count-1; a gap throws
                 // KeyNotFoundException and makes the method return false.
-                for (int i = 0; i < (value.Count); i++)
+                for (int i = 0; i < (barcodeFormats.Count); i++)
                 {
-                    PrintObject.MilSizeList.Add(((milSizeInfo)value[i.ToString()]).desc);
+                    PrintObject.MilSizeList.Add(((milSizeInfo)barcodeFormats[i.ToString()]).desc);
                 }
 
                 // Select the first mil size by default.
