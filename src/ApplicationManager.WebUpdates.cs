@@ -50,12 +50,12 @@ namespace DorriLia
                 // The entries are added in dictionary order, so the paper index preference only
                 // lines up with this list if GetPaperSizeList returns its entries in the same
                 // order each time.
-                System.Collections.IEnumerator list = (System.Collections.IEnumerator)papersizeList.GetEnumerator();
+                System.Collections.IEnumerator paperSizeEnumerator = (System.Collections.IEnumerator)papersizeList.GetEnumerator();
                 KeyValuePair<string, PaperType> value;
 
-                while (list.MoveNext())
+                while (paperSizeEnumerator.MoveNext())
                 {
-                    value = ((KeyValuePair<string, PaperType>)list.Current);
+                    value = ((KeyValuePair<string, PaperType>)paperSizeEnumerator.Current);
                     PrintObject.PageSizeList.Add(value.Value.PaperName);
                 }
 
@@ -236,12 +236,12 @@ namespace DorriLia
 
                 // Set the page size list for the combo box.
                 Dictionary<string, PaperType> papersizeList = ((Report)DefaultsBarcodeReportObj).GetPaperSizeList();
-                System.Collections.IEnumerator list = (System.Collections.IEnumerator)papersizeList.GetEnumerator();
+                System.Collections.IEnumerator paperSizeEnumerator = (System.Collections.IEnumerator)papersizeList.GetEnumerator();
                 KeyValuePair<string, PaperType> pair;
 
-                while (list.MoveNext())
+                while (paperSizeEnumerator.MoveNext())
                 {
-                    pair = ((KeyValuePair<string, PaperType>)list.Current);
+                    pair = ((KeyValuePair<string, PaperType>)paperSizeEnumerator.Current);
                     PrintObject.PageSizeList.Add(pair.Value.PaperName);
                 }
 
@@ -332,12 +332,12 @@ namespace DorriLia
 
                 // Set the page size list for the combo box.
                 Dictionary<string, PaperType> papersizeList = ((Report)StatisticsReportObj).GetPaperSizeList();
-                System.Collections.IEnumerator list = (System.Collections.IEnumerator)papersizeList.GetEnumerator();
+                System.Collections.IEnumerator paperSizeEnumerator = (System.Collections.IEnumerator)papersizeList.GetEnumerator();
                 KeyValuePair<string, PaperType> value;
 
-                while (list.MoveNext())
+                while (paperSizeEnumerator.MoveNext())
                 {
-                    value = ((KeyValuePair<string, PaperType>)list.Current);
+                    value = ((KeyValuePair<string, PaperType>)paperSizeEnumerator.Current);
                     PrintObject.PageSizeList.Add(value.Value.PaperName);
                 }
 
@@ -969,13 +969,13 @@ namespace DorriLia
             {
                 // The loop walks a copy so items can be removed from FileUpdates without
                 // invalidating the enumerator.
-                List<NGSolutionGlobals.ApplicationUpdate> filteredList = new List<ApplicationUpdate>();
-                filteredList.AddRange(appUpdateManifest.FileUpdates);
+                List<NGSolutionGlobals.ApplicationUpdate> fileUpdatesCopy = new List<ApplicationUpdate>();
+                fileUpdatesCopy.AddRange(appUpdateManifest.FileUpdates);
                 
                 try
                 {
                     // go through each of available file updates, and compare md5 checksum with the local version
-                    foreach (NGSolutionGlobals.ApplicationUpdate appUpdate in filteredList)
+                    foreach (NGSolutionGlobals.ApplicationUpdate appUpdate in fileUpdatesCopy)
                     {
                         // Target files that do not exist locally always stay in the update list.
                         FileInfo fileInfo = new FileInfo(appUpdate.AbsoluteTargetPath);
