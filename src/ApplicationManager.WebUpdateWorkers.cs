@@ -57,21 +57,21 @@ namespace DorriLia
                     {
                         webUpdates = new WebUpdates();
                         webUpdates.IsValid = true;
-                        foreach (ScannerPlugInVersion npg in allPlugInsUpdates.NewPlugins)
+                        foreach (ScannerPlugInVersion newPlugIn in allPlugInsUpdates.NewPlugins)
                         {
                             if (plugInFilterFieldsDictionary[PlugInQueryField.FIRMWARE].Substring(0, 5).ToUpper() ==
-                                npg.Firmware.Substring(0, 5).ToUpper())
+                                newPlugIn.Firmware.Substring(0, 5).ToUpper())
                             {
-                                webUpdates.NewPlugins.Add(npg);
+                                webUpdates.NewPlugins.Add(newPlugIn);
                             }
                         }
 
-                        foreach (ScannerPlugInVersion pug in allPlugInsUpdates.PluginUpdates)
+                        foreach (ScannerPlugInVersion updatedPlugIn in allPlugInsUpdates.PluginUpdates)
                         {
                             if (plugInFilterFieldsDictionary[PlugInQueryField.FIRMWARE].Substring(0, 5).ToUpper() == 
-                                pug.Firmware.Substring(0, 5).ToUpper())
+                                updatedPlugIn.Firmware.Substring(0, 5).ToUpper())
                             {
-                                webUpdates.PluginUpdates.Add(pug);
+                                webUpdates.PluginUpdates.Add(updatedPlugIn);
                             }
                         }
                     }
@@ -389,13 +389,13 @@ namespace DorriLia
             {
                 case WebUpdateFileTypes.PluginsNew:
                     {
-                        foreach (ScannerPlugInVersion npg in webUpdates.NewPlugins)
+                        foreach (ScannerPlugInVersion plugin in webUpdates.NewPlugins)
                         {
-                            if (npg.DownloadURL != "")
+                            if (plugin.DownloadURL != "")
                             {
                                 //Following line determines the actual file name from the download URL
-                                Uri fileName = new Uri(new Uri(destinationLocalPath), Uri.UnescapeDataString(new Uri(npg.DownloadURL).Segments[new Uri(npg.DownloadURL).Segments.Length - 1]));
-                                downloadURLToLocalPathDictionary[npg.DownloadURL] = fileName.LocalPath;
+                                Uri fileName = new Uri(new Uri(destinationLocalPath), Uri.UnescapeDataString(new Uri(plugin.DownloadURL).Segments[new Uri(plugin.DownloadURL).Segments.Length - 1]));
+                                downloadURLToLocalPathDictionary[plugin.DownloadURL] = fileName.LocalPath;
                             }
                         }
                         totalFileDownloadSize += GetTotalPlugInsSize(webUpdates.NewPlugins);
@@ -403,13 +403,13 @@ namespace DorriLia
                     }
                 case WebUpdateFileTypes.PluginsUpgrade:
                     {
-                        foreach (ScannerPlugInVersion npg in webUpdates.PluginUpdates)
+                        foreach (ScannerPlugInVersion plugin in webUpdates.PluginUpdates)
                         {
-                            if (npg.DownloadURL != "")
+                            if (plugin.DownloadURL != "")
                             {
                                 //Following line determines the actual file name from the download URL
-                                Uri fileName = new Uri(new Uri(destinationLocalPath), Uri.UnescapeDataString(new Uri(npg.DownloadURL).Segments[new Uri(npg.DownloadURL).Segments.Length - 1]));
-                                downloadURLToLocalPathDictionary[npg.DownloadURL] = fileName.LocalPath;
+                                Uri fileName = new Uri(new Uri(destinationLocalPath), Uri.UnescapeDataString(new Uri(plugin.DownloadURL).Segments[new Uri(plugin.DownloadURL).Segments.Length - 1]));
+                                downloadURLToLocalPathDictionary[plugin.DownloadURL] = fileName.LocalPath;
                             }
                         }
                         totalFileDownloadSize += GetTotalPlugInsSize(webUpdates.PluginUpdates);
@@ -435,13 +435,13 @@ namespace DorriLia
                         downloadPlugInsList.AddRange(webUpdates.NewPlugins);
                         downloadPlugInsList.AddRange(webUpdates.PluginUpdates);
 
-                        foreach (ScannerPlugInVersion npg in downloadPlugInsList)
+                        foreach (ScannerPlugInVersion plugin in downloadPlugInsList)
                         {
-                            if (npg.DownloadURL != "")
+                            if (plugin.DownloadURL != "")
                             {
                                 //Following line determines the actual file name from the download URL
-                                Uri fileName = new Uri(new Uri(destinationLocalPath), Uri.UnescapeDataString(new Uri(npg.DownloadURL).Segments[new Uri(npg.DownloadURL).Segments.Length - 1]));
-                                downloadURLToLocalPathDictionary[npg.DownloadURL] = fileName.LocalPath;
+                                Uri fileName = new Uri(new Uri(destinationLocalPath), Uri.UnescapeDataString(new Uri(plugin.DownloadURL).Segments[new Uri(plugin.DownloadURL).Segments.Length - 1]));
+                                downloadURLToLocalPathDictionary[plugin.DownloadURL] = fileName.LocalPath;
                             }
                         }
                         totalFileDownloadSize += GetTotalPlugInsSize(downloadPlugInsList);
