@@ -118,8 +118,8 @@ namespace DorriLia
             }
             else if (!webUpdates.IsValid)
             {//Some other rare unclassified error has happened
-                CheckForUpdatesCompleteEventArgs notReachableArgs = new CheckForUpdatesCompleteEventArgs(CheckForUpdatesReturnCodes.Unclassified);
-                NGEvents.GetManager().CheckForUpdateCompleteEventRaiser(notReachableArgs);
+                CheckForUpdatesCompleteEventArgs unclassifiedArgs = new CheckForUpdatesCompleteEventArgs(CheckForUpdatesReturnCodes.Unclassified);
+                NGEvents.GetManager().CheckForUpdateCompleteEventRaiser(unclassifiedArgs);
             }
 
             state.ResetWebQueryState();
@@ -275,7 +275,7 @@ namespace DorriLia
         private WebUpdates filterForNewAndUpdatedPlugins(WebUpdates allPlugins)
         {
             List<ScannerPlugInVersion> newPlugInList = new List<ScannerPlugInVersion>();
-            List<ScannerPlugInVersion> obsoletePlugInList = new List<ScannerPlugInVersion>();
+            List<ScannerPlugInVersion> updatedPlugInList = new List<ScannerPlugInVersion>();
             List<ScannerFamily> localPlugInsList = NGPluginManager.PluginManager.GetPluginManager().GetLocalPluginList();
 
             int scannerFamilyIndex, plugInIndex;
@@ -295,7 +295,7 @@ namespace DorriLia
                             if (String.Compare(newPlugInVersion.Revision, localPlugInVersion.Revision) > 0)
                             {
                                 //If the revision number is greater, it's an upgrade
-                                obsoletePlugInList.Add(newPlugInVersion);
+                                updatedPlugInList.Add(newPlugInVersion);
                                 plugInVersionFilteredOut = true;
                                 break;
                             }
@@ -304,7 +304,7 @@ namespace DorriLia
                                 //If the revision number is the same, but builds are different, it's an update
                                 if (newPlugInVersion.Build > localPlugInVersion.Build)
                                 {
-                                    obsoletePlugInList.Add(newPlugInVersion);
+                                    updatedPlugInList.Add(newPlugInVersion);
                                     plugInVersionFilteredOut = true;
                                     break;
                                 }
@@ -325,7 +325,7 @@ namespace DorriLia
                             if (String.Compare(newPlugInVersion.Revision, localPlugInsList[scannerFamilyIndex].ScannerPlugInList[plugInIndex].ScannerPlugInVersionList.Last().Value.Revision) < 0)
                             {
                                 //If revision number is less, it's a downgrade
-                                obsoletePlugInList.Add(newPlugInVersion);
+                                updatedPlugInList.Add(newPlugInVersion);
                             }
                         }
                     }
@@ -340,7 +340,7 @@ namespace DorriLia
                 }
             }
 
-            return new WebUpdates() { NewPlugins = newPlugInList, PluginUpdates = obsoletePlugInList, 
+            return new WebUpdates() { NewPlugins = newPlugInList, PluginUpdates = updatedPlugInList, 
                 CurrentType = WebUpdateFileTypes.PluginsCombined, IsValid = true};
         }
 
@@ -472,12 +472,12 @@ namespace DorriLia
         //WS manager doesnt seem to have a mechanism to reliably detect local machine host name used in the remote URL 
         //when downloading locally from a safe zone prior to debugging, the local host name for the app server is congiurable as well
         //equating the local host name got from NG SOLUTION XML file fails because remote name is explicitly used instead of local name
-        private bool downloadAppUpdateManifest(string downloadFromURL, string downloadToURL)
+        private bool downloadAppUpdateManifest(string downloadFromURL, string downloadToPath)
         {
             WebServiceManager ws = WebServiceManager.GetWebServiceManager();
             Dictionary<string, string> downloadURLToLocalPathDictionary = new Dictionary<string, string>();
 
-            downloadURLToLocalPathDictionary.Add(downloadFromURL, downloadToURL);
+            downloadURLToLocalPathDictionary.Add(downloadFromURL, downloadToPath);
 
             lock (appUpdateManifest)
             {
@@ -500,7 +500,7 @@ namespace DorriLia
 
             //Further check to make sure file is a available on paths 
             //Sometime an incorrect file name or a file that's being transferred in is referenced
-            if (!File.Exists(downloadToURL))
+            if (!File.Exists(downloadToPath))
             {
                 state.WebDownloadError = true;
                 return false;
@@ -547,8 +547,8 @@ namespace DorriLia
                 case WebUpdateFileTypes.ApplicationUpdates:
                 case WebUpdateFileTypes.ApplicationUpdatesDownload:
                     {
-                        ParameterizedThreadStart PluginInstallThread = new ParameterizedThreadStart(installAppUpdatesAsync);
-                        Thread installThread = new Thread(PluginInstallThread);
+                        ParameterizedThreadStart appUpdateInstallStart = new ParameterizedThreadStart(installAppUpdatesAsync);
+                        Thread installThread = new Thread(appUpdateInstallStart);
                         installThread.Start(updatesList);
                         break;
                     }
