@@ -222,60 +222,59 @@ namespace DorriLia
                     if(plugInMaxBarcodesPerPage==6 )
                         plugInMaxBarcodesPerPage = 12;
 
+                    int maxbc1 = 500;
                     int maxbc2 = 500;
                     int maxbc4 = 500;
                     int maxbc6 = 500;
-                    int maxbc8 = 500;
+                    int maxbc8 = 300;
                     int maxbc10 = 300;
-                    int maxbc12 = 300;
+                    int maxbc12 = 280;
                     int maxbc14 = 280;
-                    int maxbc16 = 280;
                     int maxbc1L = 500;
                     int maxbc2L = 500;
                     int maxbc4L = 500;
                     int maxbc6L = 500;
 
 
-                    int maxbcs = 280;
-                    int maxbs2 = 11;
-                    int maxbs3 = 11;
-                    int maxbs = 11;
-                    // Each max-N setting fills the entry for the next key up: max-1 goes to "1",
-                    // max-2 to "2", max-4 to "4", max-16 to "16". The variable names do not match
-                    // the keys.
-                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-1-barcode-height"), ref maxbc2);
-                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-2-barcode-height"), ref maxbc4);
-                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-4-barcode-height"), ref maxbc6);
-                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-6-barcode-height"), ref maxbc8);
-                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-8-barcode-height"), ref maxbc10);
-                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-10-barcode-height"), ref maxbc12);
-                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-12-barcode-height"), ref maxbc14);
-                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-14-barcode-height"), ref maxbc16);
-                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-16-barcode-height"), ref maxbcs);
+                    int maxbc16 = 280;
+                    int maxMilSize = 11;
+                    int maxMilSizeLandscape = 11;
+                    int maxMilSizeLandscapeOneBarcode = 11;
+                    // Each max-N setting fills the entry for key N: max-1 goes to "1",
+                    // max-2 to "2", max-4 to "4", max-16 to "16".
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-1-barcode-height"), ref maxbc1);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-2-barcode-height"), ref maxbc2);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-4-barcode-height"), ref maxbc4);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-6-barcode-height"), ref maxbc6);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-8-barcode-height"), ref maxbc8);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-10-barcode-height"), ref maxbc10);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-12-barcode-height"), ref maxbc12);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-14-barcode-height"), ref maxbc14);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-16-barcode-height"), ref maxbc16);
 
                     ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-1-barcode-height-landscape"), ref maxbc1L);
                     ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-2-barcode-height-landscape"), ref maxbc2L);
                     ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-4-barcode-height-landscape"), ref maxbc4L);
                     ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-6-barcode-height-landscape"), ref maxbc6L);
 
-                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-barcode-mil"), ref maxbs2);
-                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-barcode-mil-landscape"), ref maxbs3);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-barcode-mil"), ref maxMilSize);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-barcode-mil-landscape"), ref maxMilSizeLandscape);
 
-                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-1-barcode-mil-landscape"), ref maxbs);
+                    ReadIntSetting(mgrRes.GetSettingNode("/appconfig/settings/reporter/max-1-barcode-mil-landscape"), ref maxMilSizeLandscapeOneBarcode);
 
                     // Keys are barcodes-per-page counts as strings; an "L" suffix marks landscape.
                     // The report looks up the height limit by these keys.
                     Dictionary<string, int> maxBarcodeHeights = new Dictionary<string, int>();
 
-                    maxBarcodeHeights.Add("1", maxbc2);
-                    maxBarcodeHeights.Add("2", maxbc4);
-                    maxBarcodeHeights.Add("4", maxbc6);
-                    maxBarcodeHeights.Add("6", maxbc8);
-                    maxBarcodeHeights.Add("8", maxbc10);
-                    maxBarcodeHeights.Add("10", maxbc12);
-                    maxBarcodeHeights.Add("12", maxbc14);
-                    maxBarcodeHeights.Add("14", maxbc16);
-                    maxBarcodeHeights.Add("16", maxbcs);
+                    maxBarcodeHeights.Add("1", maxbc1);
+                    maxBarcodeHeights.Add("2", maxbc2);
+                    maxBarcodeHeights.Add("4", maxbc4);
+                    maxBarcodeHeights.Add("6", maxbc6);
+                    maxBarcodeHeights.Add("8", maxbc8);
+                    maxBarcodeHeights.Add("10", maxbc10);
+                    maxBarcodeHeights.Add("12", maxbc12);
+                    maxBarcodeHeights.Add("14", maxbc14);
+                    maxBarcodeHeights.Add("16", maxbc16);
 
                     maxBarcodeHeights.Add("1L", maxbc1L);
                     maxBarcodeHeights.Add("2L", maxbc2L);
@@ -285,9 +284,9 @@ namespace DorriLia
                     // Mil-size limits keyed by layout: portrait default, landscape, and landscape
                     // with a single barcode.
                     Dictionary<string, int> maxBarcodeWidths = new Dictionary<string, int>();
-                    maxBarcodeWidths.Add("default", maxbs2);
-                    maxBarcodeWidths.Add("landscape", maxbs3);
-                    maxBarcodeWidths.Add("landscapeOneBarcode", maxbs);
+                    maxBarcodeWidths.Add("default", maxMilSize);
+                    maxBarcodeWidths.Add("landscape", maxMilSizeLandscape);
+                    maxBarcodeWidths.Add("landscapeOneBarcode", maxMilSizeLandscapeOneBarcode);
 
 
                     BarcodeReportObj.MaxBarcodeHeights = maxBarcodeHeights;
