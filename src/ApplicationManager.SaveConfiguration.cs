@@ -62,10 +62,10 @@ namespace DorriLia
                 PluginNameElement.Attributes.Append(PluginBuildAttribute);
 
                 XmlElement ModelElement = ConfigurationXmlDocument.CreateElement("models");
-                foreach (string Buffer in ScannerObject.Plugin.Models)
+                foreach (string modelName in ScannerObject.Plugin.Models)
                 {
                     XmlElement Model = ConfigurationXmlDocument.CreateElement("model");
-                    Model.InnerText = Buffer;
+                    Model.InnerText = modelName;
                     ModelElement.AppendChild(Model);
                     Model = null;
                 }
@@ -110,12 +110,12 @@ namespace DorriLia
                 foreach (var configOption in ScannerObject.ConfigOptionsDictionary.Values)
                 {
                     var node = ConfigurationXmlDocument.CreateElement("parameter");
-                    var xmlName = ConfigurationXmlDocument.CreateAttribute("id");
+                    var idAttribute = ConfigurationXmlDocument.CreateAttribute("id");
 
                     node.InnerText = configOption.CurrentValue.Value;
-                    xmlName.Value = configOption.ID;
+                    idAttribute.Value = configOption.ID;
 
-                    node.Attributes.Append(xmlName);
+                    node.Attributes.Append(idAttribute);
 
                     configOptionsElement.AppendChild(node);
                 }
@@ -459,7 +459,7 @@ namespace DorriLia
 					ChangeDetected = true;
 				}
 
-				int selectedIndex = (int)PrintObject.BarcodesPerPageListIndex;
+				int selectedIndex = PrintObject.BarcodesPerPageListIndex;
 
 				int maxAllowedBarcodes = 3;
 				int maxBarcodesForLayout = 6;
@@ -539,7 +539,7 @@ namespace DorriLia
 				// selectedIndex passes through a byte cast, so a value of -1 (an empty valid list
 				// gives validOptionCount - 1 = -1) becomes 255 and then fails the list lookup
 				// below. That failure is caught by the outer handler, which returns false.
-				PrintObject.BarcodesPerPageListIndex = (int)(byte)selectedIndex;
+				PrintObject.BarcodesPerPageListIndex = (byte)selectedIndex;
 				if (BarcodeReportObj.BarcodesPerPage != Int32.Parse(PrintObject.BarcodesPerPageList[PrintObject.BarcodesPerPageListIndex]))
 				{
 					BarcodeReportObj.BarcodesPerPage = Int32.Parse(PrintObject.BarcodesPerPageList[PrintObject.BarcodesPerPageListIndex]);
