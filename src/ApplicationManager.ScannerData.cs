@@ -153,8 +153,7 @@ namespace DorriLia
                                 {
                                     if (rule.IsValid)
                                     {
-                                        ADFRule temprule = rule;
-                                        updatedRuleSets[key].Rules.Add(temprule);
+                                        updatedRuleSets[key].Rules.Add(rule);
                                     }
                                 }
                             }
@@ -736,8 +735,7 @@ namespace DorriLia
                     (parameterItem.ValueType == "A"))
                 {
                     // convert a hex attribute to its decimal form 
-                    int Value = Int32.Parse(parameterItem.CurrentValue.Value.Replace("0x", "").Replace(" ", ""), NumberStyles.HexNumber);
-                    valueXML.InnerText = Value.ToString();
+                    valueXML.InnerText = Int32.Parse(parameterItem.CurrentValue.Value.Replace("0x", "").Replace(" ", ""), NumberStyles.HexNumber).ToString();
                 }
                 else if (parameterItem.ValueType != "S")
                 {
