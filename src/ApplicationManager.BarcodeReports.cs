@@ -309,21 +309,21 @@ namespace DorriLia
                 // offered and max is 4.
                 for (i = 0; i < bplist.Count; i++)
                 {
-                    int l = int.Parse(bplist[i.ToString()]);
-                    if (l > barcodesPerPage || l > plugInMaxBarcodesPerPage)
+                    int barcodeCount = int.Parse(bplist[i.ToString()]);
+                    if (barcodeCount > barcodesPerPage || barcodeCount > plugInMaxBarcodesPerPage)
                         break;
                     PrintObject.BarcodesPerPageList.Add(bplist[i.ToString()]);
                     ++max;
                 }
 
                 //Config explicitly overrides defaults; NG-1964 sez might missing, defaults so this is now in try block
-                int pagePerBarcodeIndex = -1;
-                int.TryParse(ScannerObj.ConfigOptionsDictionary["100302"].CurrentValue.Value, out pagePerBarcodeIndex);
+                int barcodesPerPageIndex = -1;
+                int.TryParse(ScannerObj.ConfigOptionsDictionary["100302"].CurrentValue.Value, out barcodesPerPageIndex);
                 // Only an index inside the offered entries is used; anything else, including an
                 // unparsed value, falls back to the last offered entry, which is the largest
                 // allowed count.
-                if(pagePerBarcodeIndex >=0 && pagePerBarcodeIndex <= max-1)  //Best not to expect the "validator" to handle a missing config since indexing will down here
-                    PrintObject.BarcodesPerPageListIndex = pagePerBarcodeIndex;
+                if(barcodesPerPageIndex >=0 && barcodesPerPageIndex <= max-1)  //Best not to expect the "validator" to handle a missing config since indexing will down here
+                    PrintObject.BarcodesPerPageListIndex = barcodesPerPageIndex;
                 else // its not in the Combobox
                     PrintObject.BarcodesPerPageListIndex = (byte)(max - 1);
  
@@ -332,8 +332,8 @@ namespace DorriLia
                  // move-to-end list.
                  BarcodeReportObj.AppendLastParamBarcodes.Clear();
                 //NG1556: Populate paramBarcodes array to move them to the end
-                 string mte;
-                 mte = GetManager()._AppResource.GetSettingNode("/appconfig/settings/reporter/move-to-end-parameters");
+                 string moveToEndSetting;
+                 moveToEndSetting = GetManager()._AppResource.GetSettingNode("/appconfig/settings/reporter/move-to-end-parameters");
                  string cfgTxt = mgrRes.GetSettingXML("/appconfig/settings/reporter");
                  // Mandatory parameters are loaded from the reporter section of the settings XML,
                  // not from the scanner configuration.
@@ -341,7 +341,7 @@ namespace DorriLia
 
                  // Comma-separated parameter names; each piece is added as-is, with no trimming
                  // and no removal of empty pieces.
-                 string[] moveAppendLastParams = mte.Split(',');
+                 string[] moveAppendLastParams = moveToEndSetting.Split(',');
                  BarcodeReportObj.AppendLastParamBarcodes.Clear();
                  for (int p = 0; p < moveAppendLastParams.Length; p++)
                  {
