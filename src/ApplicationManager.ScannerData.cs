@@ -768,26 +768,26 @@ namespace DorriLia
         public GlobalEnumerations.FirmwareCompareReturnCodes CompareFirmware(String Firmware1, String Firmware2)
         {
             // normalize
-            String firmwareType1 = Firmware1.Trim().ToUpper();
-            String firmwareType2 = Firmware2.Trim().ToUpper();
+            String normalizedFirmware1 = Firmware1.Trim().ToUpper();
+            String normalizedFirmware2 = Firmware2.Trim().ToUpper();
 
-            if (firmwareType1 == firmwareType2)
+            if (normalizedFirmware1 == normalizedFirmware2)
             {
                 return GlobalEnumerations.FirmwareCompareReturnCodes.Equal;
             }
 
             // Strings of different lengths are never compared, even if they share a prefix.
-            if (firmwareType1.Length != firmwareType2.Length)
+            if (normalizedFirmware1.Length != normalizedFirmware2.Length)
             {
                 // versions uncomparable
                 return GlobalEnumerations.FirmwareCompareReturnCodes.Incompatible;
             }
 
             // Should be of a supported length
-            if (firmwareType1.Length == 8)
+            if (normalizedFirmware1.Length == 8)
             {
                 // Series 1 USB scanners
-                if (firmwareType1.Substring(0, 5) != firmwareType2.Substring(0, 5))
+                if (normalizedFirmware1.Substring(0, 5) != normalizedFirmware2.Substring(0, 5))
                 {
                     // versions uncomparable
                     return GlobalEnumerations.FirmwareCompareReturnCodes.Incompatible;
@@ -796,10 +796,10 @@ namespace DorriLia
                 // Length-8 strings share their first five characters at this point. Only the keys
                 // built from the tail are compared, and GetFirmwareKeyLen8 decides which tail
                 // characters count.
-                firmwareType1 = this.GetFirmwareKeyLen8(firmwareType1);
-                firmwareType2 = this.GetFirmwareKeyLen8(firmwareType2);
+                normalizedFirmware1 = this.GetFirmwareKeyLen8(normalizedFirmware1);
+                normalizedFirmware2 = this.GetFirmwareKeyLen8(normalizedFirmware2);
 
-                int versionComparison = String.Compare(firmwareType1, firmwareType2);
+                int versionComparison = String.Compare(normalizedFirmware1, normalizedFirmware2);
                 if (versionComparison < 0)
                 {
                     //Scanner on firmware higher than the firmware in CD
@@ -813,17 +813,17 @@ namespace DorriLia
 
                 return GlobalEnumerations.FirmwareCompareReturnCodes.Equal;
             }
-            else if ((firmwareType1.Length >= 16) && (firmwareType1.Length <= 18))
+            else if ((normalizedFirmware1.Length >= 16) && (normalizedFirmware1.Length <= 18))
             {
                 // Portables
-                if (firmwareType1.Substring(1, 5) != firmwareType2.Substring(1, 5))
+                if (normalizedFirmware1.Substring(1, 5) != normalizedFirmware2.Substring(1, 5))
                 {
                     // versions uncomparable
                     return GlobalEnumerations.FirmwareCompareReturnCodes.Incompatible;
                 }
 
                 //series[3, 7] --> [model[2], spl[0] - [version[3,7]]
-                int result = String.Compare(firmwareType1.Substring(9, 7), firmwareType2.Substring(9, 7));
+                int result = String.Compare(normalizedFirmware1.Substring(9, 7), normalizedFirmware2.Substring(9, 7));
                 if (result < 0)
                 {
                     return GlobalEnumerations.FirmwareCompareReturnCodes.OlderImage;
