@@ -65,18 +65,18 @@ namespace DorriLia
 
                 if (tempScanner.Capabilities.ContainsKey(GlobalEnumerations.NGScannerCapabilities.ADF))
                 {
-                    foreach (object temp in tempScanner.Capabilities[GlobalEnumerations.NGScannerCapabilities.ADF].Capabilities)
+                    foreach (object capabilityItem in tempScanner.Capabilities[GlobalEnumerations.NGScannerCapabilities.ADF].Capabilities)
                     {
-                        if (temp is Capability)
+                        if (capabilityItem is Capability)
                         {
-                            Capability tempCap = (Capability)temp;
+                            Capability tempCap = (Capability)capabilityItem;
                             if (tempCap.ID == "ADF")
                             {
-                                foreach (object tempAttribolute in tempCap.Attributes)
+                                foreach (object attributeItem in tempCap.Attributes)
                                 {
-                                    if (tempAttribolute is Attribute)
+                                    if (attributeItem is Attribute)
                                     {
-                                        Attribute tempAttr = (Attribute)tempAttribolute;
+                                        Attribute tempAttr = (Attribute)attributeItem;
 
                                         switch (tempAttr.ID)
                                         {
@@ -115,11 +115,11 @@ namespace DorriLia
                             // attributes never feed the other's variables.
                             if (tempCap.ID == "DLP")
                             {
-                                foreach (object tempAttribolute in tempCap.Attributes)
+                                foreach (object attributeItem in tempCap.Attributes)
                                 {
-                                    if (tempAttribolute is Attribute)
+                                    if (attributeItem is Attribute)
                                     {
-                                        Attribute tempAttr = (Attribute)tempAttribolute;
+                                        Attribute tempAttr = (Attribute)attributeItem;
 
                                         switch (tempAttr.ID)
                                         {
@@ -144,11 +144,11 @@ namespace DorriLia
                 // capability is missing, an empty list is passed.
                 if (tempScanner.Capabilities.ContainsKey(GlobalEnumerations.NGScannerCapabilities.BARCODE))
                 {
-                    foreach (object temp in tempScanner.Capabilities[GlobalEnumerations.NGScannerCapabilities.BARCODE].Capabilities)
+                    foreach (object capabilityItem in tempScanner.Capabilities[GlobalEnumerations.NGScannerCapabilities.BARCODE].Capabilities)
                     {
-                        if (temp is Capability)
+                        if (capabilityItem is Capability)
                         {
-                            Capability tempCap = (Capability)temp;
+                            Capability tempCap = (Capability)capabilityItem;
                             tempBarcodeTypes.Add(tempCap.ID);
                         }
                     }
@@ -425,7 +425,7 @@ namespace DorriLia
                 // tried instead.
                 Scanner requiredScanner = GetScanner(ConnectedScanner.PlugIn);
                 List<string> attribList = new List<string>();
-                bool validFlag = false;
+                bool hasAttribList = false;
                 if (requiredScanner.State == GlobalEnumerations.ScannerObjectStates.NotValid)
                     requiredScanner = GetScanner(ConnectedScanner.LatestPlugIn);
 
@@ -442,7 +442,7 @@ namespace DorriLia
                 {
                     String query;
                     // The attribute list the device reports limits which parameters are requested.
-                    // If the query fails or returns no attributes, validFlag stays false and every
+                    // If the query fails or returns no attributes, hasAttribList stays false and every
                     // eligible parameter is requested.
                     if (rsmControl.GetAllScannerAttributes(ConnectedScanner, out query) == RSMStatus.Success)
                     {
@@ -454,7 +454,7 @@ namespace DorriLia
                         }
                         if (attribList.Count > 0)
                         {
-                            validFlag = true;
+                            hasAttribList = true;
                             // "135" is added by hand so that it passes the attribList filter below
                             // even when the device does not list it.
                             attribList.Add("135");
@@ -470,7 +470,7 @@ namespace DorriLia
                     {
                         string attribsVal = "";
                         {
-                            string decodedVal = "";
+                            string arrayParamIds = "";
                             {
                                 List<string> simpleParams = new List<string>();
                                 {
@@ -479,18 +479,18 @@ namespace DorriLia
                                         RSMStatus _status = RSMStatus.InProcess;
                                         foreach (Parameter para in requiredScanner.RawParameterDictionary.Values)
                                         {
-                                            int temp = -1;
-                                            int.TryParse(para.ID, out temp);
+                                            int numericId = -1;
+                                            int.TryParse(para.ID, out numericId);
                                             // IDs from 45000 to 49999 are never read. IDs that are
                                             // not numeric are skipped too, because TryParse leaves
-                                            // temp at 0 only for a valid parse and sets it to 0 on
-                                            // failure, and the check requires temp >= 0 together
+                                            // numericId at 0 only for a valid parse and sets it to 0 on
+                                            // failure, and the check requires numericId >= 0 together
                                             // with "R W P" permission, so non-numeric IDs pass
                                             // this check only if they parse. Only readable,
                                             // writable parameters are requested.
-                                            if (temp >= 45000 && temp <= 49999)
+                                            if (numericId >= 45000 && numericId <= 49999)
                                                 continue;
-                                            if ((temp >= 0) && (para.Permission == "R W P"))
+                                            if ((numericId >= 0) && (para.Permission == "R W P"))
                                             {
                                                 // String and array parameters are not batched with
                                                 // the others. Those in SAFE_ARRRAY_PARAMETER_LIST
@@ -501,18 +501,18 @@ namespace DorriLia
                                                 {
                                                     if (GlobalConstants.SAFE_ARRRAY_PARAMETER_LIST.Contains(para.ID))
                                                     {
-                                                        if (validFlag == false || attribList.Contains(para.ID))
+                                                        if (hasAttribList == false || attribList.Contains(para.ID))
                                                             arrayParams.Add(para.ID);
                                                     }
                                                     else if (para.ID != GlobalConstants.USB_CONFIG_NAME_PARAMETER)
                                                     {
-                                                        if (validFlag == false || attribList.Contains(para.ID))
+                                                        if (hasAttribList == false || attribList.Contains(para.ID))
                                                             simpleParams.Add(para.ID);
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    if (validFlag == false || attribList.Contains(para.ID))
+                                                    if (hasAttribList == false || attribList.Contains(para.ID))
                                                         attribs += para.ID + ",";
                                                 }
                                             }
@@ -580,15 +580,15 @@ namespace DorriLia
 
                                             foreach (string id in arrayParams)
                                             {
-                                                decodedVal += id + ",";
+                                                arrayParamIds += id + ",";
                                             }
                                             // "533" is put in front only when there is a single
                                             // array parameter. A list with several entries is sent
                                             // as it is.
                                             if (arrayParams.Count == 1)
-                                                attribs = "<attrib_list>533," + decodedVal.Substring(0, decodedVal.Length - 1) + "</attrib_list>";
+                                                attribs = "<attrib_list>533," + arrayParamIds.Substring(0, arrayParamIds.Length - 1) + "</attrib_list>";
                                             else
-                                                attribs = "<attrib_list>" + decodedVal.Substring(0, decodedVal.Length - 1) + "</attrib_list>";
+                                                attribs = "<attrib_list>" + arrayParamIds.Substring(0, arrayParamIds.Length - 1) + "</attrib_list>";
                                             
 
                                             rsmControl.EnterPrivilegeModeWhenProgramming = true;
