@@ -287,14 +287,14 @@ namespace DorriLia
                 if ((tempScanner.RawParameterDictionary.ContainsKey("646")) && (tempScanner.RawParameterDictionary.ContainsKey("645")))
                 {
                     DLParsingGlobalData tempDLParseData = DLParsingCodec.GetDLParsingGlobalData(tempDLParsingVersion);
-                    DLParsingParaCat tempDLParsing = new DLParsingParaCat(tempScanner.RawParameterDictionary["645"], tempDLParseData, (double)tempDLParsingBufferSize);
+                    DLParsingParaCat tempDLParsing = new DLParsingParaCat(tempScanner.RawParameterDictionary["645"], tempDLParseData, tempDLParsingBufferSize);
                     tempScanner.AddDLParsingRules(tempDLParsing);
                     // Applies the default value of "646", not its current value, because nothing
                     // has been read from a device yet.
                     DLParsingCodec.SetDefault(tempDLParsing, tempScanner.RawParameterDictionary["646"].DefaultValue.Value);
                 }
                 else
-                    tempScanner.AddDLParsingRules(new DLParsingParaCat(null, null, (double)tempDLParsingBufferSize));
+                    tempScanner.AddDLParsingRules(new DLParsingParaCat(null, null, tempDLParsingBufferSize));
 
 
                 // A freshly built scanner starts unchanged. The RSM path sets this to true after
