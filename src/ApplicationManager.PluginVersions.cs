@@ -60,21 +60,21 @@ namespace DorriLia
                     XmlNode Root = Doc.DocumentElement;
 
 
-                    ScannerPlugInVersion preV;
+                    ScannerPlugInVersion pluginVersion;
 
-                    // PluginState decides below whether a scanner is built; preV is the plug-in
+                    // PluginState decides below whether a scanner is built; pluginVersion is the plug-in
                     // version found for the name in metadata/plug-in, and a missing node throws
                     // and ends in the InvalidConfigFile result.
-                    GlobalEnumerations.PluginStates PluginState = GetPlugin(Root.SelectSingleNode("metadata/plug-in").InnerText, out preV);
+                    GlobalEnumerations.PluginStates PluginState = GetPlugin(Root.SelectSingleNode("metadata/plug-in").InnerText, out pluginVersion);
                     // A null version and an unavailable version both give the same
                     // NGPluginNotAvailable result, with no file name or config data set.
-                    if (preV == null)
+                    if (pluginVersion == null)
                         return new Scanner()
                         {
                             State = GlobalEnumerations.ScannerObjectStates.NGPluginNotAvailable
                         };
 
-                    if (preV.IsAvailable == false)
+                    if (pluginVersion.IsAvailable == false)
                         return new Scanner()
                     {
                         State = GlobalEnumerations.ScannerObjectStates.NGPluginNotAvailable
@@ -90,13 +90,13 @@ namespace DorriLia
                         // all three build the scanner from the plug-in version and keep the state
                         // on it.
                         case GlobalEnumerations.PluginStates.SetPluginInConfig:
-                            scanner = GetScanner(preV);
+                            scanner = GetScanner(pluginVersion);
                             scanner.PluginState = PluginState;
 
                             break;
                         case GlobalEnumerations.PluginStates.Exist:
                         case GlobalEnumerations.PluginStates.UpdatedImported:
-                            scanner = GetScanner(preV);
+                            scanner = GetScanner(pluginVersion);
                             scanner.PluginState = PluginState;
 
                             break;
@@ -820,7 +820,7 @@ namespace DorriLia
 
 
                 //Still supporting the plugin (only FDC capable + SetPlugin)
-                var NonFDCBox = new List<string>();
+                var versionKeysToRemove = new List<string>();
 
                 // Removal is done in a second pass because a dictionary cannot be changed while
                 // its keys are enumerated.
@@ -831,11 +831,11 @@ namespace DorriLia
                     if (AvailablePlugins[0].ScannerPlugInVersionList[s].FirmwareDownloadCapability != GlobalEnumerations.FirmwareDownloadCapabilities.RSMUpgradeAllowed
                         && AvailablePlugins[0].ScannerPlugInVersionList[s].FirmwareDownloadCapability != GlobalEnumerations.FirmwareDownloadCapabilities.RSMUpgradeAllowedExcludeUpgradeCmd)
                     {
-                        NonFDCBox.Add(s);
+                        versionKeysToRemove.Add(s);
                     }
                 }
 
-                foreach (var s in NonFDCBox)
+                foreach (var s in versionKeysToRemove)
                 {
                     AvailablePlugins[0].ScannerPlugInVersionList.Remove(s);
                 }
@@ -938,9 +938,9 @@ namespace DorriLia
 
                     if (ex is PluginManagerException)
                     {
-                        PluginManagerException s = (PluginManagerException)ex;
+                        PluginManagerException pluginException = (PluginManagerException)ex;
 
-                        switch (s.ID)
+                        switch (pluginException.ID)
                         {
                             case ExceptionType.PluginZipFileCorrupted:
                                 Result = GlobalEnumerations.IOReturnCodes.PluginFileCorrupted;
@@ -949,7 +949,7 @@ namespace DorriLia
                                 // On a name conflict the exception message holds the existing
                                 // plug-in's name; it is returned as PluginName with that plug-in's
                                 // firmware name.
-                                ScannerPlugInVersion pluginVersion = this.GetScannerPluginVersion(s.Message);
+                                ScannerPlugInVersion pluginVersion = this.GetScannerPluginVersion(pluginException.Message);
 
                                 if (pluginVersion != null && pluginVersion.IsAvailable)
                                 {
@@ -961,7 +961,7 @@ namespace DorriLia
                                 }
 
 
-                                PluginName = s.Message;
+                                PluginName = pluginException.Message;
                                 Result = GlobalEnumerations.IOReturnCodes.PluginNameStructFileConflict;
                                 return Result;
                             case ExceptionType.PluginFileNonExist:
