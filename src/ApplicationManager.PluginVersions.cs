@@ -152,7 +152,7 @@ namespace DorriLia
                             if (scanner.RawParameterDictionary[attr.SelectSingleNode("id").InnerText].ValueType == "F")
                                 scanner.RawParameterDictionary[attr.SelectSingleNode("id").InnerText].SetCurrentValue(attr.SelectSingleNode("value").InnerText.ToLower() == "true" ? "1" : "0");
                             // A text value is read without the padding and the "'" that the save adds to it.
-                            else if (scanner.RawParameterDictionary[attr.SelectSingleNode("id").InnerText].ValueType == "S" && attr.SelectSingleNode("id").InnerText != "616" && attr.SelectSingleNode("value").InnerText.EndsWith("'"))
+                            else if (scanner.RawParameterDictionary[attr.SelectSingleNode("id").InnerText].ValueType == "S" && attr.SelectSingleNode("id").InnerText != GlobalConstants.USB_CONFIG_NAME_PARAMETER && attr.SelectSingleNode("value").InnerText.EndsWith("'"))
                                 scanner.RawParameterDictionary[attr.SelectSingleNode("id").InnerText].SetCurrentValue(attr.SelectSingleNode("value").InnerText.Substring(0, attr.SelectSingleNode("value").InnerText.Length - 1).TrimEnd(' '));
                             else
                                 scanner.RawParameterDictionary[attr.SelectSingleNode("id").InnerText].SetCurrentValue(attr.SelectSingleNode("value").InnerText);
@@ -181,7 +181,7 @@ namespace DorriLia
                             if (scanner.RawParameterDictionary[attr.SelectSingleNode("id").InnerText].ValueType == "F")
                                 scanner.RawParameterDictionary[attr.SelectSingleNode("id").InnerText].SetCurrentValue(attr.SelectSingleNode("value").InnerText.ToLower() == "true" ? "1" : "0");
                             // A text value is read without the padding and the "'" that the save adds to it.
-                            else if (scanner.RawParameterDictionary[attr.SelectSingleNode("id").InnerText].ValueType == "S" && attr.SelectSingleNode("id").InnerText != "616" && attr.SelectSingleNode("value").InnerText.EndsWith("'"))
+                            else if (scanner.RawParameterDictionary[attr.SelectSingleNode("id").InnerText].ValueType == "S" && attr.SelectSingleNode("id").InnerText != GlobalConstants.USB_CONFIG_NAME_PARAMETER && attr.SelectSingleNode("value").InnerText.EndsWith("'"))
                                 scanner.RawParameterDictionary[attr.SelectSingleNode("id").InnerText].SetCurrentValue(attr.SelectSingleNode("value").InnerText.Substring(0, attr.SelectSingleNode("value").InnerText.Length - 1).TrimEnd(' '));
                             else
                                 scanner.RawParameterDictionary[attr.SelectSingleNode("id").InnerText].SetCurrentValue(attr.SelectSingleNode("value").InnerText);
