@@ -752,7 +752,7 @@ namespace DorriLia
             // device currently paired.
             if (TargetScanner.BluetoothState == 1 && this.rsmControl.UpdateTopology(ref TargetScanner) == RSMStatus.RSM_SUCCESS)
             {
-                var _scanner = TargetScanner as RSMScanner;
+                var _scanner = TargetScanner;
                 if (_scanner != null)
                 {
 
@@ -807,8 +807,7 @@ namespace DorriLia
                             // but are not added to it again.
                             if (!object.ReferenceEquals(plugIn, AvailablePlugins[0]))
                             {
-                                var anti = AvailablePlugins[0].ScannerPlugInVersionList;
-                                if (anti.Count(c => c.Value.Firmware == pluginVersionItem.Firmware) > 0)
+                                if (AvailablePlugins[0].ScannerPlugInVersionList.Count(c => c.Value.Firmware == pluginVersionItem.Firmware) > 0)
                                     continue;
 
                                 AvailablePlugins[0].AddPluginVersion(pluginVersionItem);
