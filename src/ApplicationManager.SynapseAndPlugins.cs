@@ -403,17 +403,17 @@ namespace DorriLia
             {
                 //Ignore these mode types.
                 string modelTypes = "LS1203, CS30x0, MT20x0, CS1504";
-                List<string> higherModelKeys = new List<string>();
+                List<string> ignoredModelKeys = new List<string>();
                 foreach (var model in offlineScannerList.Keys)
                 {
                     if (modelTypes.Contains(offlineScannerList[model].Name))
                     {
-                        higherModelKeys.Add(model);
+                        ignoredModelKeys.Add(model);
                     }
                 }
                 // Removal happens in a second loop because removing keys while enumerating the
                 // dictionary would throw.
-                foreach (var model in higherModelKeys)
+                foreach (var model in ignoredModelKeys)
                 {
                     offlineScannerList.Remove(model);
                 }
