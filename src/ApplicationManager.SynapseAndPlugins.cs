@@ -81,8 +81,7 @@ namespace DorriLia
                         // slots, but their values are discarded.
                         if (ScannerObject.RawParameterDictionary.ContainsKey(paraID.ToString()))
                         {
-                            NGSolutionGlobals.Parameter parameter = ScannerObject.RawParameterDictionary[paraID.ToString()];
-                            parameter.SetCurrentValue(decodedBuffer[paraID]);
+                            ScannerObject.RawParameterDictionary[paraID.ToString()].SetCurrentValue(decodedBuffer[paraID]);
                         }
                     }
 
