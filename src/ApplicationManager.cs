@@ -635,22 +635,22 @@ namespace DorriLia
                 // Plugins that are missing or old are imported from the package's plugin folder
                 // when the file exists, then looked up again. The rule always gets the latest
                 // state, even when no import happened.
-                var i = GetPlugin(r.PluginFullname, out plugin);
+                var pluginState = GetPlugin(r.PluginFullname, out plugin);
 
-                switch (i)
+                switch (pluginState)
                 {
                     case GlobalEnumerations.PluginStates.NotInstalled:
                         if (File.Exists(currentPackage.ExtractedFilePath + "\\" + currentPackage.GlobalData.PluginFolder + "\\" + r.PluginFilename))
                         {
                             pluginManager.ImportPlugin(currentPackage.ExtractedFilePath + "\\" + currentPackage.GlobalData.PluginFolder + "\\" + r.PluginFilename, out importedFilePath);
-                            i = GetPlugin(r.PluginFullname, out plugin);
+                            pluginState = GetPlugin(r.PluginFullname, out plugin);
                         }
                         break;
                     case GlobalEnumerations.PluginStates.Old:
                         if (File.Exists(currentPackage.ExtractedFilePath + "\\" + currentPackage.GlobalData.PluginFolder + "\\" + r.PluginFilename))
                         {
                             pluginManager.ImportPlugin(currentPackage.ExtractedFilePath + "\\" + currentPackage.GlobalData.PluginFolder + "\\" + r.PluginFilename, out importedFilePath);
-                            i = GetPlugin(r.PluginFullname, out plugin);
+                            pluginState = GetPlugin(r.PluginFullname, out plugin);
                         }
                         break;
                     case GlobalEnumerations.PluginStates.LocallyAvailable:
@@ -661,7 +661,7 @@ namespace DorriLia
                         break;
                 }
                 r.Plugin = plugin;
-                r.PluginState = i;
+                r.PluginState = pluginState;
             }
             SMSRule rule;
             // A valid package with no rules gets one empty rule, so it always has at least one
