@@ -367,7 +367,6 @@ namespace DorriLia
                     {
                         if (attrib["id"].InnerText.Trim() == "20011")
                         {
-                            Version v = new Version(2, 0);
                             try
                             {
                                 string versionString = attrib["value"].InnerText;
@@ -378,7 +377,7 @@ namespace DorriLia
                             }
                             catch { }
                         }
-                        if (attrib["id"].InnerText.Trim() == "616")
+                        if (attrib["id"].InnerText.Trim() == GlobalConstants.USB_CONFIG_NAME_PARAMETER)
                         {
                             string configName = attrib["value"].InnerText;
                             scanner.ConfigName = configName;
