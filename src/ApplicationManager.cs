@@ -472,8 +472,8 @@ namespace DorriLia
                 oldestPlugIn = scannerList[0];
                 return true;
             }
-            List<RSMScanner> sc = new List<RSMScanner>();
-            RSMScanner firstPlugIn = scannerList[0];
+            List<RSMScanner> checkedScanners = new List<RSMScanner>();
+            RSMScanner referenceScanner = scannerList[0];
             oldestPlugIn = scannerList[0];
             
             foreach (RSMScanner scanner in scannerList)
@@ -523,15 +523,15 @@ namespace DorriLia
                     // scanners with their own plugin are checked only by name and skip the model
                     // and firmware checks below. Scanners without a plugin are checked against the
                     // reference's model list and firmware.
-                    if (!firstPlugIn.PlugIn.IsAvailable)
+                    if (!referenceScanner.PlugIn.IsAvailable)
                     {
-                        firstPlugIn = s;
+                        referenceScanner = s;
                         continue;
                     }
                     // Two plugins count as the same when their PluginNameEx values match, ignoring
                     // case, on all but the last character. For example "ABC1" and "abc2" match,
                     // while "ABC1" and "ABD1" end the check with false.
-                    if (s.PlugIn.PluginNameEx.ToUpper().Substring(0, s.PlugIn.PluginNameEx.Length - 1).Equals(firstPlugIn.PlugIn.PluginNameEx.ToUpper().Substring(0, firstPlugIn.PlugIn.PluginNameEx.Length - 1)))
+                    if (s.PlugIn.PluginNameEx.ToUpper().Substring(0, s.PlugIn.PluginNameEx.Length - 1).Equals(referenceScanner.PlugIn.PluginNameEx.ToUpper().Substring(0, referenceScanner.PlugIn.PluginNameEx.Length - 1)))
                     {
                         continue;
                     }
@@ -540,25 +540,25 @@ namespace DorriLia
                         return false;
                     }
                 }
-                if (firstPlugIn.PlugIn.IsAvailable && !firstPlugIn.PlugIn.Models.Contains(s.Model.Trim()))
+                if (referenceScanner.PlugIn.IsAvailable && !referenceScanner.PlugIn.Models.Contains(s.Model.Trim()))
                 {
                     return false;
                 }                
-                if (firstPlugIn.PlugIn.IsAvailable && !String.IsNullOrEmpty(s.SecondaryModel) && !firstPlugIn.PlugIn.Models.Contains(s.SecondaryModel.Trim()))
+                if (referenceScanner.PlugIn.IsAvailable && !String.IsNullOrEmpty(s.SecondaryModel) && !referenceScanner.PlugIn.Models.Contains(s.SecondaryModel.Trim()))
                 {
                     return false;
                 }
-                if (CompareFirmware(firstPlugIn.Firmware, s.Firmware) == GlobalEnumerations.FirmwareCompareReturnCodes.IgnitionCheckFailed)
+                if (CompareFirmware(referenceScanner.Firmware, s.Firmware) == GlobalEnumerations.FirmwareCompareReturnCodes.IgnitionCheckFailed)
                 {
                     return false;
                 }
-                sc.Add(s);
+                checkedScanners.Add(s);
             }
             ScannerPlugInVersion selectedPlugIn;
 
-            if (firstPlugIn.PlugIn.IsAvailable)
+            if (referenceScanner.PlugIn.IsAvailable)
             {
-                selectedPlugIn = firstPlugIn.PlugIn;
+                selectedPlugIn = referenceScanner.PlugIn;
             }
             else
             {
@@ -566,13 +566,13 @@ namespace DorriLia
                 // reference's model, or its model and secondary model pair, is used. An empty
                 // local list means no plugin can serve the group.
                 List<ScannerPlugIn> localPluginList = new List<ScannerPlugIn>();
-                if (!String.IsNullOrEmpty(firstPlugIn.SecondaryModel))
+                if (!String.IsNullOrEmpty(referenceScanner.SecondaryModel))
                 {
-                    localPluginList = pluginManager.GetLocalPluginListByModels(firstPlugIn.Model, firstPlugIn.SecondaryModel);
+                    localPluginList = pluginManager.GetLocalPluginListByModels(referenceScanner.Model, referenceScanner.SecondaryModel);
                 }
                 else
                 {
-                    localPluginList = pluginManager.GetLocalPluginListByModel(firstPlugIn.Model);
+                    localPluginList = pluginManager.GetLocalPluginListByModel(referenceScanner.Model);
 
                 }
 
@@ -581,9 +581,9 @@ namespace DorriLia
                 selectedPlugIn = localPluginList[0].LatestPlugIn;
             }
 
-            // Only scanners that reached the end of the loop are in sc. Each one's model must
+            // Only scanners that reached the end of the loop are in checkedScanners. Each one's model must
             // appear in the chosen plugin's model list.
-            foreach (RSMScanner scanner in sc)
+            foreach (RSMScanner scanner in checkedScanners)
             {
                 if (!selectedPlugIn.Models.Contains(scanner.Model))
                 {
