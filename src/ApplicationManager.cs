@@ -733,7 +733,7 @@ namespace DorriLia
 
             // Package.Filename is changed below for the attachment name and the save. It is put
             // back on every path that ends the try or the catch.
-            string tempFilePath = Package.Filename;  // just create a temp filepath variable to keep the package file path
+            string originalFilename = Package.Filename;  // just create a variable to keep the package file path
 
             string SMSFilename;
             string EmailBody;
@@ -741,7 +741,7 @@ namespace DorriLia
             try
             {
                 SMSFilename = System.IO.Path.GetFileNameWithoutExtension(Package.Filename);
-                if (!File.Exists(tempFilePath))
+                if (!File.Exists(originalFilename))
                 {
                     // A package that was never written to disk is named from its name and today's
                     // date, so the attachment has a readable filename.
@@ -778,11 +778,11 @@ namespace DorriLia
                     mail.SendEmail(new ArrayList(), Package.Name + " - " + SMSFilename + " SMS Package Options", attachFilePath, EmailBody);
                 }
 
-                Package.Filename = tempFilePath;    // because originally it was wrote as overiding the package filename, so just give it back
+                Package.Filename = originalFilename;    // because originally it was wrote as overiding the package filename, so just give it back
             }
             catch
             {
-                Package.Filename = tempFilePath;    // because originally it was wrote as overiding the package filename, so just give it back
+                Package.Filename = originalFilename;    // because originally it was wrote as overiding the package filename, so just give it back
                 return false;
             }
             return true;
