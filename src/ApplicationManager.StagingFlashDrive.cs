@@ -285,15 +285,15 @@ namespace DorriLia
                 return mySFDPackage;
             }
 
-            ScannerPlugInVersion iResId;
+            ScannerPlugInVersion pluginVersion;
             GlobalEnumerations.PluginStates PlugState;
 
             // Each rule gets its plug-in version and state from GetPlugin by full name, even when
             // the plug-in is not found.
             foreach (SMSRule tmpRule in mySFDPackage.Rules)
             {
-                PlugState = GetPlugin(tmpRule.PluginFullname, out iResId);
-                tmpRule.Plugin = iResId;
+                PlugState = GetPlugin(tmpRule.PluginFullname, out pluginVersion);
+                tmpRule.Plugin = pluginVersion;
                 tmpRule.PluginState = PlugState;
             }
             // A package with no rules gets one new rule with firmware download on, so the editor
@@ -314,15 +314,15 @@ namespace DorriLia
         // Attach removable drives
         public List<string> GetRemovableFlashDriveList()
         {
-            List<string> driverlist = new List<string>();
+            List<string> driveList = new List<string>();
             DriveInfo[] allDrives = DriveInfo.GetDrives();
 
             foreach (DriveInfo d in allDrives)
             {
                 if (d.DriveType == DriveType.Removable)
-                    driverlist.Add(d.Name);
+                    driveList.Add(d.Name);
             }
-            return driverlist;
+            return driveList;
         }
 
         /// <summary>
