@@ -169,11 +169,10 @@ namespace DorriLia
                         pg.Items.Add(GetNewSMSItem("Update Firmware to", tmpDevTrig.Plugin.FullName + " (" + tmpDevTrig.Plugin.Firmware + ")", retScanner, Categories.SYMBOLOGIES, pg.Title));
                 }
 
-                // These are cast to bool, so each event flag must hold a value when this runs.
-                pg1.Items.Add(GetNewSMSItem("Start of SMS Service", (bool)tmpDevTrig.EventOnServiceStart ? "Enable" : "Disable", retScanner, Categories.GENERAL, pg1.Title));
-                pg1.Items.Add(GetNewSMSItem("Power up/Cable Connection", (bool)tmpDevTrig.EventOnScannerConnect ? "Enable" : "Disable", retScanner, Categories.GENERAL, pg1.Title));
+                pg1.Items.Add(GetNewSMSItem("Start of SMS Service", tmpDevTrig.EventOnServiceStart ? "Enable" : "Disable", retScanner, Categories.GENERAL, pg1.Title));
+                pg1.Items.Add(GetNewSMSItem("Power up/Cable Connection", tmpDevTrig.EventOnScannerConnect ? "Enable" : "Disable", retScanner, Categories.GENERAL, pg1.Title));
                 pg1.Items.Add(GetNewSMSItem("Run Immediately", tmpDevTrig.GlobalData.EventOnPackageDownload ? "Enable" : "Disable", retScanner, Categories.GENERAL, pg1.Title));
-                pg1.Items.Add(GetNewSMSItem("Date and Time", (bool)tmpDevTrig.EventOnDateTime ? "Enable" : "Disable", retScanner, Categories.GENERAL, pg1.Title));
+                pg1.Items.Add(GetNewSMSItem("Date and Time", tmpDevTrig.EventOnDateTime ? "Enable" : "Disable", retScanner, Categories.GENERAL, pg1.Title));
                 // Start time and recurrence are only listed when the date/time trigger is on. A
                 // pattern value of "no", in any case, hides the recurrence line.
                 if (tmpDevTrig.EventOnDateTime)
