@@ -687,7 +687,7 @@ namespace DorriLia
             Dictionary<RSMScanner, List<RSMScanner>> Devices = new Dictionary<RSMScanner, List<RSMScanner>>();
             try
             {
-                List<string> myStagingFiles = new List<string>();
+                List<string> stagingFolders = new List<string>();
 
                 // All errors here give an empty dictionary, never an exception.
                 if (!Directory.Exists(Filepath))
@@ -706,12 +706,12 @@ namespace DorriLia
 
                         sstagingCFGName = Path.GetFileName(sDirForConfig).Substring(14);
                         if (File.Exists(Filepath + "\\" + sstagingCFGName + ".STGCFG"))
-                            myStagingFiles.Add(Filepath);
+                            stagingFolders.Add(Filepath);
                     }
 
                     // Loose .STGCFG files with no matching folder name each become a single-entry
                     // tree, keyed by the scanner and holding only itself.
-                    if (myStagingFiles.Count == 0)
+                    if (stagingFolders.Count == 0)
                     {
                         foreach (string cfg in Directory.GetFiles(Filepath, "*.STGCFG"))
                         {
@@ -726,23 +726,23 @@ namespace DorriLia
                     }
                 }
 
-                if (myStagingFiles.Count == 0)
+                if (stagingFolders.Count == 0)
                 {
                     // When no "Staging_Files-" folders are found directly, the
                     // "Pritatro_Flash_Drive" subfolder is searched instead.
                     if (Directory.GetDirectories(Filepath, "Staging_Files-*.*").ToList().Count == 0 && Directory.Exists(Filepath + "\\Pritatro_Flash_Drive"))
                         Filepath += "\\Pritatro_Flash_Drive";
-                    myStagingFiles.AddRange(Directory.GetDirectories(Filepath, "Staging_Files-*.*"));
+                    stagingFolders.AddRange(Directory.GetDirectories(Filepath, "Staging_Files-*.*"));
                 }
 
-                foreach (string DirStgStr in myStagingFiles)
+                foreach (string stagingFolder in stagingFolders)
                 {
                     // Substring(14) throws if the folder name is shorter than 14 characters; the
                     // outer catch then drops every result.
-                    string sstagingCFGName = Path.GetFileName(DirStgStr).Substring(14);
+                    string sstagingCFGName = Path.GetFileName(stagingFolder).Substring(14);
                     List<RSMScanner> tmpList = new List<RSMScanner>();
 
-                    string sStagingCfg = DirStgStr + "\\" + sstagingCFGName + ".STGCFG";
+                    string sStagingCfg = stagingFolder + "\\" + sstagingCFGName + ".STGCFG";
                     RSMScanner tmpTargetScanner = getSFDScannerTreeItem(sStagingCfg);
                     if (tmpTargetScanner != null)
                     {
@@ -753,7 +753,7 @@ namespace DorriLia
                         // to case.
                         int iCountId = 2;
 
-                        foreach (string sactivity in Directory.GetFiles(DirStgStr, "*.STGCFG"))
+                        foreach (string sactivity in Directory.GetFiles(stagingFolder, "*.STGCFG"))
                         {
                             if (sactivity.ToUpper() == tmpTargetScanner.Activity.ToUpper())
                                 continue;
