@@ -494,15 +494,15 @@ namespace DorriLia
 
             Dictionary<string, ScannerFamily> resSFavailablePlugins = new Dictionary<string, ScannerFamily>();
 
-            foreach (ScannerFamily tmpPlugin in tmpSFavailablePlugins)
+            foreach (ScannerFamily family in tmpSFavailablePlugins)
             {
                 // create the correct key by convention related SFC Support
-                if (tmpPlugin.Name.StartsWith("MP6"))
+                if (family.Name.StartsWith("MP6"))
                 {
                     // Dictionary.Add throws on a duplicate family name.
-                    resSFavailablePlugins.Add(tmpPlugin.Name, tmpPlugin);
+                    resSFavailablePlugins.Add(family.Name, family);
 
-                    foreach (ScannerPlugIn tmpPlugIn in tmpPlugin.ScannerPlugInList)
+                    foreach (ScannerPlugIn tmpPlugIn in family.ScannerPlugInList)
                     {
                         foreach (ScannerPlugInVersion tmpPiV in tmpPlugIn.ScannerPlugInVersionList.Values)
                             tmpPlugIn.AddPluginVersion(tmpPiV);
@@ -524,14 +524,14 @@ namespace DorriLia
 
             Dictionary<string, ScannerFamily> resSFavailablePlugins = new Dictionary<string, ScannerFamily>();
 
-            foreach (ScannerFamily tmpPlugin in tmpSFavailablePlugins)
+            foreach (ScannerFamily family in tmpSFavailablePlugins)
             {
                 // create the correct key by convention related SFC 
-                if (!tmpPlugin.Name.StartsWith("MP6") && !tmpPlugin.Name.EndsWith("78")) 
+                if (!family.Name.StartsWith("MP6") && !family.Name.EndsWith("78")) 
                 {
-                    resSFavailablePlugins.Add(tmpPlugin.Name, tmpPlugin);
+                    resSFavailablePlugins.Add(family.Name, family);
 
-                    foreach (ScannerPlugIn tmpPlugIn in tmpPlugin.ScannerPlugInList)
+                    foreach (ScannerPlugIn tmpPlugIn in family.ScannerPlugInList)
                     {
                         foreach (ScannerPlugInVersion tmpPiV in tmpPlugIn.ScannerPlugInVersionList.Values)
                             tmpPlugIn.AddPluginVersion(tmpPiV);
