@@ -620,7 +620,7 @@ namespace DorriLia
                     // ID "616" holds the configuration name. It is padded then cut to 16
                     // characters and trimmed, so a short value like "Main" stays "Main" and a
                     // 20-character value keeps only its first 16.
-                    if (sParameterID == "616")
+                    if (sParameterID == GlobalConstants.USB_CONFIG_NAME_PARAMETER)
                     {
                         retScanner.ConfigName = tmpNode.SelectSingleNode("value").InnerText;
                         retScanner.ConfigName = retScanner.ConfigName.PadRight(16, ' ').Substring(0, 16).Trim();
