@@ -117,16 +117,16 @@ namespace DorriLia
 
             // The Activation group is added to pgTmp_Actions before any rule trigger groups, so it
             // always comes first in that list, even with no rules.
-            ParameterItem p1 = new ParameterItem();
-            p1.ItemType = GlobalEnumerations.NGItemTypes.GROUP;
+            ParameterItem activationItem = new ParameterItem();
+            activationItem.ItemType = GlobalEnumerations.NGItemTypes.GROUP;
 
             ParameterGroup tmpParamGrp = new ParameterGroup();
             tmpParamGrp.Title = "Activation";
             tmpParamGrp.UIType = "DEFAULT";
             tmpParamGrp.Items.Add(GetNewSMSItem("SMS Operation Mode", Package.ExecutionMode.Caption, retScanner, Categories.GENERAL, "Activation"));
 
-            p1.Item = tmpParamGrp;
-            pgTmp_Actions.Items.Add(p1);
+            activationItem.Item = tmpParamGrp;
+            pgTmp_Actions.Items.Add(activationItem);
 
 
             foreach (SMSRule tmpDevTrig in Package.Rules)
@@ -140,8 +140,8 @@ namespace DorriLia
                 pg.ShowTitle = true;
                 pg.UIType = "DEFAULT";
 
-                ParameterItem p1_1 = new ParameterItem();
-                p1_1.ItemType = GlobalEnumerations.NGItemTypes.GROUP;
+                ParameterItem triggerItem = new ParameterItem();
+                triggerItem.ItemType = GlobalEnumerations.NGItemTypes.GROUP;
 
                 ParameterGroup pg1 = new ParameterGroup();
                 pg1.Title = "Device Group " + iDevCount.ToString() + " Triggers";
@@ -181,12 +181,12 @@ namespace DorriLia
                     if (tmpDevTrig.RecurrentPattern.Value.ToLower() != "no") pg1.Items.Add(GetNewSMSItem("Reoccurrence Interval", tmpDevTrig.RecurrentPattern.Caption, retScanner, Categories.GENERAL, pg1.Title));
                 }
 
-                p1_1.Item = pg1;
+                triggerItem.Item = pg1;
 
                 p.Item = pg;
                 pgTmp_DevTarget.Items.Add(p);
 
-                pgTmp_Actions.Items.Add(p1_1);
+                pgTmp_Actions.Items.Add(triggerItem);
 
                 iDevCount++;
             }
