@@ -397,14 +397,14 @@ namespace DorriLia
             {
                 return GlobalEnumerations.DriverStates.NOT_INSTALLED;
             }
-            string minRegVersion = "", maxRegVersion = "";
+            string registryKeyPath = "", registryValueName = "";
 
-            // Despite their names, the first variable holds the registry key path and the second
+            // The first variable holds the registry key path and the second
             // the value name. Both go straight to Registry.GetValue and are not versions.
-            minRegVersion=Resources.GetSettingNode("/appconfig/driver/registry-location");
-            maxRegVersion = Resources.GetSettingNode("/appconfig/driver/registry-key");
+            registryKeyPath=Resources.GetSettingNode("/appconfig/driver/registry-location");
+            registryValueName = Resources.GetSettingNode("/appconfig/driver/registry-key");
 
-            if(minRegVersion=="" || maxRegVersion=="")
+            if(registryKeyPath=="" || registryValueName=="")
             {
                 try
                 {
@@ -472,10 +472,10 @@ namespace DorriLia
             else
             {
                 Version currentDriverRegVersion, minVersionNeeded, maxVersionNeeded;
-                if (Registry.GetValue(minRegVersion, maxRegVersion, "0.0.0.0") == null)
+                if (Registry.GetValue(registryKeyPath, registryValueName, "0.0.0.0") == null)
                     return GlobalEnumerations.DriverStates.NOT_INSTALLED;
                 
-                currentDriverRegVersion = new Version((string)Registry.GetValue(minRegVersion,maxRegVersion,"0.0.0.0"));
+                currentDriverRegVersion = new Version((string)Registry.GetValue(registryKeyPath,registryValueName,"0.0.0.0"));
                 if (currentDriverRegVersion == new Version("0.0.0.0"))
                 {
                     return GlobalEnumerations.DriverStates.NOT_INSTALLED;
