@@ -48,10 +48,8 @@ namespace DorriLia
         SMSReport SMSReportObj = new SMSReport();
         StagingReport StagingReportObj = new StagingReport();
         StagingScannerListReport StagingScannerListReportObj = new StagingScannerListReport();
-        #region Refect
         private StagingOnlineScannerListReport StagingOnlineScannerListReportObj = new StagingOnlineScannerListReport(true);
         private StagingOnlineScannerListReport StagingOfflineScannerListReportObj = new StagingOnlineScannerListReport(false);
-        #endregion 
         DataViewReport DataViewReportObj = new DataViewReport();
         SingleBarcodeReport SingleBarcodeReportObj = new SingleBarcodeReport();
         SingleBarcodeReport PairingHostBarcodeReportObj = new SingleBarcodeReport();
