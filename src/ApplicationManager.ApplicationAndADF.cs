@@ -771,12 +771,12 @@ namespace DorriLia
 				// Keys are positions 0..n-1 in sorted order, so a rule's key changes whenever the
 				// library is reloaded.
 				adfRuleLibrary.Sort();
-				int num = 0;
-				foreach (ADFRule current in adfRuleLibrary)
+				int key = 0;
+				foreach (ADFRule rule in adfRuleLibrary)
 				{
-					current.IsSavedToLibrary = true;
-					ADFRuleLibrary.Add(num, current);
-					num++;
+					rule.IsSavedToLibrary = true;
+					ADFRuleLibrary.Add(key, rule);
+					key++;
 				}
 
                 return GlobalEnumerations.IOReturnCodes.IOReturnCode_OK;
@@ -798,12 +798,12 @@ namespace DorriLia
 			{
 				List<ADFRule> adfRuleLibrary = ADFRuleMachine.Instance.GetADFRuleLibrary(FilePath);
 				adfRuleLibrary.Sort();
-				int num = 0;
-				foreach (ADFRule current in adfRuleLibrary)
+				int key = 0;
+				foreach (ADFRule rule in adfRuleLibrary)
 				{
-					current.IsSavedToLibrary = true;
-					ADFRuleLibrary.Add(num, current);
-					num++;
+					rule.IsSavedToLibrary = true;
+					ADFRuleLibrary.Add(key, rule);
+					key++;
 				}
 				return GlobalEnumerations.IOReturnCodes.IOReturnCode_OK;
 			}
@@ -819,15 +819,15 @@ namespace DorriLia
 
 		public GlobalEnumerations.IOReturnCodes SaveADFLibrary(ObservableCollection<ADFRule> ADFRuleLibrary)
 		{
-			List<ADFRule> list = new List<ADFRule>();
-			foreach (ADFRule current in ADFRuleLibrary)
+			List<ADFRule> rules = new List<ADFRule>();
+			foreach (ADFRule rule in ADFRuleLibrary)
 			{
-				list.Add(current);
+				rules.Add(rule);
 			}
-			list.Sort();
+			rules.Sort();
 			try
 			{
-				ADFRuleMachine.Instance.SaveRuleToLibrary(list);
+				ADFRuleMachine.Instance.SaveRuleToLibrary(rules);
 				return GlobalEnumerations.IOReturnCodes.IOReturnCode_OK;
 			}
 			catch (Exception)
@@ -838,10 +838,10 @@ namespace DorriLia
 
 		public GlobalEnumerations.IOReturnCodes ExportADFLibrary(ObservableCollection<ADFRule> ADFRuleLibrary, string FilePath)
 		{
-			List<ADFRule> list = new List<ADFRule>();
-			foreach (ADFRule current in ADFRuleLibrary)
+			List<ADFRule> rules = new List<ADFRule>();
+			foreach (ADFRule rule in ADFRuleLibrary)
 			{
-				list.Add(current);
+				rules.Add(rule);
 			}
 			try
 			{
@@ -854,7 +854,7 @@ namespace DorriLia
 				}
 				try
 				{
-					ADFRuleMachine.Instance.ExportToFile(list, FilePath);
+					ADFRuleMachine.Instance.ExportToFile(rules, FilePath);
 					return GlobalEnumerations.IOReturnCodes.IOReturnCode_OK;
 				}
 				catch (Exception e)
@@ -880,8 +880,8 @@ namespace DorriLia
 
 		public GlobalEnumerations.IOReturnCodes ExportADFRule(ADFRule ADFRuleToSave, string FilePath)
 		{
-			List<ADFRule> list = new List<ADFRule>();
-			list.Add(ADFRuleToSave);
+			List<ADFRule> rules = new List<ADFRule>();
+			rules.Add(ADFRuleToSave);
 			try
 			{
 				GlobalEnumerations.IOReturnCodes fileStatus = this.GetFileStatus(FilePath, true);
@@ -889,7 +889,7 @@ namespace DorriLia
 				{
 					return fileStatus;
 				}
-				ADFRuleMachine.Instance.ExportToFile(list, FilePath);
+				ADFRuleMachine.Instance.ExportToFile(rules, FilePath);
 				return GlobalEnumerations.IOReturnCodes.IOReturnCode_OK;
 			}
 			catch (Exception e)
@@ -922,8 +922,8 @@ namespace DorriLia
 				ADFRuleMachine.Instance.ImportFromFile(FilePath, Overwrite);
 				try
 				{
-					GlobalEnumerations.IOReturnCodes aDFLibrary = this.GetADFLibrary(out NewRuleLibrary);
-					if (aDFLibrary == GlobalEnumerations.IOReturnCodes.IOReturnCode_OK)
+					GlobalEnumerations.IOReturnCodes libraryStatus = this.GetADFLibrary(out NewRuleLibrary);
+					if (libraryStatus == GlobalEnumerations.IOReturnCodes.IOReturnCode_OK)
 					{
 						return GlobalEnumerations.IOReturnCodes.IOReturnCode_OK;
 					}
@@ -944,20 +944,20 @@ namespace DorriLia
 		{
 			try
 			{
-				List<ADFRule> list = ADFRuleMachine.Instance.GetADFRuleLibrary();
-				ADFRule item = RuleToSave.Clone();
+				List<ADFRule> rules = ADFRuleMachine.Instance.GetADFRuleLibrary();
+				ADFRule ruleCopy = RuleToSave.Clone();
 				// Names are compared exactly, with case, and a duplicate name stops the save
 				// before anything is written.
-				foreach (ADFRule current in list)
+				foreach (ADFRule rule in rules)
 				{
-					if (item.Name == current.Name)
+					if (ruleCopy.Name == rule.Name)
 					{
 						return GlobalEnumerations.ADFReturnCodes.ADFRC_FailedSaveRuleNameAlreadyExits;
 					}
 				}
-				list.Add(item);
-				list.Sort();
-				if (ADFRuleMachine.Instance.SaveRuleToLibrary(list))
+				rules.Add(ruleCopy);
+				rules.Sort();
+				if (ADFRuleMachine.Instance.SaveRuleToLibrary(rules))
 				{
 					return GlobalEnumerations.ADFReturnCodes.ADFRC_OK;
 				}
