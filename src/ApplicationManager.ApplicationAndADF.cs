@@ -57,14 +57,14 @@ namespace DorriLia
 		{
 			try
 			{
-				string version = Resources.GetSettingNode("/appconfig/application/version");
-				Version version2 = new Version(version);
+				string versionText = Resources.GetSettingNode("/appconfig/application/version");
+				Version version = new Version(versionText);
 
 				// Returns "build.revision". For example, version "3.0.10.23786" gives "10.23786".
 				// A missing or malformed setting gives "0.0".
-				int build = version2.Build;
+				int build = version.Build;
 
-				string build_revision = build.ToString() + "." + version2.Revision.ToString();
+				string build_revision = build.ToString() + "." + version.Revision.ToString();
 
 				return build_revision;
 			}
