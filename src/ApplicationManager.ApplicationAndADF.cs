@@ -439,9 +439,9 @@ namespace DorriLia
 		public List<string> GetCOMPortList()
 		{
 
-			List<string> list = new List<string>(SerialPort.GetPortNames());
-			list.Sort();
-			return list;
+			List<string> portNames = new List<string>(SerialPort.GetPortNames());
+			portNames.Sort();
+			return portNames;
 		}
 
 		public BitmapSource GetSPCIBarcode()
