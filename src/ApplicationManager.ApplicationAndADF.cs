@@ -453,7 +453,6 @@ namespace DorriLia
 
 		public bool IsScannerBusy(string model, string serial)
 		{
-			bool result = false;
 			try
 			{
 				if (dslDataBinder != null)
@@ -483,7 +482,7 @@ namespace DorriLia
 			{
 				return false;
 			}
-			return result;
+			return false;
 		}
 
 		public void SetDSLData(FindMultipleScannerData data)
