@@ -708,19 +708,19 @@ namespace DorriLia
 				{
 					return 1;
 				}
-				int value = 0;
-				int value2 = 0;
-				if (int.TryParse(x, out value))
+				int xValue = 0;
+				int yValue = 0;
+				if (int.TryParse(x, out xValue))
 				{
-					if (int.TryParse(y, out value2))
+					if (int.TryParse(y, out yValue))
 					{
-						return value.CompareTo(value2);
+						return xValue.CompareTo(yValue);
 					}
 					return 1;
 				}
 				else
 				{
-					if (int.TryParse(y, out value2))
+					if (int.TryParse(y, out yValue))
 					{
 						return -1;
 					}
