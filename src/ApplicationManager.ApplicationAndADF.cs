@@ -973,16 +973,16 @@ namespace DorriLia
 			return ADFRuleLibrary.Instance.GetNewADFRuleName(Name, MasterRuleList.ToList<ADFRule>());
 		}
 		
-		private static void processDLP(NGSolutionGlobals.Scanner returnScanner)
+		private static void processDLP(NGSolutionGlobals.Scanner scanner)
 		{
 			try
 			{
 				// Both raw parameters 645 and 646 must be present, but only 646's value is decoded
 				// into the category. Failures leave the category as it was.
-				if ((returnScanner.RawParameterDictionary.ContainsKey("646") && returnScanner.RawParameterDictionary.ContainsKey("645")) && returnScanner.DLParsingParameterCat != null)
+				if ((scanner.RawParameterDictionary.ContainsKey("646") && scanner.RawParameterDictionary.ContainsKey("645")) && scanner.DLParsingParameterCat != null)
 				{
-					DLParsingParaCat dlParsingParameterCat = returnScanner.DLParsingParameterCat;
-					DLParsingCodec.DLPBufferToDLPDom(ref dlParsingParameterCat, returnScanner.RawParameterDictionary["646"].CurrentValue.Value);
+					DLParsingParaCat dlParsingParameterCat = scanner.DLParsingParameterCat;
+					DLParsingCodec.DLPBufferToDLPDom(ref dlParsingParameterCat, scanner.RawParameterDictionary["646"].CurrentValue.Value);
 				}
 			}
 			catch (Exception)
