@@ -236,13 +236,13 @@ namespace DorriLia
 										
 										if (xmlDocument.SelectSingleNode("//time-stamp") != null)
 										{
-											DateTime result;
+											DateTime timeStamp;
 											// The timestamp must match day/month/year exactly, for
 											// example "25/12/2015 14:30:00". Any other format
 											// leaves TimeStamp unset without failing the load.
-											if (DateTime.TryParseExact(xmlDocument.SelectSingleNode("//time-stamp").InnerText, "dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out result))
+											if (DateTime.TryParseExact(xmlDocument.SelectSingleNode("//time-stamp").InnerText, "dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out timeStamp))
 											{
-												FirmwareItem.TimeStamp = result;
+												FirmwareItem.TimeStamp = timeStamp;
 											}
 										}
 
