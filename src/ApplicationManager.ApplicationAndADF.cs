@@ -324,21 +324,21 @@ namespace DorriLia
 			if (Resources.GetSettingNode("/appconfig/application/locale") == "zho")
 			{
 				System.Xml.XmlDocument xmlDocument = new XmlDocument();
-				string innerXml = System.IO.File.ReadAllText(Paths.App + "\\Languages\\zho\\zho.lngpck");
+				string languagePackText = System.IO.File.ReadAllText(Paths.App + "\\Languages\\zho\\zho.lngpck");
 
-				xmlDocument.LoadXml(innerXml);
+				xmlDocument.LoadXml(languagePackText);
 
-				XmlNodeList xmlNodeList = xmlDocument.SelectNodes("child::language-pack/child::dictionary/child::*");
+				XmlNodeList entryNodes = xmlDocument.SelectNodes("child::language-pack/child::dictionary/child::*");
 				int ID;
 
-				foreach (XmlNode xmlNode in xmlNodeList)
+				foreach (XmlNode entryNode in entryNodes)
 				{
 					// The ID is read from the first attribute of each entry whatever its name.
 					// When an ID repeats, the first entry wins.
-					ID = Convert.ToInt32(xmlNode.Attributes[0].InnerText);
+					ID = Convert.ToInt32(entryNode.Attributes[0].InnerText);
 
 					if (!dictionary.ContainsKey(ID))
-						dictionary.Add(ID, xmlNode.InnerText);
+						dictionary.Add(ID, entryNode.InnerText);
 				}
 			}
 				
