@@ -395,16 +395,16 @@ namespace DorriLia
 		public void RebootAllScanners()
 		{
 			List<RSMScanner> localScanners = this.rsmControl.GetLocalScanners();
-			foreach (RSMScanner current in localScanners)
+			foreach (RSMScanner scanner in localScanners)
 			{
 				// Scanners whose firmware status starts with "Download" are rebooted one by one
 				// first. Bluetooth scanners are left to the general reboot below. A failure on one
 				// scanner does not stop the others.
-				if (current.Properties.ContainsKey("FirmwareUpdateStatus") && current.Properties["FirmwareUpdateStatus"].StartsWith("Download") && !IsBluetoothScanner(current))
+				if (scanner.Properties.ContainsKey("FirmwareUpdateStatus") && scanner.Properties["FirmwareUpdateStatus"].StartsWith("Download") && !IsBluetoothScanner(scanner))
 				{
 					try
 					{
-						this.rsmControl.RebootDevice(current);
+						this.rsmControl.RebootDevice(scanner);
 					}
 					catch (Exception)
 					{
