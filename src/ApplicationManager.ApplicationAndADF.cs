@@ -731,22 +731,22 @@ namespace DorriLia
 		
 		private void readParameterTreeToDictionary(List<ParameterItem> preferenceItemTree, Dictionary<string, NGSolutionGlobals.Parameter> flatParameterDictionary)
 		{
-			foreach (ParameterItem current in preferenceItemTree)
+			foreach (ParameterItem parameterItem in preferenceItemTree)
 			{
-				if (current.Item is NGSolutionGlobals.Parameter)
+				if (parameterItem.Item is NGSolutionGlobals.Parameter)
 				{
 					// Parameters are flattened depth-first through nested groups. When an ID
 					// repeats, the first parameter found is kept.
-					if (!flatParameterDictionary.ContainsKey((current.Item as NGSolutionGlobals.Parameter).ID))
+					if (!flatParameterDictionary.ContainsKey((parameterItem.Item as NGSolutionGlobals.Parameter).ID))
 					{
-						flatParameterDictionary.Add((current.Item as NGSolutionGlobals.Parameter).ID, (current.Item as NGSolutionGlobals.Parameter));
+						flatParameterDictionary.Add((parameterItem.Item as NGSolutionGlobals.Parameter).ID, (parameterItem.Item as NGSolutionGlobals.Parameter));
 					}
 				}
 				else
 				{
-					if (current.Item is ParameterGroup)
+					if (parameterItem.Item is ParameterGroup)
 					{
-						this.readParameterTreeToDictionary((current.Item as ParameterGroup).Items, flatParameterDictionary);
+						this.readParameterTreeToDictionary((parameterItem.Item as ParameterGroup).Items, flatParameterDictionary);
 					}
 				}
 			}
