@@ -95,12 +95,12 @@ namespace DorriLia
 				PrintObject.BottomMargin = (double)Bottom / (double)100;//bottomMargin
 
 
-				byte PrintType = 0;
+				byte pageSizeIndex = 0;
 				// byte.TryParse gives 0 for text that is missing, negative, above 255 or not
 				// numeric, so the first paper size is chosen in that case. The value is used as an
 				// index into PageSizeList as it stands, with no check against the list length.
-				byte.TryParse(GetManager().Resources.PreferenceGet("100100"), out PrintType);
-				PrintObject.PageSizeListIndex = PrintType;
+				byte.TryParse(GetManager().Resources.PreferenceGet("100100"), out pageSizeIndex);
+				PrintObject.PageSizeListIndex = pageSizeIndex;
 			}
 			catch (Exception e)
 			{
@@ -219,10 +219,10 @@ namespace DorriLia
                 PrintObject.BottomMargin = (double)Bottom / (double)100;//bottomMargin
 
 
-                byte PrintType = 0;
+                byte pageSizeIndex = 0;
                 // Text that is not a number from 0 to 255 gives paper index 0.
-                byte.TryParse(GetManager().Resources.PreferenceGet("100100"), out PrintType);
-                PrintObject.PageSizeListIndex = PrintType;
+                byte.TryParse(GetManager().Resources.PreferenceGet("100100"), out pageSizeIndex);
+                PrintObject.PageSizeListIndex = pageSizeIndex;
             }
             catch (Exception e)
             {
@@ -324,11 +324,11 @@ namespace DorriLia
                 PrintObject.BottomMargin = (double)Bottom / (double)100;//bottomMargin
 
 
-                byte PrintType = 0;
+                byte pageSizeIndex = 0;
                 // Values outside 0 to 255, or text that does not parse, select the first paper
                 // size.
-                byte.TryParse(GetManager().Resources.PreferenceGet("100100"), out PrintType);
-                PrintObject.PageSizeListIndex = PrintType;
+                byte.TryParse(GetManager().Resources.PreferenceGet("100100"), out pageSizeIndex);
+                PrintObject.PageSizeListIndex = pageSizeIndex;
             }
             catch (Exception e)
             {
@@ -428,10 +428,10 @@ namespace DorriLia
                 PrintObject.BottomMargin = (double)Bottom / (double)100;//bottomMargin
 
 
-                byte PrintType = 0;
+                byte pageSizeIndex = 0;
                 // Text that is not a number from 0 to 255 gives paper index 0.
-                byte.TryParse(GetManager().Resources.PreferenceGet("100100"), out PrintType);
-                PrintObject.PageSizeListIndex = PrintType;
+                byte.TryParse(GetManager().Resources.PreferenceGet("100100"), out pageSizeIndex);
+                PrintObject.PageSizeListIndex = pageSizeIndex;
             }
             catch (Exception e)
             {
@@ -529,10 +529,10 @@ namespace DorriLia
                 PrintObject.BottomMargin = (double)Bottom / (double)100;//bottomMargin
 
 
-                byte PrintType = 0;
+                byte pageSizeIndex = 0;
                 // Text that is not a number from 0 to 255 gives paper index 0.
-                byte.TryParse(GetManager().Resources.PreferenceGet("100100"), out PrintType);
-                PrintObject.PageSizeListIndex = PrintType;
+                byte.TryParse(GetManager().Resources.PreferenceGet("100100"), out pageSizeIndex);
+                PrintObject.PageSizeListIndex = pageSizeIndex;
             }
             catch (Exception e)
             {
@@ -630,10 +630,10 @@ namespace DorriLia
                 PrintObject.BottomMargin = (double)Bottom / (double)100;//bottomMargin
 
 
-                byte PrintType = 0;
+                byte pageSizeIndex = 0;
                 // Text that is not a number from 0 to 255 gives paper index 0.
-                byte.TryParse(GetManager().Resources.PreferenceGet("100100"), out PrintType);
-                PrintObject.PageSizeListIndex = PrintType;
+                byte.TryParse(GetManager().Resources.PreferenceGet("100100"), out pageSizeIndex);
+                PrintObject.PageSizeListIndex = pageSizeIndex;
             }
             catch (Exception e)
             {
