@@ -114,11 +114,11 @@ namespace DorriLia {
 
 				// retrieve current print dialog values from resources and apply them 
 
-				int tempVar = 0;
+				int landscapePreference = 0;
 				// Only the exact value 1 selects landscape. Any other number, or text that does
 				// not parse, gives portrait.
-				int.TryParse(GetManager().Resources.PreferenceGet("100105"), out tempVar);
-				if (tempVar == 1) {
+				int.TryParse(GetManager().Resources.PreferenceGet("100105"), out landscapePreference);
+				if (landscapePreference == 1) {
 					PrintObject.Landscape = true;
 				} else {
 					PrintObject.Landscape = false;
@@ -201,9 +201,9 @@ namespace DorriLia {
 
 				// retrieve current print dialog values from resources and apply them 
 
-				int tempVar = 0;
-				int.TryParse(GetManager().Resources.PreferenceGet("100105"), out tempVar);
-				if (tempVar == 1) {
+				int landscapePreference = 0;
+				int.TryParse(GetManager().Resources.PreferenceGet("100105"), out landscapePreference);
+				if (landscapePreference == 1) {
 					PrintObject.Landscape = true;
 				} else {
 					PrintObject.Landscape = false;
@@ -280,9 +280,9 @@ namespace DorriLia {
 
 				// retrieve current print dialog values from resources and apply them 
 
-				int tempVar = 0;
-				int.TryParse(GetManager().Resources.PreferenceGet("100105"), out tempVar);
-				if (tempVar == 1) {
+				int landscapePreference = 0;
+				int.TryParse(GetManager().Resources.PreferenceGet("100105"), out landscapePreference);
+				if (landscapePreference == 1) {
 					PrintObject.Landscape = true;
 				} else {
 					PrintObject.Landscape = false;
@@ -357,9 +357,9 @@ namespace DorriLia {
 
 				// Only the dialog is filled here, and no report object is touched. The lists of
 				// sizes and formats are not populated.
-				int tempVar = 0;
-				int.TryParse(GetManager().Resources.PreferenceGet("100105"), out tempVar);
-				if (tempVar == 1) {
+				int landscapePreference = 0;
+				int.TryParse(GetManager().Resources.PreferenceGet("100105"), out landscapePreference);
+				if (landscapePreference == 1) {
 					PrintObject.Landscape = true;
 				} else {
 					PrintObject.Landscape = false;
@@ -741,9 +741,9 @@ namespace DorriLia {
 
 				// retrieve current print dialog values from resources and apply them 
 
-				int tempVar = 0;
-				int.TryParse(GetManager().Resources.PreferenceGet("100105"), out tempVar);
-				if(tempVar == 1) {
+				int landscapePreference = 0;
+				int.TryParse(GetManager().Resources.PreferenceGet("100105"), out landscapePreference);
+				if(landscapePreference == 1) {
 					PrintObject.Landscape = true;
 				} else {
 					PrintObject.Landscape = false;
