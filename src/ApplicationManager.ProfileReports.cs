@@ -457,7 +457,7 @@ namespace DorriLia
                 USBCommBarcodeReportObj.PageOrientation = (PrintObject.Landscape) ? 1 : 0;
                 USBCommBarcodeReportObj.PaperSizeIndex = (int)PrintObject.PageSizeListIndex;
                 USBCommBarcodeReportObj.IncludeCaptions = PrintObject.BarcodeLayoutCaptions;
-                string barcodeData1 = GetManager()._AppResource.GetSettingNode("/appconfig/settings/reporter/single-barcode-report-USB/barcode-data");
+                string configuredBarcodeData = GetManager()._AppResource.GetSettingNode("/appconfig/settings/reporter/single-barcode-report-USB/barcode-data");
                 string barcodeCaption = USBCommBarcodeReportObj.GetReportResource("single-barcode-report-USB/barcode-caption");
                 USBCommBarcodeReportObj.BarcodeData = barcodeData;
                 USBCommBarcodeReportObj.BarcodeTypeSelection = NGReporter.BarcodeTypes.COMM_USB;
@@ -558,7 +558,7 @@ namespace DorriLia
                 SPCIBarcodeReportObj.PageOrientation = (PrintObject.Landscape) ? 1 : 0;
                 SPCIBarcodeReportObj.PaperSizeIndex = (int)PrintObject.PageSizeListIndex;
                 SPCIBarcodeReportObj.IncludeCaptions = PrintObject.BarcodeLayoutCaptions;
-                string barcodeData1 = GetManager()._AppResource.GetSettingNode("/appconfig/settings/reporter/single-barcode-report-SPCI/barcode-data");
+                string configuredBarcodeData = GetManager()._AppResource.GetSettingNode("/appconfig/settings/reporter/single-barcode-report-SPCI/barcode-data");
                 string barcodeCaption = SPCIBarcodeReportObj.GetReportResource("single-barcode-report-SPCI/barcode-caption");
                 SPCIBarcodeReportObj.BarcodeData = barcodeData;
                 SPCIBarcodeReportObj.BarcodeTypeSelection = NGReporter.BarcodeTypes.APP;

@@ -47,7 +47,7 @@ namespace DorriLia {
 
 				// The caption comes from the report resources. The printed data is the barcodeData
 				// argument, not this setting.
-				string rebootBarcodescanner = GetManager()._AppResource.GetSettingNode("/appconfig/settings/reporter/single-barcode-report-reboot-scanner/barcode-data");
+				string configuredBarcodeData = GetManager()._AppResource.GetSettingNode("/appconfig/settings/reporter/single-barcode-report-reboot-scanner/barcode-data");
 				string caption = RebootScannerBarcodeReportObj.GetReportResource("single-barcode-report-reboot-scanner/barcode-caption");
 
 				RebootScannerBarcodeReportObj.BarcodeData = barcodeData;
