@@ -213,8 +213,8 @@ namespace DorriLia
                 byte TmpPageSizeIndex = 0;
                 byte.TryParse(GetManager().Resources.PreferenceGet("100100"), out TmpPageSizeIndex);
                 PrintObject.PageSizeListIndex = TmpPageSizeIndex;
-                NGReporter.ResourceInfo Resourece = StagingReportObj.GetResourceInfo();
-                Resourece.LogoBitmap = NGVendor.VendorInfo.GetImage("PrintLogo");
+                NGReporter.ResourceInfo Resource = StagingReportObj.GetResourceInfo();
+                Resource.LogoBitmap = NGVendor.VendorInfo.GetImage("PrintLogo");
 
                 bool ShowCSVTitle = true;
                 
@@ -226,7 +226,7 @@ namespace DorriLia
                 
                 // The logo is set on the fetched resource info and then handed back, so the change
                 // takes effect through this call.
-                StagingReportObj.setResourceInfo(Resourece);
+                StagingReportObj.setResourceInfo(Resource);
                 
                 return true;
            }
