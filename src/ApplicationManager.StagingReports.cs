@@ -48,7 +48,7 @@ namespace DorriLia
                     // and makes the method return false.
                     if (ReportData.ReportScanItem[i] is NGSolutionGlobals.SPCIScanner)
                     {
-                        NGSolutionGlobals.SPCIScanner tmp = (NGSolutionGlobals.SPCIScanner)ReportData.ReportScanItem[i];
+                        NGSolutionGlobals.SPCIScanner scanner = (NGSolutionGlobals.SPCIScanner)ReportData.ReportScanItem[i];
 
                         // This kind of scanner has no family, host, serial or model here, so empty
                         // strings fill those columns rather than leaving them null.
@@ -59,42 +59,42 @@ namespace DorriLia
 
                         // Of the four builders, only the staging report copies the date-time
                         // stamp; the scanner list builders leave it unset.
-                        ScannerStagingInfoObj.DateTimeStamp = tmp.DateTimeStamp;
-                        ScannerStagingInfoObj.DateofManufacture = tmp.DateOfManufacture;
-                        ScannerStagingInfoObj.DateofEProg = tmp.DateofEProgramming;
-                        ScannerStagingInfoObj.FirmwareVersion = tmp.Firmware;
-                        ScannerStagingInfoObj.ConfigFileName = tmp.ConfigName;
-                        ScannerStagingInfoObj.ConfigFileVersion = tmp.ConfigFileVersion;
-                        ScannerStagingInfoObj.Activity = tmp.Activity;
-                        ScannerStagingInfoObj.Status = tmp.Status;
+                        ScannerStagingInfoObj.DateTimeStamp = scanner.DateTimeStamp;
+                        ScannerStagingInfoObj.DateofManufacture = scanner.DateOfManufacture;
+                        ScannerStagingInfoObj.DateofEProg = scanner.DateofEProgramming;
+                        ScannerStagingInfoObj.FirmwareVersion = scanner.Firmware;
+                        ScannerStagingInfoObj.ConfigFileName = scanner.ConfigName;
+                        ScannerStagingInfoObj.ConfigFileVersion = scanner.ConfigFileVersion;
+                        ScannerStagingInfoObj.Activity = scanner.Activity;
+                        ScannerStagingInfoObj.Status = scanner.Status;
 
                         StagingReportInfoObj.StagingScannerList.Add(ScannerStagingInfoObj);
 
                     }
                     else
                     {
-                        NGSolutionGlobals.RSMScanner tmp = (NGSolutionGlobals.RSMScanner)ReportData.ReportScanItem[i];
+                        NGSolutionGlobals.RSMScanner scanner = (NGSolutionGlobals.RSMScanner)ReportData.ReportScanItem[i];
 
                         // A null PlugIn throws here and fails the whole refresh.
-                        ScannerStagingInfoObj.scannerFamily = tmp.PlugIn.Family.ToString();
+                        ScannerStagingInfoObj.scannerFamily = scanner.PlugIn.Family.ToString();
                         // A missing host address becomes an empty string, so the report never
                         // shows a null host.
-                        if (tmp.HostIPAddress != null)
-                            ScannerStagingInfoObj.HostName = tmp.HostIPAddress.ToString();
+                        if (scanner.HostIPAddress != null)
+                            ScannerStagingInfoObj.HostName = scanner.HostIPAddress.ToString();
                         else
                             ScannerStagingInfoObj.HostName = "";
 
-                        ScannerStagingInfoObj.serialNumber = tmp.SerialNumber;
-                        ScannerStagingInfoObj.modelNumber = tmp.Model;
+                        ScannerStagingInfoObj.serialNumber = scanner.SerialNumber;
+                        ScannerStagingInfoObj.modelNumber = scanner.Model;
 
-                        ScannerStagingInfoObj.DateTimeStamp = tmp.DateTimeStamp;
-                        ScannerStagingInfoObj.DateofManufacture = tmp.DateOfManufacture;
-                        ScannerStagingInfoObj.DateofEProg = tmp.DateofEProgramming;
-                        ScannerStagingInfoObj.FirmwareVersion = tmp.Firmware;
-                        ScannerStagingInfoObj.ConfigFileName = tmp.ConfigName;
-                        ScannerStagingInfoObj.ConfigFileVersion = tmp.ConfigFileVersion;
-                        ScannerStagingInfoObj.Activity = tmp.Activity;
-                        ScannerStagingInfoObj.Status = tmp.Status;
+                        ScannerStagingInfoObj.DateTimeStamp = scanner.DateTimeStamp;
+                        ScannerStagingInfoObj.DateofManufacture = scanner.DateOfManufacture;
+                        ScannerStagingInfoObj.DateofEProg = scanner.DateofEProgramming;
+                        ScannerStagingInfoObj.FirmwareVersion = scanner.Firmware;
+                        ScannerStagingInfoObj.ConfigFileName = scanner.ConfigName;
+                        ScannerStagingInfoObj.ConfigFileVersion = scanner.ConfigFileVersion;
+                        ScannerStagingInfoObj.Activity = scanner.Activity;
+                        ScannerStagingInfoObj.Status = scanner.Status;
 
                         StagingReportInfoObj.StagingScannerList.Add(ScannerStagingInfoObj);
                     }
@@ -307,42 +307,42 @@ namespace DorriLia
 
                     if (ReportData.ReportScanItem[i] is NGSolutionGlobals.SPCIScanner)
                     {
-                        NGSolutionGlobals.SPCIScanner tmp = (NGSolutionGlobals.SPCIScanner)ReportData.ReportScanItem[i];
+                        NGSolutionGlobals.SPCIScanner scanner = (NGSolutionGlobals.SPCIScanner)ReportData.ReportScanItem[i];
 
                         ScannerStagingInfoObj.scannerFamily = "";
                         ScannerStagingInfoObj.HostName = "";
                         ScannerStagingInfoObj.serialNumber = "";
                         ScannerStagingInfoObj.modelNumber = "";
 
-                        ScannerStagingInfoObj.DateofManufacture = tmp.DateOfManufacture;
-                        ScannerStagingInfoObj.DateofEProg = tmp.DateofEProgramming;
-                        ScannerStagingInfoObj.FirmwareVersion = tmp.Firmware;
-                        ScannerStagingInfoObj.ConfigFileName = tmp.ConfigName;
-                        ScannerStagingInfoObj.ConfigFileVersion = tmp.ConfigFileVersion;
-                        ScannerStagingInfoObj.Activity = tmp.Activity;
-                        ScannerStagingInfoObj.Status = tmp.Status;
+                        ScannerStagingInfoObj.DateofManufacture = scanner.DateOfManufacture;
+                        ScannerStagingInfoObj.DateofEProg = scanner.DateofEProgramming;
+                        ScannerStagingInfoObj.FirmwareVersion = scanner.Firmware;
+                        ScannerStagingInfoObj.ConfigFileName = scanner.ConfigName;
+                        ScannerStagingInfoObj.ConfigFileVersion = scanner.ConfigFileVersion;
+                        ScannerStagingInfoObj.Activity = scanner.Activity;
+                        ScannerStagingInfoObj.Status = scanner.Status;
 
                         StagingReportInfoObj.StagingScannerList.Add(ScannerStagingInfoObj);
 
                     }
                     else
                     {
-                        NGSolutionGlobals.RSMScanner tmp = (NGSolutionGlobals.RSMScanner)ReportData.ReportScanItem[i];
+                        NGSolutionGlobals.RSMScanner scanner = (NGSolutionGlobals.RSMScanner)ReportData.ReportScanItem[i];
 
                         // A null PlugIn throws here and the refresh returns false.
-                        ScannerStagingInfoObj.scannerFamily = tmp.PlugIn.Family.ToString();
+                        ScannerStagingInfoObj.scannerFamily = scanner.PlugIn.Family.ToString();
                         ScannerStagingInfoObj.HostName = "";
-                        ScannerStagingInfoObj.serialNumber = tmp.SerialNumber;
-                        ScannerStagingInfoObj.modelNumber = tmp.Model;
+                        ScannerStagingInfoObj.serialNumber = scanner.SerialNumber;
+                        ScannerStagingInfoObj.modelNumber = scanner.Model;
 
 
-                        ScannerStagingInfoObj.DateofManufacture = tmp.DateOfManufacture;
-                        ScannerStagingInfoObj.DateofEProg = tmp.DateofEProgramming;
-                        ScannerStagingInfoObj.FirmwareVersion = tmp.Firmware;
-                        ScannerStagingInfoObj.ConfigFileName = tmp.ConfigName;
-                        ScannerStagingInfoObj.ConfigFileVersion = tmp.ConfigFileVersion;
-                        ScannerStagingInfoObj.Activity = tmp.Activity;
-                        ScannerStagingInfoObj.Status = tmp.Status;
+                        ScannerStagingInfoObj.DateofManufacture = scanner.DateOfManufacture;
+                        ScannerStagingInfoObj.DateofEProg = scanner.DateofEProgramming;
+                        ScannerStagingInfoObj.FirmwareVersion = scanner.Firmware;
+                        ScannerStagingInfoObj.ConfigFileName = scanner.ConfigName;
+                        ScannerStagingInfoObj.ConfigFileVersion = scanner.ConfigFileVersion;
+                        ScannerStagingInfoObj.Activity = scanner.Activity;
+                        ScannerStagingInfoObj.Status = scanner.Status;
 
                         StagingReportInfoObj.StagingScannerList.Add(ScannerStagingInfoObj);
                     }
@@ -417,41 +417,41 @@ namespace DorriLia
 
                     if (ReportData.ReportScanItem[i] is NGSolutionGlobals.SPCIScanner)
                     {
-                        NGSolutionGlobals.SPCIScanner tmp = (NGSolutionGlobals.SPCIScanner)ReportData.ReportScanItem[i];
+                        NGSolutionGlobals.SPCIScanner scanner = (NGSolutionGlobals.SPCIScanner)ReportData.ReportScanItem[i];
 
                         ScannerStagingInfoObj.scannerFamily = "";
                         ScannerStagingInfoObj.HostName = "";
                         ScannerStagingInfoObj.serialNumber = "";
                         ScannerStagingInfoObj.modelNumber = "";
 
-                        ScannerStagingInfoObj.DateofManufacture = tmp.DateOfManufacture;
-                        ScannerStagingInfoObj.DateofEProg = tmp.DateofEProgramming;
-                        ScannerStagingInfoObj.FirmwareVersion = tmp.Firmware;
-                        ScannerStagingInfoObj.ConfigFileName = tmp.ConfigName;
-                        ScannerStagingInfoObj.ConfigFileVersion = tmp.ConfigFileVersion;
-                        ScannerStagingInfoObj.Activity = tmp.Activity;
-                        ScannerStagingInfoObj.Status = tmp.Status;
+                        ScannerStagingInfoObj.DateofManufacture = scanner.DateOfManufacture;
+                        ScannerStagingInfoObj.DateofEProg = scanner.DateofEProgramming;
+                        ScannerStagingInfoObj.FirmwareVersion = scanner.Firmware;
+                        ScannerStagingInfoObj.ConfigFileName = scanner.ConfigName;
+                        ScannerStagingInfoObj.ConfigFileVersion = scanner.ConfigFileVersion;
+                        ScannerStagingInfoObj.Activity = scanner.Activity;
+                        ScannerStagingInfoObj.Status = scanner.Status;
 
                         StagingReportInfoObj.StagingScannerList.Add(ScannerStagingInfoObj);
 
                     }
                     else
                     {
-                        NGSolutionGlobals.RSMScanner tmp = (NGSolutionGlobals.RSMScanner)ReportData.ReportScanItem[i];
+                        NGSolutionGlobals.RSMScanner scanner = (NGSolutionGlobals.RSMScanner)ReportData.ReportScanItem[i];
 
-                        ScannerStagingInfoObj.scannerFamily = tmp.PlugIn.Family.ToString();
+                        ScannerStagingInfoObj.scannerFamily = scanner.PlugIn.Family.ToString();
                         ScannerStagingInfoObj.HostName = "";
 
-                        ScannerStagingInfoObj.serialNumber = tmp.SerialNumber;
-                        ScannerStagingInfoObj.modelNumber = tmp.Model;
+                        ScannerStagingInfoObj.serialNumber = scanner.SerialNumber;
+                        ScannerStagingInfoObj.modelNumber = scanner.Model;
 
-                        ScannerStagingInfoObj.DateofManufacture = tmp.DateOfManufacture;
-                        ScannerStagingInfoObj.DateofEProg = tmp.DateofEProgramming;
-                        ScannerStagingInfoObj.FirmwareVersion = tmp.Firmware;
-                        ScannerStagingInfoObj.ConfigFileName = tmp.ConfigName;
-                        ScannerStagingInfoObj.ConfigFileVersion = tmp.ConfigFileVersion;
-                        ScannerStagingInfoObj.Activity = tmp.Activity;
-                        ScannerStagingInfoObj.Status = tmp.Status;
+                        ScannerStagingInfoObj.DateofManufacture = scanner.DateOfManufacture;
+                        ScannerStagingInfoObj.DateofEProg = scanner.DateofEProgramming;
+                        ScannerStagingInfoObj.FirmwareVersion = scanner.Firmware;
+                        ScannerStagingInfoObj.ConfigFileName = scanner.ConfigName;
+                        ScannerStagingInfoObj.ConfigFileVersion = scanner.ConfigFileVersion;
+                        ScannerStagingInfoObj.Activity = scanner.Activity;
+                        ScannerStagingInfoObj.Status = scanner.Status;
 
                         StagingReportInfoObj.StagingScannerList.Add(ScannerStagingInfoObj);
                     }
@@ -525,43 +525,43 @@ namespace DorriLia
 
                     if (ReportData.ReportScanItem[i] is NGSolutionGlobals.SPCIScanner)
                     {
-                        NGSolutionGlobals.SPCIScanner tmp = (NGSolutionGlobals.SPCIScanner)ReportData.ReportScanItem[i];
+                        NGSolutionGlobals.SPCIScanner scanner = (NGSolutionGlobals.SPCIScanner)ReportData.ReportScanItem[i];
 
                         ScannerStagingInfoObj.scannerFamily = "";
                         ScannerStagingInfoObj.HostName = "";
                         ScannerStagingInfoObj.serialNumber = "";
                         ScannerStagingInfoObj.modelNumber = "";
 
-                        ScannerStagingInfoObj.DateofManufacture = tmp.DateOfManufacture;
-                        ScannerStagingInfoObj.DateofEProg = tmp.DateofEProgramming;
-                        ScannerStagingInfoObj.FirmwareVersion = tmp.Firmware;
-                        ScannerStagingInfoObj.ConfigFileName = tmp.ConfigName;
-                        ScannerStagingInfoObj.ConfigFileVersion = tmp.ConfigFileVersion;
-                        ScannerStagingInfoObj.Activity = tmp.Activity;
-                        ScannerStagingInfoObj.Status = tmp.Status;
+                        ScannerStagingInfoObj.DateofManufacture = scanner.DateOfManufacture;
+                        ScannerStagingInfoObj.DateofEProg = scanner.DateofEProgramming;
+                        ScannerStagingInfoObj.FirmwareVersion = scanner.Firmware;
+                        ScannerStagingInfoObj.ConfigFileName = scanner.ConfigName;
+                        ScannerStagingInfoObj.ConfigFileVersion = scanner.ConfigFileVersion;
+                        ScannerStagingInfoObj.Activity = scanner.Activity;
+                        ScannerStagingInfoObj.Status = scanner.Status;
 
                         StagingReportInfoObj.StagingScannerList.Add(ScannerStagingInfoObj);
 
                     }
                     else
                     {
-                        NGSolutionGlobals.RSMScanner tmp = (NGSolutionGlobals.RSMScanner)ReportData.ReportScanItem[i];
+                        NGSolutionGlobals.RSMScanner scanner = (NGSolutionGlobals.RSMScanner)ReportData.ReportScanItem[i];
 
-                        ScannerStagingInfoObj.scannerFamily = tmp.PlugIn.Family.ToString();
+                        ScannerStagingInfoObj.scannerFamily = scanner.PlugIn.Family.ToString();
                         ScannerStagingInfoObj.HostName = "";
 
 
-                        ScannerStagingInfoObj.serialNumber = tmp.SerialNumber;
-                        ScannerStagingInfoObj.modelNumber = tmp.Model;
+                        ScannerStagingInfoObj.serialNumber = scanner.SerialNumber;
+                        ScannerStagingInfoObj.modelNumber = scanner.Model;
 
 
-                        ScannerStagingInfoObj.DateofManufacture = tmp.DateOfManufacture;
-                        ScannerStagingInfoObj.DateofEProg = tmp.DateofEProgramming;
-                        ScannerStagingInfoObj.FirmwareVersion = tmp.Firmware;
-                        ScannerStagingInfoObj.ConfigFileName = tmp.ConfigName;
-                        ScannerStagingInfoObj.ConfigFileVersion = tmp.ConfigFileVersion;
-                        ScannerStagingInfoObj.Activity = tmp.Activity;
-                        ScannerStagingInfoObj.Status = tmp.Status;
+                        ScannerStagingInfoObj.DateofManufacture = scanner.DateOfManufacture;
+                        ScannerStagingInfoObj.DateofEProg = scanner.DateofEProgramming;
+                        ScannerStagingInfoObj.FirmwareVersion = scanner.Firmware;
+                        ScannerStagingInfoObj.ConfigFileName = scanner.ConfigName;
+                        ScannerStagingInfoObj.ConfigFileVersion = scanner.ConfigFileVersion;
+                        ScannerStagingInfoObj.Activity = scanner.Activity;
+                        ScannerStagingInfoObj.Status = scanner.Status;
 
                         StagingReportInfoObj.StagingScannerList.Add(ScannerStagingInfoObj);
                     }
