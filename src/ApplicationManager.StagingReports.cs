@@ -122,9 +122,9 @@ namespace DorriLia
                 // The orientation code is 1 for landscape and 0 for portrait. The same mapping is
                 // read back in the Initialize methods.
                 if (PrintObject.Landscape == true)
-                    StagingReportObj.PageOrientation = (int)1;
+                    StagingReportObj.PageOrientation = 1;
                 else
-                    StagingReportObj.PageOrientation = (int)0;
+                    StagingReportObj.PageOrientation = 0;
                 // Info and summary are handed to the report before the document is generated,
                 // because generation works from whatever the report holds at that moment.
                 StagingReportObj.SetStagingReportInfo(StagingReportInfoObj);
@@ -360,9 +360,9 @@ namespace DorriLia
                 StagingScannerListReportObj.BottomMargin = (int)(PrintObject.BottomMargin * 100);
 
                 if (PrintObject.Landscape == true)
-                    StagingScannerListReportObj.PageOrientation = (int)1;
+                    StagingScannerListReportObj.PageOrientation = 1;
                 else
-                    StagingScannerListReportObj.PageOrientation = (int)0;
+                    StagingScannerListReportObj.PageOrientation = 0;
 
                 SummaryInfo.FooterBitmap = NGVendor.VendorInfo.GetImage("PrintFooterLogo");
                 // The filter is copied onto the info object before it is handed to the report, so
@@ -467,9 +467,9 @@ namespace DorriLia
                 StagingOnlineScannerListReportObj.BottomMargin = (int)(PrintObject.BottomMargin * 100);
 
                 if (PrintObject.Landscape == true)
-                    StagingOnlineScannerListReportObj.PageOrientation = (int)1;
+                    StagingOnlineScannerListReportObj.PageOrientation = 1;
                 else
-                    StagingOnlineScannerListReportObj.PageOrientation = (int)0;
+                    StagingOnlineScannerListReportObj.PageOrientation = 0;
 
                 SummaryInfo.FooterBitmap = NGVendor.VendorInfo.GetImage("PrintFooterLogo");
                 StagingReportInfoObj.Filter = ReportData.Filter;
@@ -577,9 +577,9 @@ namespace DorriLia
                 StagingOfflineScannerListReportObj.BottomMargin = (int)(PrintObject.BottomMargin * 100);
 
                 if (PrintObject.Landscape == true)
-                    StagingOfflineScannerListReportObj.PageOrientation = (int)1;
+                    StagingOfflineScannerListReportObj.PageOrientation = 1;
                 else
-                    StagingOfflineScannerListReportObj.PageOrientation = (int)0;
+                    StagingOfflineScannerListReportObj.PageOrientation = 0;
 
                 SummaryInfo.FooterBitmap = NGVendor.VendorInfo.GetImage("PrintFooterLogo");
                 StagingReportInfoObj.Filter = ReportData.Filter;
