@@ -53,7 +53,7 @@ namespace DorriLia {
 				RebootScannerBarcodeReportObj.BarcodeData = barcodeData;
 				RebootScannerBarcodeReportObj.BarcodeTypeSelection = BarcodeTypes.RebootBarcode;
 				RebootScannerBarcodeReportObj.Caption = caption;
-				RebootScannerBarcodeReportObj.SetMilSize((int)PrintObject.MilSizeListIndex);
+				RebootScannerBarcodeReportObj.SetMilSize(PrintObject.MilSizeListIndex);
 
 				// Clearing the document first means that if generation throws, the dialog is left
 				// with no document rather than the previous one.
