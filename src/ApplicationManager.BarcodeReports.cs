@@ -413,13 +413,13 @@ namespace DorriLia
                 // Margins are stored in hundredths; 75 becomes 0.75 for the dialog. The Refresh
                 // methods multiply by 100 and truncate back to an int.
                 double.TryParse(ScannerObj.ConfigOptionsDictionary["100103"].CurrentValue.Value, out lm);
-                PrintObject.LeftMargin = (double)lm / 100.0;
+                PrintObject.LeftMargin = lm / 100.0;
                 double.TryParse(ScannerObj.ConfigOptionsDictionary["100104"].CurrentValue.Value, out rm);
-                PrintObject.RightMargin = (double)rm / 100.0;
+                PrintObject.RightMargin = rm / 100.0;
                 double.TryParse(ScannerObj.ConfigOptionsDictionary["100101"].CurrentValue.Value, out tm);
-                PrintObject.TopMargin = (double)tm / 100.0;
+                PrintObject.TopMargin = tm / 100.0;
                 double.TryParse(ScannerObj.ConfigOptionsDictionary["100102"].CurrentValue.Value, out bm);
-                PrintObject.BottomMargin = (double)bm / 100.0;
+                PrintObject.BottomMargin = bm / 100.0;
 
                
             
@@ -617,13 +617,13 @@ namespace DorriLia
                 //NG-1102 saved margins missing from the Options and Margin dialogs on Barcode Reports
                 double lm = 100, rm = 100, tm = 100, bm = 100;
                 double.TryParse(ScannerObj.ConfigOptionsDictionary["100103"].CurrentValue.Value, out lm);
-                PrintObject.LeftMargin = (double)lm / 100.0;
+                PrintObject.LeftMargin = lm / 100.0;
                 double.TryParse(ScannerObj.ConfigOptionsDictionary["100104"].CurrentValue.Value, out rm);
-                PrintObject.RightMargin = (double)rm / 100.0;
+                PrintObject.RightMargin = rm / 100.0;
                 double.TryParse(ScannerObj.ConfigOptionsDictionary["100101"].CurrentValue.Value, out tm);
-                PrintObject.TopMargin = (double)tm / 100.0;
+                PrintObject.TopMargin = tm / 100.0;
                 double.TryParse(ScannerObj.ConfigOptionsDictionary["100102"].CurrentValue.Value, out bm);
-                PrintObject.BottomMargin = (double)bm / 100.0;
+                PrintObject.BottomMargin = bm / 100.0;
 
 
        
@@ -705,13 +705,13 @@ namespace DorriLia
                 //NG-1102 saved margins missing from the Options and Margin dialogs on Barcode Reports
                 double lm = 100, rm = 100, tm = 100, bm = 100;
                 double.TryParse(GetManager().Resources.PreferenceGet("100103"), out lm);
-                PrintObject.LeftMargin = (double)lm / 100.0;
+                PrintObject.LeftMargin = lm / 100.0;
                 double.TryParse(GetManager().Resources.PreferenceGet("100104"), out rm);
-                PrintObject.RightMargin = (double)rm / 100.0;
+                PrintObject.RightMargin = rm / 100.0;
                 double.TryParse(GetManager().Resources.PreferenceGet("100101"), out tm);
-                PrintObject.TopMargin = (double)tm / 100.0;
+                PrintObject.TopMargin = tm / 100.0;
                 double.TryParse(GetManager().Resources.PreferenceGet("100102"), out bm);
-                PrintObject.BottomMargin = (double)bm / 100.0;
+                PrintObject.BottomMargin = bm / 100.0;
 
 
       

@@ -287,13 +287,13 @@ namespace DorriLia
                 double.TryParse(GetManager().Resources.PreferenceGet("100103"), out LeftMargin);
                 // Preferences store margins in hundredths, so a stored "50" becomes 0.5 here.
                 // Refresh multiplies by 100 again to get back 50.
-                PrintObject.LeftMargin = (double)LeftMargin / 100;
+                PrintObject.LeftMargin = LeftMargin / 100;
                 double.TryParse(GetManager().Resources.PreferenceGet("100104"), out RightMargin);
-                PrintObject.RightMargin = (double)RightMargin / 100;
+                PrintObject.RightMargin = RightMargin / 100;
                 double.TryParse(GetManager().Resources.PreferenceGet("100101"), out TopMargin);
-                PrintObject.TopMargin = (double)TopMargin / 100;
+                PrintObject.TopMargin = TopMargin / 100;
                 double.TryParse(GetManager().Resources.PreferenceGet("100102"), out BottomMargin);
-                PrintObject.BottomMargin = (double)BottomMargin / 100;
+                PrintObject.BottomMargin = BottomMargin / 100;
 
                 byte PageSizeListIndex = 0;
 
@@ -396,13 +396,13 @@ namespace DorriLia
                 double TopMargin = 100.0;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100103"), out LeftMargin);
-                PrintObject.LeftMargin = (double)LeftMargin / 100;
+                PrintObject.LeftMargin = LeftMargin / 100;
                 double.TryParse(GetManager().Resources.PreferenceGet("100104"), out RightMargin);
-                PrintObject.RightMargin = (double)RightMargin / 100;
+                PrintObject.RightMargin = RightMargin / 100;
                 double.TryParse(GetManager().Resources.PreferenceGet("100101"), out TopMargin);
-                PrintObject.TopMargin = (double)TopMargin / 100;
+                PrintObject.TopMargin = TopMargin / 100;
                 double.TryParse(GetManager().Resources.PreferenceGet("100102"), out BottomMargin);
-                PrintObject.BottomMargin = (double)BottomMargin / 100;
+                PrintObject.BottomMargin = BottomMargin / 100;
 
                 byte PageSizeListIndex = 0;
 
@@ -538,13 +538,13 @@ namespace DorriLia
 
                 // Stored hundredths are converted to whole units: "125" becomes 1.25.
                 double.TryParse(GetManager().Resources.PreferenceGet("100103"), out LeftMargin);
-                PrintObject.LeftMargin = (double)LeftMargin / 100;
+                PrintObject.LeftMargin = LeftMargin / 100;
                 double.TryParse(GetManager().Resources.PreferenceGet("100104"), out RightMargin);
-                PrintObject.RightMargin = (double)RightMargin / 100;
+                PrintObject.RightMargin = RightMargin / 100;
                 double.TryParse(GetManager().Resources.PreferenceGet("100101"), out TopMargin);
-                PrintObject.TopMargin = (double)TopMargin / 100;
+                PrintObject.TopMargin = TopMargin / 100;
                 double.TryParse(GetManager().Resources.PreferenceGet("100102"), out BottomMargin);
-                PrintObject.BottomMargin = (double)BottomMargin / 100;
+                PrintObject.BottomMargin = BottomMargin / 100;
 
                 byte PageSizeListIndex = 0;
 
@@ -669,13 +669,13 @@ namespace DorriLia
                 double TopMargin = 100.0;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100103"), out LeftMargin);
-                PrintObject.LeftMargin = (double)LeftMargin / 100;
+                PrintObject.LeftMargin = LeftMargin / 100;
                 double.TryParse(GetManager().Resources.PreferenceGet("100104"), out RightMargin);
-                PrintObject.RightMargin = (double)RightMargin / 100;
+                PrintObject.RightMargin = RightMargin / 100;
                 double.TryParse(GetManager().Resources.PreferenceGet("100101"), out TopMargin);
-                PrintObject.TopMargin = (double)TopMargin / 100;
+                PrintObject.TopMargin = TopMargin / 100;
                 double.TryParse(GetManager().Resources.PreferenceGet("100102"), out BottomMargin);
-                PrintObject.BottomMargin = (double)BottomMargin / 100;
+                PrintObject.BottomMargin = BottomMargin / 100;
 
                 byte PageSizeListIndex = 0;
 

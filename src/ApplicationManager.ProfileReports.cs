@@ -86,13 +86,13 @@ namespace DorriLia
 				// missing or non-numeric preference gives a margin of 0, not the 100 set above. A
 				// stored value of 75 becomes 0.75 here, and the matching Refresh method multiplies
 				// by 100 again to get back 75.
-				PrintObject.LeftMargin = (double)Left / (double)100;//leftMargin
+				PrintObject.LeftMargin = Left / 100;//leftMargin
 				double.TryParse(GetManager().Resources.PreferenceGet("100104"), out Right);
-				PrintObject.RightMargin = (double)Right / (double)100;//rightMargin
+				PrintObject.RightMargin = Right / 100;//rightMargin
 				double.TryParse(GetManager().Resources.PreferenceGet("100101"), out Top);
-				PrintObject.TopMargin = (double)Top / (double)100;//topMargin
+				PrintObject.TopMargin = Top / 100;//topMargin
 				double.TryParse(GetManager().Resources.PreferenceGet("100102"), out Bottom);
-				PrintObject.BottomMargin = (double)Bottom / (double)100;//bottomMargin
+				PrintObject.BottomMargin = Bottom / 100;//bottomMargin
 
 
 				byte pageSizeIndex = 0;
@@ -210,13 +210,13 @@ namespace DorriLia
                 // As above, a margin preference that fails to parse becomes 0, not 100. A stored
                 // value of 50 gives 0.5.
                 double.TryParse(GetManager().Resources.PreferenceGet("100103"), out Left);
-                PrintObject.LeftMargin = (double)Left / (double)100;//leftMargin
+                PrintObject.LeftMargin = Left / 100;//leftMargin
                 double.TryParse(GetManager().Resources.PreferenceGet("100104"), out Right);
-                PrintObject.RightMargin = (double)Right / (double)100;//rightMargin
+                PrintObject.RightMargin = Right / 100;//rightMargin
                 double.TryParse(GetManager().Resources.PreferenceGet("100101"), out Top);
-                PrintObject.TopMargin = (double)Top / (double)100;//topMargin
+                PrintObject.TopMargin = Top / 100;//topMargin
                 double.TryParse(GetManager().Resources.PreferenceGet("100102"), out Bottom);
-                PrintObject.BottomMargin = (double)Bottom / (double)100;//bottomMargin
+                PrintObject.BottomMargin = Bottom / 100;//bottomMargin
 
 
                 byte pageSizeIndex = 0;
@@ -315,13 +315,13 @@ namespace DorriLia
                 double Top = 100;
                 // If parsing fails, the margin is 0. A stored value of 25 gives 0.25.
                 double.TryParse(GetManager().Resources.PreferenceGet("100103"), out Left);
-                PrintObject.LeftMargin = (double)Left / (double)100;//leftMargin
+                PrintObject.LeftMargin = Left / 100;//leftMargin
                 double.TryParse(GetManager().Resources.PreferenceGet("100104"), out Right);
-                PrintObject.RightMargin = (double)Right / (double)100;//rightMargin
+                PrintObject.RightMargin = Right / 100;//rightMargin
                 double.TryParse(GetManager().Resources.PreferenceGet("100101"), out Top);
-                PrintObject.TopMargin = (double)Top / (double)100;//topMargin
+                PrintObject.TopMargin = Top / 100;//topMargin
                 double.TryParse(GetManager().Resources.PreferenceGet("100102"), out Bottom);
-                PrintObject.BottomMargin = (double)Bottom / (double)100;//bottomMargin
+                PrintObject.BottomMargin = Bottom / 100;//bottomMargin
 
 
                 byte pageSizeIndex = 0;
@@ -419,13 +419,13 @@ namespace DorriLia
                 double Top = 100;
                 // If parsing fails, the margin is 0 rather than the 100 set above.
                 double.TryParse(GetManager().Resources.PreferenceGet("100103"), out Left);
-                PrintObject.LeftMargin = (double)Left / (double)100;//leftMargin
+                PrintObject.LeftMargin = Left / 100;//leftMargin
                 double.TryParse(GetManager().Resources.PreferenceGet("100104"), out Right);
-                PrintObject.RightMargin = (double)Right / (double)100;//rightMargin
+                PrintObject.RightMargin = Right / 100;//rightMargin
                 double.TryParse(GetManager().Resources.PreferenceGet("100101"), out Top);
-                PrintObject.TopMargin = (double)Top / (double)100;//topMargin
+                PrintObject.TopMargin = Top / 100;//topMargin
                 double.TryParse(GetManager().Resources.PreferenceGet("100102"), out Bottom);
-                PrintObject.BottomMargin = (double)Bottom / (double)100;//bottomMargin
+                PrintObject.BottomMargin = Bottom / 100;//bottomMargin
 
 
                 byte pageSizeIndex = 0;
@@ -520,13 +520,13 @@ namespace DorriLia
                 double Top = 100;
                 // If the preference does not parse, the margin becomes 0.
                 double.TryParse(GetManager().Resources.PreferenceGet("100103"), out Left);
-                PrintObject.LeftMargin = (double)Left / (double)100;//leftMargin
+                PrintObject.LeftMargin = Left / 100;//leftMargin
                 double.TryParse(GetManager().Resources.PreferenceGet("100104"), out Right);
-                PrintObject.RightMargin = (double)Right / (double)100;//rightMargin
+                PrintObject.RightMargin = Right / 100;//rightMargin
                 double.TryParse(GetManager().Resources.PreferenceGet("100101"), out Top);
-                PrintObject.TopMargin = (double)Top / (double)100;//topMargin
+                PrintObject.TopMargin = Top / 100;//topMargin
                 double.TryParse(GetManager().Resources.PreferenceGet("100102"), out Bottom);
-                PrintObject.BottomMargin = (double)Bottom / (double)100;//bottomMargin
+                PrintObject.BottomMargin = Bottom / 100;//bottomMargin
 
 
                 byte pageSizeIndex = 0;
@@ -621,13 +621,13 @@ namespace DorriLia
                 double Top = 100;
                 // If parsing fails, the margin is 0.
                 double.TryParse(GetManager().Resources.PreferenceGet("100103"), out Left);
-                PrintObject.LeftMargin = (double)Left / (double)100;//leftMargin
+                PrintObject.LeftMargin = Left / 100;//leftMargin
                 double.TryParse(GetManager().Resources.PreferenceGet("100104"), out Right);
-                PrintObject.RightMargin = (double)Right / (double)100;//rightMargin
+                PrintObject.RightMargin = Right / 100;//rightMargin
                 double.TryParse(GetManager().Resources.PreferenceGet("100101"), out Top);
-                PrintObject.TopMargin = (double)Top / (double)100;//topMargin
+                PrintObject.TopMargin = Top / 100;//topMargin
                 double.TryParse(GetManager().Resources.PreferenceGet("100102"), out Bottom);
-                PrintObject.BottomMargin = (double)Bottom / (double)100;//bottomMargin
+                PrintObject.BottomMargin = Bottom / 100;//bottomMargin
 
 
                 byte pageSizeIndex = 0;

@@ -196,16 +196,16 @@ namespace DorriLia
                 double.TryParse(GetManager().Resources.PreferenceGet("100103"), out lmReportSetting);
                 // The stored preference is divided by 100 for PrintObject. For example, a stored
                 // "75" gives 0.75, and the refresh multiplies it back to 75.
-                PrintObject.LeftMargin = (double)lmReportSetting / 100;
+                PrintObject.LeftMargin = lmReportSetting / 100;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100104"), out rmReportSetting);
-                PrintObject.RightMargin = (double)rmReportSetting / 100;
+                PrintObject.RightMargin = rmReportSetting / 100;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100101"), out tmReportSetting);
-                PrintObject.TopMargin = (double)tmReportSetting / 100;
+                PrintObject.TopMargin = tmReportSetting / 100;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100102"), out bmReportSetting);
-                PrintObject.BottomMargin = (double)bmReportSetting / 100;
+                PrintObject.BottomMargin = bmReportSetting / 100;
 
 
                 // byte.TryParse yields 0 for text that is not a number or is outside 0 to 255, so
@@ -645,16 +645,16 @@ namespace DorriLia
                 double bmReportSetting = 100;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100103"), out lmReportSetting);
-                PrintObject.LeftMargin = (double)lmReportSetting / 100;
+                PrintObject.LeftMargin = lmReportSetting / 100;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100104"), out rmReportSetting);
-                PrintObject.RightMargin = (double)rmReportSetting / 100;
+                PrintObject.RightMargin = rmReportSetting / 100;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100101"), out tmReportSetting);
-                PrintObject.TopMargin = (double)tmReportSetting / 100;
+                PrintObject.TopMargin = tmReportSetting / 100;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100102"), out bmReportSetting);
-                PrintObject.BottomMargin = (double)bmReportSetting / 100;
+                PrintObject.BottomMargin = bmReportSetting / 100;
 
 
                 // Values outside 0 to 255, or text that is not a number, give index 0.
@@ -717,16 +717,16 @@ namespace DorriLia
                 double bmReportSetting = 100;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100103"), out lmReportSetting);
-                PrintObject.LeftMargin = (double)lmReportSetting / 100;
+                PrintObject.LeftMargin = lmReportSetting / 100;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100104"), out rmReportSetting);
-                PrintObject.RightMargin = (double)rmReportSetting / 100;
+                PrintObject.RightMargin = rmReportSetting / 100;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100101"), out tmReportSetting);
-                PrintObject.TopMargin = (double)tmReportSetting / 100;
+                PrintObject.TopMargin = tmReportSetting / 100;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100102"), out bmReportSetting);
-                PrintObject.BottomMargin = (double)bmReportSetting / 100;
+                PrintObject.BottomMargin = bmReportSetting / 100;
 
 
                 byte TmpPageSizeIndex = 0;
@@ -786,16 +786,16 @@ namespace DorriLia
                 double bmReportSetting = 100;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100103"), out lmReportSetting);
-                PrintObject.LeftMargin = (double)lmReportSetting / 100;
+                PrintObject.LeftMargin = lmReportSetting / 100;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100104"), out rmReportSetting);
-                PrintObject.RightMargin = (double)rmReportSetting / 100;
+                PrintObject.RightMargin = rmReportSetting / 100;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100101"), out tmReportSetting);
-                PrintObject.TopMargin = (double)tmReportSetting / 100;
+                PrintObject.TopMargin = tmReportSetting / 100;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100102"), out bmReportSetting);
-                PrintObject.BottomMargin = (double)bmReportSetting / 100;
+                PrintObject.BottomMargin = bmReportSetting / 100;
 
 
                 byte TmpPageSizeIndex = 0;

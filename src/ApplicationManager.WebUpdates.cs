@@ -84,16 +84,16 @@ namespace DorriLia
                 // Preference margins are stored in hundredths, so 75 becomes 0.75 here. A value
                 // that cannot be parsed gives 0, not the initial 100, because TryParse sets its
                 // out value to zero on failure.
-                PrintObject.LeftMargin = (double)left / 100;
+                PrintObject.LeftMargin = left / 100;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100104"), out right);
-                PrintObject.RightMargin = (double)right / 100;
+                PrintObject.RightMargin = right / 100;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100101"), out top);
-                PrintObject.TopMargin = (double)top / 100;
+                PrintObject.TopMargin = top / 100;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100102"), out bottom);
-                PrintObject.BottomMargin = (double)bottom / 100;
+                PrintObject.BottomMargin = bottom / 100;
 
                 // Set the paper type index selection.
                 byte indexSelected = 0;
@@ -265,16 +265,16 @@ namespace DorriLia
                 double top = 100.00;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100103"), out left);
-                PrintObject.LeftMargin = (double)left / 100;
+                PrintObject.LeftMargin = left / 100;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100104"), out right);
-                PrintObject.RightMargin = (double)right / 100;
+                PrintObject.RightMargin = right / 100;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100101"), out top);
-                PrintObject.TopMargin = (double)top / 100;
+                PrintObject.TopMargin = top / 100;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100102"), out bottom);
-                PrintObject.BottomMargin = (double)bottom / 100;
+                PrintObject.BottomMargin = bottom / 100;
 
                 // Set the paper type index selection.
                 byte indexSelected = 0;
@@ -361,16 +361,16 @@ namespace DorriLia
                 double top = 100.00;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100103"), out left);
-                PrintObject.LeftMargin = (double)left / 100;
+                PrintObject.LeftMargin = left / 100;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100104"), out right);
-                PrintObject.RightMargin = (double)right / 100;
+                PrintObject.RightMargin = right / 100;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100101"), out top);
-                PrintObject.TopMargin = (double)top / 100;
+                PrintObject.TopMargin = top / 100;
 
                 double.TryParse(GetManager().Resources.PreferenceGet("100102"), out bottom);
-                PrintObject.BottomMargin = (double)bottom / 100;
+                PrintObject.BottomMargin = bottom / 100;
 
                 // Set the paper type index selection.
                 byte indexSelected = 0;
