@@ -654,7 +654,7 @@ namespace DorriLia
 					Process currentProcess = Process.GetCurrentProcess();
 					// Runs only when the working set is above 100 MB (100 * 1024 * 1024 =
 					// 104,857,600 bytes); below that the limits are never touched.
-					if (currentProcess.WorkingSet64 > 100 * 1024 * 1024)
+					if (currentProcess.WorkingSet64 > 100 * megaByte)
 					{
 						if (maxMemBitSwitch)
 						{
