@@ -277,9 +277,9 @@ namespace DorriLia
                 {
                     AppendParameterToConfig(ConfigurationXmlDocument, attributeList, Param, SaveMode);
                 }
-                if (ScannerObject.RawParameterDictionary.ContainsKey("616"))
+                if (ScannerObject.RawParameterDictionary.ContainsKey(GlobalConstants.USB_CONFIG_NAME_PARAMETER))
                 {
-                    AppendParameterToConfig(ConfigurationXmlDocument, attributeList, ScannerObject.RawParameterDictionary["616"], SaveMode);
+                    AppendParameterToConfig(ConfigurationXmlDocument, attributeList, ScannerObject.RawParameterDictionary[GlobalConstants.USB_CONFIG_NAME_PARAMETER], SaveMode);
                 }
 
                 // Option 100400 set to "1" adds parameter 6001 with value "2" as the final
