@@ -161,8 +161,8 @@ namespace DorriLia
                 // the assembly or resource breaks the lookup.
                 using (Stream stream = assembly.GetManifestResourceStream(assembly.GetName().Name + ".AppConfigInternal.xml"))
                 {
-                    XmlReader trialXML = XmlReader.Create(stream);
-                    _AppConfigInternal.Load(trialXML);
+                    XmlReader internalConfigReader = XmlReader.Create(stream);
+                    _AppConfigInternal.Load(internalConfigReader);
                 }
 
                 XmlReader XmlFile = XmlReader.Create(Paths.App + "\\AppConfig.xml");
