@@ -143,10 +143,10 @@ namespace DorriLia
                 ParameterItem triggerItem = new ParameterItem();
                 triggerItem.ItemType = GlobalEnumerations.NGItemTypes.GROUP;
 
-                ParameterGroup pg1 = new ParameterGroup();
-                pg1.Title = "Device Group " + iDevCount.ToString() + " Triggers";
-                pg1.ShowTitle = true;
-                pg1.UIType = "DEFAULT";
+                ParameterGroup triggerGroup = new ParameterGroup();
+                triggerGroup.Title = "Device Group " + iDevCount.ToString() + " Triggers";
+                triggerGroup.ShowTitle = true;
+                triggerGroup.UIType = "DEFAULT";
 
 
 
@@ -169,19 +169,19 @@ namespace DorriLia
                         pg.Items.Add(GetNewSMSItem("Update Firmware to", tmpDevTrig.Plugin.FullName + " (" + tmpDevTrig.Plugin.Firmware + ")", retScanner, Categories.SYMBOLOGIES, pg.Title));
                 }
 
-                pg1.Items.Add(GetNewSMSItem("Start of SMS Service", tmpDevTrig.EventOnServiceStart ? "Enable" : "Disable", retScanner, Categories.GENERAL, pg1.Title));
-                pg1.Items.Add(GetNewSMSItem("Power up/Cable Connection", tmpDevTrig.EventOnScannerConnect ? "Enable" : "Disable", retScanner, Categories.GENERAL, pg1.Title));
-                pg1.Items.Add(GetNewSMSItem("Run Immediately", tmpDevTrig.GlobalData.EventOnPackageDownload ? "Enable" : "Disable", retScanner, Categories.GENERAL, pg1.Title));
-                pg1.Items.Add(GetNewSMSItem("Date and Time", tmpDevTrig.EventOnDateTime ? "Enable" : "Disable", retScanner, Categories.GENERAL, pg1.Title));
+                triggerGroup.Items.Add(GetNewSMSItem("Start of SMS Service", tmpDevTrig.EventOnServiceStart ? "Enable" : "Disable", retScanner, Categories.GENERAL, triggerGroup.Title));
+                triggerGroup.Items.Add(GetNewSMSItem("Power up/Cable Connection", tmpDevTrig.EventOnScannerConnect ? "Enable" : "Disable", retScanner, Categories.GENERAL, triggerGroup.Title));
+                triggerGroup.Items.Add(GetNewSMSItem("Run Immediately", tmpDevTrig.GlobalData.EventOnPackageDownload ? "Enable" : "Disable", retScanner, Categories.GENERAL, triggerGroup.Title));
+                triggerGroup.Items.Add(GetNewSMSItem("Date and Time", tmpDevTrig.EventOnDateTime ? "Enable" : "Disable", retScanner, Categories.GENERAL, triggerGroup.Title));
                 // Start time and recurrence are only listed when the date/time trigger is on. A
                 // pattern value of "no", in any case, hides the recurrence line.
                 if (tmpDevTrig.EventOnDateTime)
                 {
-                    pg1.Items.Add(GetNewSMSItem("Start Time", tmpDevTrig.OnDateTimeComplete.ToString("d, MMMM, yyyy hh:mm tt"), retScanner, Categories.GENERAL, pg1.Title));
-                    if (tmpDevTrig.RecurrentPattern.Value.ToLower() != "no") pg1.Items.Add(GetNewSMSItem("Reoccurrence Interval", tmpDevTrig.RecurrentPattern.Caption, retScanner, Categories.GENERAL, pg1.Title));
+                    triggerGroup.Items.Add(GetNewSMSItem("Start Time", tmpDevTrig.OnDateTimeComplete.ToString("d, MMMM, yyyy hh:mm tt"), retScanner, Categories.GENERAL, triggerGroup.Title));
+                    if (tmpDevTrig.RecurrentPattern.Value.ToLower() != "no") triggerGroup.Items.Add(GetNewSMSItem("Reoccurrence Interval", tmpDevTrig.RecurrentPattern.Caption, retScanner, Categories.GENERAL, triggerGroup.Title));
                 }
 
-                triggerItem.Item = pg1;
+                triggerItem.Item = triggerGroup;
 
                 p.Item = pg;
                 pgTmp_DevTarget.Items.Add(p);
@@ -194,32 +194,32 @@ namespace DorriLia
             //Logs
 
             {
-                ParameterItem p2 = new ParameterItem();
-                p2.ItemType = GlobalEnumerations.NGItemTypes.GROUP;
+                ParameterItem logsItem = new ParameterItem();
+                logsItem.ItemType = GlobalEnumerations.NGItemTypes.GROUP;
 
                 {
-                    ParameterGroup pg2 = new ParameterGroup();
-                    pg2.Title = " ";
-                    pg2.ShowTitle = true;
-                    pg2.UIType = "DEFAULT";
+                    ParameterGroup logsGroup = new ParameterGroup();
+                    logsGroup.Title = " ";
+                    logsGroup.ShowTitle = true;
+                    logsGroup.UIType = "DEFAULT";
 
-                    pg2.Items.Add(GetNewSMSItem("Generate Log File", Package.EnableLogging ? "Enable" : "Disable", retScanner, Categories.IMAGING, " "));
+                    logsGroup.Items.Add(GetNewSMSItem("Generate Log File", Package.EnableLogging ? "Enable" : "Disable", retScanner, Categories.IMAGING, " "));
 
                     if (Package.EnableLogging)
                     {
                         // Per-rule logging lines are listed only when package logging is on, with
                         // one entry per rule keyed by its device name.
                         foreach (SMSRule tmpDevTrig in Package.Rules)
-                            pg2.Items.Add(GetNewSMSItem(tmpDevTrig.DeviceName, tmpDevTrig.EnableLogging ? "Logging enabled" : "Logging disabled", retScanner, Categories.IMAGING, " "));
+                            logsGroup.Items.Add(GetNewSMSItem(tmpDevTrig.DeviceName, tmpDevTrig.EnableLogging ? "Logging enabled" : "Logging disabled", retScanner, Categories.IMAGING, " "));
 
-                        pg2.Items.Add(GetNewSMSItem("Log File Location", Package.LogPath, retScanner, Categories.IMAGING, " "));
-                        pg2.Items.Add(GetNewSMSItem("Log Method", Package.LogMethod.Caption, retScanner, Categories.IMAGING, " "));
+                        logsGroup.Items.Add(GetNewSMSItem("Log File Location", Package.LogPath, retScanner, Categories.IMAGING, " "));
+                        logsGroup.Items.Add(GetNewSMSItem("Log Method", Package.LogMethod.Caption, retScanner, Categories.IMAGING, " "));
                         // LogFileSize is shown as kilobytes, e.g. 512 gives "512 KB".
-                        pg2.Items.Add(GetNewSMSItem("Log File Size", Package.LogFileSize.ToString() + " KB", retScanner, Categories.IMAGING, " "));
+                        logsGroup.Items.Add(GetNewSMSItem("Log File Size", Package.LogFileSize.ToString() + " KB", retScanner, Categories.IMAGING, " "));
                     }
-                    p2.Item = pg2;
+                    logsItem.Item = logsGroup;
 
-                    pgTmp_Logs.Items.Add(p2);
+                    pgTmp_Logs.Items.Add(logsItem);
                 }
             }
             return retScanner;
@@ -231,27 +231,27 @@ namespace DorriLia
             ParameterItem pit = new ParameterItem();
             pit.ItemType = GlobalEnumerations.NGItemTypes.PARAMETER;
 
-            Parameter p1 = new Parameter();
+            Parameter parameter = new Parameter();
             // IDs are sequential: the dictionary count plus one. The first item on a new Scanner
             // gets "1" and the fifth gets "5". Anything added to RawParameterDictionary elsewhere
             // shifts later IDs, and a repeated ID makes Add throw.
-            p1.ID = (targetScanner.RawParameterDictionary.Count() + 1).ToString();
-            p1.Title = Name;
-            p1.AbsolutePath = Path;
-            p1.CurrentValue = new ParameterValue(Value, Value);
-            p1.DefaultValue = new ParameterValue(Value, Value);
-            p1.IsRealParameter = true;
-            p1.UIType = "STRING";
-            p1.Permission = "R W P";
-            p1.ValueType = "STRING";
+            parameter.ID = (targetScanner.RawParameterDictionary.Count() + 1).ToString();
+            parameter.Title = Name;
+            parameter.AbsolutePath = Path;
+            parameter.CurrentValue = new ParameterValue(Value, Value);
+            parameter.DefaultValue = new ParameterValue(Value, Value);
+            parameter.IsRealParameter = true;
+            parameter.UIType = "STRING";
+            parameter.Permission = "R W P";
+            parameter.ValueType = "STRING";
 
             // Category.ToString() must match a key added to RawParameterGroups beforehand.
             // GetSMSScannerDOM adds SYMBOLOGIES, IMAGING and GENERAL before the first call; a
             // missing key throws KeyNotFoundException.
-            targetScanner.RawParameterGroups[Category.ToString()].Parameters.Add(p1);
-            targetScanner.RawParameterDictionary.Add(p1.ID, p1);
+            targetScanner.RawParameterGroups[Category.ToString()].Parameters.Add(parameter);
+            targetScanner.RawParameterDictionary.Add(parameter.ID, parameter);
 
-            pit.Item = p1;
+            pit.Item = parameter;
             return pit;
         }
 
@@ -459,26 +459,26 @@ namespace DorriLia
             ParameterItem pit = new ParameterItem();
             pit.ItemType = GlobalEnumerations.NGItemTypes.PARAMETER;
 
-            Parameter p1 = new Parameter();
+            Parameter parameter = new Parameter();
             // Same sequential ID rule as GetNewSMSItem. GetSFDScannerDOM only registers
             // SYMBOLOGIES, so only that category may be passed here.
-            p1.ID = (targetScanner.RawParameterDictionary.Count() + 1).ToString();
-            p1.Title = Name;
-            p1.AbsolutePath = Path;
+            parameter.ID = (targetScanner.RawParameterDictionary.Count() + 1).ToString();
+            parameter.Title = Name;
+            parameter.AbsolutePath = Path;
 
-            p1.CurrentValue = new ParameterValue(Value, Value);
-            p1.DefaultValue = new ParameterValue(Value, Value);
-            p1.IsRealParameter = true;
-            p1.UIType = "STRING";
-            p1.Permission = "R W P";
-            p1.ValueType = "STRING";
+            parameter.CurrentValue = new ParameterValue(Value, Value);
+            parameter.DefaultValue = new ParameterValue(Value, Value);
+            parameter.IsRealParameter = true;
+            parameter.UIType = "STRING";
+            parameter.Permission = "R W P";
+            parameter.ValueType = "STRING";
 
             // Throws KeyNotFoundException if the category's raw group was not added to
             // targetScanner first.
-            targetScanner.RawParameterGroups[Category.ToString()].Parameters.Add(p1);
-            targetScanner.RawParameterDictionary.Add(p1.ID, p1);
+            targetScanner.RawParameterGroups[Category.ToString()].Parameters.Add(parameter);
+            targetScanner.RawParameterDictionary.Add(parameter.ID, parameter);
 
-            pit.Item = p1;
+            pit.Item = parameter;
             return pit;
         }
 
