@@ -245,7 +245,7 @@ namespace DorriLia
             // use the hex codes to update the prefix suffix key code object in the ADFParameterCategory
             // This will ensure that the UI has the key code objects to show the values
             bool IsKeyCodeFound = false;
-            int Value = 0;
+            int combinedKeyCode = 0;
             // Prefix
             if (IsPrefix)
             {
@@ -256,13 +256,13 @@ namespace DorriLia
                     // this is based on this logic since 
                     // 31 (group) * 256 (max for device key code) 
                     // exceeds int.MAX
-                    Value = System.Convert.ToInt32(ScannerObject.RawParameterDictionary["99"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 +
+                    combinedKeyCode = System.Convert.ToInt32(ScannerObject.RawParameterDictionary["99"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 +
                         System.Convert.ToInt32(ScannerObject.RawParameterDictionary["105"].CurrentValue.Value.Trim().Substring(2, 2), 16);
                 }
                 catch (Exception)
                 {
                     // default to None
-                    Value = 7013;
+                    combinedKeyCode = 7013;
                 }
 
                 // The first key code with a matching combined value, across groups, is used. If
@@ -271,7 +271,7 @@ namespace DorriLia
                 {
                     foreach (var keyCode in group.KeyCodes.Values)
                     {
-                        if (keyCode.KeyCodeASCII == Value)
+                        if (keyCode.KeyCodeASCII == combinedKeyCode)
                         {
                             // set the object to refresh the UI 
                             ScannerObject.ADFParameterCat.Prefix = keyCode;
@@ -294,20 +294,20 @@ namespace DorriLia
             {
                 try
                 {
-                    Value = System.Convert.ToInt32(ScannerObject.RawParameterDictionary["98"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 +
+                    combinedKeyCode = System.Convert.ToInt32(ScannerObject.RawParameterDictionary["98"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 +
                         System.Convert.ToInt32(ScannerObject.RawParameterDictionary["104"].CurrentValue.Value.Trim().Substring(2, 2), 16);
                 }
                 catch (Exception)
                 {
                     // default to None
-                    Value = 7013;
+                    combinedKeyCode = 7013;
                 }
 
                 foreach (ADFKeyCodeGroup group in ScannerObject.ADFParameterCat.GlobalData.KeyCodeGroups.Values)
                 {
                     foreach (var keyCode in group.KeyCodes.Values)
                     {
-                        if (keyCode.KeyCodeASCII == Value)
+                        if (keyCode.KeyCodeASCII == combinedKeyCode)
                         {
                             ScannerObject.ADFParameterCat.Suffix1 = keyCode;
                             IsKeyCodeFound = true;
@@ -330,20 +330,20 @@ namespace DorriLia
             {
                 try
                 {
-                    Value = System.Convert.ToInt32(ScannerObject.RawParameterDictionary["100"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 +
+                    combinedKeyCode = System.Convert.ToInt32(ScannerObject.RawParameterDictionary["100"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 +
                         System.Convert.ToInt32(ScannerObject.RawParameterDictionary["106"].CurrentValue.Value.Trim().Substring(2, 2), 16);
                 }
                 catch (Exception)
                 {
                     // default to None
-                    Value = 7013;
+                    combinedKeyCode = 7013;
                 }
 
                 foreach (ADFKeyCodeGroup group in ScannerObject.ADFParameterCat.GlobalData.KeyCodeGroups.Values)
                 {
                     foreach (var keyCode in group.KeyCodes.Values)
                     {
-                        if (keyCode.KeyCodeASCII == Value)
+                        if (keyCode.KeyCodeASCII == combinedKeyCode)
                         {
                             ScannerObject.ADFParameterCat.Suffix2 = keyCode;
                             IsKeyCodeFound = true;
