@@ -643,7 +643,7 @@ namespace DorriLia
                 if (parameterItem.ValueType == "S")
                 {
                     //upload list doesnt need padding or terminator
-                    if (parameterItem.ID == "616")
+                    if (parameterItem.ID == GlobalConstants.USB_CONFIG_NAME_PARAMETER)
                     {
                         valueXML.InnerText = parameterItem.CurrentValue.Value;
                     }
