@@ -679,49 +679,49 @@ namespace DorriLia
                 XmlDocument xmlDocument = new XmlDocument();
                 XmlDeclaration newChild = xmlDocument.CreateXmlDeclaration("1.0", null, null);
                 xmlDocument.AppendChild(newChild);
-                XmlElement xmlElement = xmlDocument.CreateElement("scanner-statistics");
-                xmlDocument.AppendChild(xmlElement);
-                XmlElement xmlElement2 = xmlDocument.CreateElement("metadata");
-                xmlElement.AppendChild(xmlElement2);
-                XmlElement xmlElement3 = xmlDocument.CreateElement("plug-in");
-                xmlElement3.InnerText = Scanner.Plugin.FullNameEx;
-                XmlElement xmlElement4 = xmlDocument.CreateElement("model");
-                xmlElement4.InnerText = Scanner.Model;
-                XmlElement xmlElement5 = xmlDocument.CreateElement("serial-number");
-                xmlElement5.InnerText = Scanner.SerialNumber;
-                XmlElement xmlElement6 = xmlDocument.CreateElement("firmware");
-                xmlElement6.InnerText = Scanner.Plugin.Firmware;
-                XmlElement xmlElement7 = xmlDocument.CreateElement("config-name");
-                xmlElement7.InnerText = Scanner.ConfigName;
-                XmlElement xmlElement8 = xmlDocument.CreateElement("time-stamp");
+                XmlElement rootElement = xmlDocument.CreateElement("scanner-statistics");
+                xmlDocument.AppendChild(rootElement);
+                XmlElement metadataElement = xmlDocument.CreateElement("metadata");
+                rootElement.AppendChild(metadataElement);
+                XmlElement pluginElement = xmlDocument.CreateElement("plug-in");
+                pluginElement.InnerText = Scanner.Plugin.FullNameEx;
+                XmlElement modelElement = xmlDocument.CreateElement("model");
+                modelElement.InnerText = Scanner.Model;
+                XmlElement serialNumberElement = xmlDocument.CreateElement("serial-number");
+                serialNumberElement.InnerText = Scanner.SerialNumber;
+                XmlElement firmwareElement = xmlDocument.CreateElement("firmware");
+                firmwareElement.InnerText = Scanner.Plugin.Firmware;
+                XmlElement configNameElement = xmlDocument.CreateElement("config-name");
+                configNameElement.InnerText = Scanner.ConfigName;
+                XmlElement timeStampElement = xmlDocument.CreateElement("time-stamp");
                 // The time stamp uses a fixed day/month/year format, which a reader of the file
                 // must parse in the same way.
-                xmlElement8.InnerText = Scanner.TimeStamp.ToString("dd/MM/yyyy HH:mm:ss");
-                XmlElement xmlElement9 = xmlDocument.CreateElement("notes");
-                xmlElement9.InnerText = Scanner.Notes;
-                xmlElement2.AppendChild(xmlElement3);
-                xmlElement2.AppendChild(xmlElement4);
-                xmlElement2.AppendChild(xmlElement5);
-                xmlElement2.AppendChild(xmlElement6);
-                xmlElement2.AppendChild(xmlElement7);
-                xmlElement2.AppendChild(xmlElement8);
-                xmlElement2.AppendChild(xmlElement9);
-                XmlElement xmlElement10 = xmlDocument.CreateElement("attrib_list");
-                xmlElement.AppendChild(xmlElement10);
+                timeStampElement.InnerText = Scanner.TimeStamp.ToString("dd/MM/yyyy HH:mm:ss");
+                XmlElement notesElement = xmlDocument.CreateElement("notes");
+                notesElement.InnerText = Scanner.Notes;
+                metadataElement.AppendChild(pluginElement);
+                metadataElement.AppendChild(modelElement);
+                metadataElement.AppendChild(serialNumberElement);
+                metadataElement.AppendChild(firmwareElement);
+                metadataElement.AppendChild(configNameElement);
+                metadataElement.AppendChild(timeStampElement);
+                metadataElement.AppendChild(notesElement);
+                XmlElement attribListElement = xmlDocument.CreateElement("attrib_list");
+                rootElement.AppendChild(attribListElement);
                 foreach (StatItem value in Scanner.Statistics.Values)
                 {
-                    XmlElement xmlElement11 = xmlDocument.CreateElement("attribute");
-                    XmlElement xmlElement12 = xmlDocument.CreateElement("id");
-                    xmlElement12.InnerText = value.ID;
-                    XmlElement xmlElement13 = xmlDocument.CreateElement("datatype");
+                    XmlElement attributeElement = xmlDocument.CreateElement("attribute");
+                    XmlElement idElement = xmlDocument.CreateElement("id");
+                    idElement.InnerText = value.ID;
+                    XmlElement datatypeElement = xmlDocument.CreateElement("datatype");
                     // Every statistic is written with data type "D" and only its current value.
-                    xmlElement13.InnerText = "D";
-                    XmlElement xmlElement14 = xmlDocument.CreateElement("value");
-                    xmlElement14.InnerText = value.CurrentValue.ToString();
-                    xmlElement11.AppendChild(xmlElement12);
-                    xmlElement11.AppendChild(xmlElement13);
-                    xmlElement11.AppendChild(xmlElement14);
-                    xmlElement10.AppendChild(xmlElement11);
+                    datatypeElement.InnerText = "D";
+                    XmlElement valueElement = xmlDocument.CreateElement("value");
+                    valueElement.InnerText = value.CurrentValue.ToString();
+                    attributeElement.AppendChild(idElement);
+                    attributeElement.AppendChild(datatypeElement);
+                    attributeElement.AppendChild(valueElement);
+                    attribListElement.AppendChild(attributeElement);
                 }
 
                 // Checks the target before writing, allowing 20% more space than the XML text; for
