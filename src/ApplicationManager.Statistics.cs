@@ -216,13 +216,13 @@ namespace DorriLia
                 // than four characters or with a non-hex digit there throws, and nothing in this
                 // method catches it.
                 keyCodeAscii = Convert.ToInt32(returnScanner.RawParameterDictionary["99"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 + Convert.ToInt32(returnScanner.RawParameterDictionary["105"].CurrentValue.Value.Trim().Substring(2, 2), 16);
-                foreach (ADFKeyCodeGroup value3 in returnScanner.ADFParameterCat.GlobalData.KeyCodeGroups.Values)
+                foreach (ADFKeyCodeGroup keyCodeGroup in returnScanner.ADFParameterCat.GlobalData.KeyCodeGroups.Values)
                 {
-                    foreach (ADFKeyCode value4 in value3.KeyCodes.Values)
+                    foreach (ADFKeyCode keyCode in keyCodeGroup.KeyCodes.Values)
                     {
-                        if (value4.KeyCodeASCII == keyCodeAscii)
+                        if (keyCode.KeyCodeASCII == keyCodeAscii)
                         {
-                            returnScanner.ADFParameterCat.Prefix = value4;
+                            returnScanner.ADFParameterCat.Prefix = keyCode;
                             keyCodeFound = true;
                             break;
                         }
@@ -241,13 +241,13 @@ namespace DorriLia
             if (hasSuffix1Parameters)
             {
                 keyCodeAscii = Convert.ToInt32(returnScanner.RawParameterDictionary["98"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 + Convert.ToInt32(returnScanner.RawParameterDictionary["104"].CurrentValue.Value.Trim().Substring(2, 2), 16);
-                foreach (ADFKeyCodeGroup value5 in returnScanner.ADFParameterCat.GlobalData.KeyCodeGroups.Values)
+                foreach (ADFKeyCodeGroup keyCodeGroup in returnScanner.ADFParameterCat.GlobalData.KeyCodeGroups.Values)
                 {
-                    foreach (ADFKeyCode value6 in value5.KeyCodes.Values)
+                    foreach (ADFKeyCode keyCode in keyCodeGroup.KeyCodes.Values)
                     {
-                        if (value6.KeyCodeASCII == keyCodeAscii)
+                        if (keyCode.KeyCodeASCII == keyCodeAscii)
                         {
-                            returnScanner.ADFParameterCat.Suffix1 = value6;
+                            returnScanner.ADFParameterCat.Suffix1 = keyCode;
                             keyCodeFound = true;
                             break;
                         }
@@ -282,13 +282,13 @@ namespace DorriLia
             if (hasSuffix2Parameters && returnScanner.ADFParameterCat.SupportSuffix2)
             {
                 keyCodeAscii = Convert.ToInt32(returnScanner.RawParameterDictionary["100"].CurrentValue.Value.Trim().Substring(2, 2), 16) * 1000 + Convert.ToInt32(returnScanner.RawParameterDictionary["106"].CurrentValue.Value.Trim().Substring(2, 2), 16);
-                foreach (ADFKeyCodeGroup value7 in returnScanner.ADFParameterCat.GlobalData.KeyCodeGroups.Values)
+                foreach (ADFKeyCodeGroup keyCodeGroup in returnScanner.ADFParameterCat.GlobalData.KeyCodeGroups.Values)
                 {
-                    foreach (ADFKeyCode value8 in value7.KeyCodes.Values)
+                    foreach (ADFKeyCode keyCode in keyCodeGroup.KeyCodes.Values)
                     {
-                        if (value8.KeyCodeASCII == keyCodeAscii)
+                        if (keyCode.KeyCodeASCII == keyCodeAscii)
                         {
-                            returnScanner.ADFParameterCat.Suffix2 = value8;
+                            returnScanner.ADFParameterCat.Suffix2 = keyCode;
                             keyCodeFound = true;
                             break;
                         }
