@@ -87,25 +87,25 @@ namespace DorriLia
                             {
                                 string actionParameterId = (i + 98).ToString();
                                 string keyCodeParameterId = (i + 104).ToString();
-                                int result = 7;
-                                int result2 = 13;
+                                int actionByte = 7;
+                                int keyCodeIndex = 13;
                                 if (returnScanner.RawParameterDictionary.ContainsKey(actionParameterId))
                                 {
                                     // Parsing starts after the two-character "0x" prefix. If
-                                    // TryParse fails, result becomes 0 rather than keeping the
+                                    // TryParse fails, actionByte becomes 0 rather than keeping the
                                     // default 7, so a malformed value selects action value 64.
-                                    int.TryParse(returnScanner.RawParameterDictionary[actionParameterId].CurrentValue.Value.Substring(2), NumberStyles.HexNumber, null, out result);
+                                    int.TryParse(returnScanner.RawParameterDictionary[actionParameterId].CurrentValue.Value.Substring(2), NumberStyles.HexNumber, null, out actionByte);
                                 }
                                 if (returnScanner.RawParameterDictionary.ContainsKey(keyCodeParameterId))
                                 {
-                                    int.TryParse(returnScanner.RawParameterDictionary[keyCodeParameterId].CurrentValue.Value.Substring(2), NumberStyles.HexNumber, null, out result2);
+                                    int.TryParse(returnScanner.RawParameterDictionary[keyCodeParameterId].CurrentValue.Value.Substring(2), NumberStyles.HexNumber, null, out keyCodeIndex);
                                 }
                                 // The action is looked up by 64 + the parameter byte, so the
                                 // default byte 7 gives action value 71. The key code index
                                 // defaults to 13 when the matching 104-109 parameter is missing or
                                 // is not hex.
-                                ADFAction actionByADFValue = aDFGlobalData.ActionLibrary.GetActionByADFValue(64 + result);
-                                actionByADFValue.SetCurrentValue(actionByADFValue.KeyCodeList[result2]);
+                                ADFAction actionByADFValue = aDFGlobalData.ActionLibrary.GetActionByADFValue(64 + actionByte);
+                                actionByADFValue.SetCurrentValue(actionByADFValue.KeyCodeList[keyCodeIndex]);
                                 list.Add(actionByADFValue);
                             }
 
