@@ -109,9 +109,9 @@ namespace DorriLia
                                 list.Add(actionByADFValue);
                             }
 
-                            foreach (ADFRuleSet value in rules.Values)
+                            foreach (ADFRuleSet ruleSet in rules.Values)
                             {
-                                foreach (ADFRule rule in value.Rules)
+                                foreach (ADFRule rule in ruleSet.Rules)
                                 {
                                     for (int j = 0; j < rule.ADFActions.Count; j++)
                                     {
@@ -142,14 +142,14 @@ namespace DorriLia
                         if (rules != null)
                         {
                             returnScanner.ADFParameterCat.ADFSetting = GlobalEnumerations.ADFSettings.Rule;
-                            foreach (ADFRuleSet value2 in rules.Values)
+                            foreach (ADFRuleSet ruleSet in rules.Values)
                             {
                                 int num = 1;
-                                foreach (ADFRule rule2 in value2.Rules)
+                                foreach (ADFRule rule in ruleSet.Rules)
                                 {
                                     // Rules are numbered from 1 within each rule set, so each set
                                     // starts again at "Unknown Rule 1".
-                                    rule2.Name = "Unknown Rule " + num;
+                                    rule.Name = "Unknown Rule " + num;
                                     num++;
                                 }
                             }
