@@ -144,13 +144,13 @@ namespace DorriLia
                             returnScanner.ADFParameterCat.ADFSetting = GlobalEnumerations.ADFSettings.Rule;
                             foreach (ADFRuleSet ruleSet in rules.Values)
                             {
-                                int num = 1;
+                                int ruleNumber = 1;
                                 foreach (ADFRule rule in ruleSet.Rules)
                                 {
                                     // Rules are numbered from 1 within each rule set, so each set
                                     // starts again at "Unknown Rule 1".
-                                    rule.Name = "Unknown Rule " + num;
-                                    num++;
+                                    rule.Name = "Unknown Rule " + ruleNumber;
+                                    ruleNumber++;
                                 }
                             }
 
