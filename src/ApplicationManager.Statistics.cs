@@ -613,10 +613,10 @@ namespace DorriLia
             stringBuilder.AppendLine("Time Stamp:," + Scanner.TimeStamp.ToString("yyyy.MM.dd HH:mm:ss"));
             stringBuilder.AppendLine();
             stringBuilder.AppendLine("ID,Title,Value");
-            foreach (StatItem value in Scanner.Statistics.Values)
+            foreach (StatItem statItem in Scanner.Statistics.Values)
             {
                 // Fields are not quoted, so a comma in a name or value shifts the CSV columns.
-                stringBuilder.AppendLine(value.ID + "," + value.Name + "," + value.DisplayValue);
+                stringBuilder.AppendLine(statItem.ID + "," + statItem.Name + "," + statItem.DisplayValue);
             }
 
             stringBuilder.AppendLine();
@@ -708,16 +708,16 @@ namespace DorriLia
                 metadataElement.AppendChild(notesElement);
                 XmlElement attribListElement = xmlDocument.CreateElement("attrib_list");
                 rootElement.AppendChild(attribListElement);
-                foreach (StatItem value in Scanner.Statistics.Values)
+                foreach (StatItem statItem in Scanner.Statistics.Values)
                 {
                     XmlElement attributeElement = xmlDocument.CreateElement("attribute");
                     XmlElement idElement = xmlDocument.CreateElement("id");
-                    idElement.InnerText = value.ID;
+                    idElement.InnerText = statItem.ID;
                     XmlElement datatypeElement = xmlDocument.CreateElement("datatype");
                     // Every statistic is written with data type "D" and only its current value.
                     datatypeElement.InnerText = "D";
                     XmlElement valueElement = xmlDocument.CreateElement("value");
-                    valueElement.InnerText = value.CurrentValue.ToString();
+                    valueElement.InnerText = statItem.CurrentValue.ToString();
                     attributeElement.AppendChild(idElement);
                     attributeElement.AppendChild(datatypeElement);
                     attributeElement.AppendChild(valueElement);
