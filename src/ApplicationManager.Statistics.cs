@@ -726,7 +726,7 @@ namespace DorriLia
 
                 // Checks the target before writing, allowing 20% more space than the XML text; for
                 // example 1000 characters require 1200.
-                GlobalEnumerations.IOReturnCodes fileStatus = GetFileStatus(Filename, true, (double)xmlDocument.OuterXml.Length * 1.2);
+                GlobalEnumerations.IOReturnCodes fileStatus = GetFileStatus(Filename, true, xmlDocument.OuterXml.Length * 1.2);
                 if (fileStatus != GlobalEnumerations.IOReturnCodes.Success)
                 {
                     return fileStatus;
