@@ -446,14 +446,14 @@ namespace DorriLia
             // files. A file is kept only if it parses as a statistics file with a plug-in.
             if (Directory.Exists(Folderpath + "\\Pritatro\\Statistic_Files"))
             {
-                foreach (string item2 in (from f in Directory.GetFiles(Folderpath + "\\Pritatro\\Statistic_Files")
+                foreach (string stagingFile in (from f in Directory.GetFiles(Folderpath + "\\Pritatro\\Statistic_Files")
                                           where f.ToLower().EndsWith(".scnstc") || f.ToLower().EndsWith(".stgstc")
                                           select f).ToList())
                 {
-                    ScannerFileItem scannerFileItem2 = Get123Scan2FileInfo(item2, GlobalEnumerations.FileTypes.StatisticsScanner);
-                    if (scannerFileItem2 != null && scannerFileItem2.FileAvailable && scannerFileItem2.Plugin != null && scannerFileItem2.FileTypes == GlobalEnumerations.FileTypes.StatisticsScanner)
+                    ScannerFileItem stagingFileItem = Get123Scan2FileInfo(stagingFile, GlobalEnumerations.FileTypes.StatisticsScanner);
+                    if (stagingFileItem != null && stagingFileItem.FileAvailable && stagingFileItem.Plugin != null && stagingFileItem.FileTypes == GlobalEnumerations.FileTypes.StatisticsScanner)
                     {
-                        list.Add(scannerFileItem2);
+                        list.Add(stagingFileItem);
                     }
                 }
             }
