@@ -1094,7 +1094,7 @@ namespace DorriLia
 
             }
         }
-        #endregion J
+        #endregion
 
     }
 
